@@ -1,0 +1,67 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Controls.Primitives;
+using VeldaTro.Britenix.Portable.Library;
+using VeldaTro.Britenix.Library;
+
+namespace VeldaTro.Britenix.Program
+{
+    public partial class WpfInputMain : Window
+    {
+        private void ShowInputError(string strError)
+        {
+            textBlockError.Text = strError;
+
+            if (string.IsNullOrEmpty(strError))
+            {
+                textBlockError.Background = SystemColors.ControlBrush;
+                textBlockError.Foreground = SystemColors.ControlTextBrush;
+            }
+            else
+            {
+                Brush brushBackground = Brushes.Tomato;
+                Brush brushForeground = Brushes.White;
+                this.textBlockError.Background = brushBackground;
+                this.textBlockError.Foreground = brushForeground;
+            }
+
+            if (iwi.IweAll != null && iwi.IweAll.Count > indexWhichHasFocusOnScreen && indexWhichHasFocusOnScreen >=0)
+            {
+                InputWindowEntry iWE = iwi.IweAll[indexWhichHasFocusOnScreen];
+
+                if (string.IsNullOrEmpty(strError))
+                {
+                    SetInputBorder(iWE.Uc, InputStatusColour.Background);
+                }
+                else
+                {
+                    SetInputBorder(iWE.Uc, InputStatusColour.Error);
+                }
+            }
+
+        }
+        private void HasDataChanged()
+        {
+            if (suid.ChangedData)
+            {
+                return;
+            }
+
+            if (iwi.IweAll == null)
+            {
+                return;
+            }
+
+            if (iwi.IweAll[indexWhichHasFocusOnScreen].IevNew != null)
+            {
+                if (iwi.IweAll[indexWhichHasFocusOnScreen].IevNew.Ies != InputEntryStatus.None)
+                {
+                    suid.ChangedData = true;
+                }
+            }
+        }
+
+        internal delegate void InvokeDelegate();
+    }
+}

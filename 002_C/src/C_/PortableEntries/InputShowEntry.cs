@@ -1,0 +1,9 @@
+namespace VeldaTro.Britenix.Portable.Library
+{
+	public enum InputShowEntry
+	{
+		No = 0,
+		Yes = 1,
+		Stop = 2,
+	};
+}
