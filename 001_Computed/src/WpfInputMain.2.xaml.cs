@@ -92,53 +92,53 @@ namespace VeldaTro.Britenix.Program {
         this.drawingListView = dl;
         lvc.Background = "Current";
         if (uc != null)
-          this.SetInputBorder(uc, InputStatusColour.sCurrent);
+          this.SetInputBorder(uc, InputStatusColour.HasFocusNow);
       } else {
         if (!entry.HasAnswerInData) {
           lvc.Background = "Control";
           if (uc != null)
-            this.SetInputBorder(uc, InputStatusColour.sAnswered);
+            this.SetInputBorder(uc, InputStatusColour.Answered);
           return;
         }
         InputWindowEntryInfo iiey = this.iwi.IweiListRandomDo[WhichInRandomList];
         InputEntryInfo iei =
             this.iriCurrent.IeiDataValues[this.irb.ColumnsInData[iiey.IndexEntry]];
         if (iei != null && iei.ievCurrent != null) {
-          if (iei.ievCurrent.Ies == InputEntryStatus.vIesEditedSkipped) {
+          if (iei.ievCurrent.Ies == InputEntryStatus.Skipped) {
             lvc.Background = "Skipped";
             if (uc != null)
-              this.SetInputBorder(uc, InputStatusColour.sNotReached);
-          } else if (iei.ievCurrent.Ies == InputEntryStatus.vIesCleaned) {
+              this.SetInputBorder(uc, InputStatusColour.NotAnswered);
+          } else if (iei.ievCurrent.Ies == InputEntryStatus.Cleaned) {
             lvc.Background = "Cleaned";
             if (uc != null)
-              this.SetInputBorder(uc, InputStatusColour.sNotReached);
-          } else if (iei.ievCurrent.Ies == InputEntryStatus.vIesDataMissing) {
+              this.SetInputBorder(uc, InputStatusColour.NotAnswered);
+          } else if (iei.ievCurrent.Ies == InputEntryStatus.ManualEmpty) {
             lvc.Background = "ManualEmpty";
             if (uc != null)
-              this.SetInputBorder(uc, InputStatusColour.sAnswered);
+              this.SetInputBorder(uc, InputStatusColour.Answered);
           } else if (InputTools.EntryValueManualSet(iei.ievCurrent.Ies)) {
             lvc.Background = "Answered";
             if (uc != null)
-              this.SetInputBorder(uc, InputStatusColour.sAnswered);
+              this.SetInputBorder(uc, InputStatusColour.Answered);
           } else if (InputTools.EntryValuePreSet(iei.ievCurrent.Ies)) {
             lvc.Background = "Preset";
             if (uc != null)
-              this.SetInputBorder(uc, InputStatusColour.sAnswered);
-          } else if (iei.ievCurrent.Ies == InputEntryStatus.vIesEditedKeyedOnly) {
+              this.SetInputBorder(uc, InputStatusColour.Answered);
+          } else if (iei.ievCurrent.Ies == InputEntryStatus.ManualFaulty) {
             lvc.Background = "Faulty";
             if (uc != null)
-              this.SetInputBorder(uc, InputStatusColour.sFaulty);
+              this.SetInputBorder(uc, InputStatusColour.Faulty);
           } else {
             lvc.Background = "NotReached";
             if (uc == null)
               return;
-            this.SetInputBorder(uc, InputStatusColour.sNotReached);
+            this.SetInputBorder(uc, InputStatusColour.NotAnswered);
           }
         } else {
           lvc.Background = "NotReached";
           if (uc == null)
             return;
-          this.SetInputBorder(uc, InputStatusColour.sNotReached);
+          this.SetInputBorder(uc, InputStatusColour.NotAnswered);
         }
       }
     }
@@ -147,8 +147,8 @@ namespace VeldaTro.Britenix.Program {
       if (this.iwi.IweAll == null)
         return true;
       InputWindowEntry iweAll = this.iwi.IweAll[this.indexWhichHasFocusOnScreen];
-      bool isContinueAttempt = iwc == InputWhenChecking.Continue;
-      bool skippingBack = iwc == InputWhenChecking.SkippingBack;
+      bool isContinueAttempt = iwc == InputWhenChecking.Leaving;
+      bool skippingBack = iwc == InputWhenChecking.Backwards;
       bool flag1 = true;
       string str = AllTexts.INF_Question_Marks;
       if (iweAll.Uc is WpfControlInputSingle) {
@@ -223,7 +223,7 @@ namespace VeldaTro.Britenix.Program {
         }
       }
       this.toolStatusType.Text = str;
-      if (!skippingBack & flag1 && this.suid.Imiu == InputModeInUse.Recheck) {
+      if (!skippingBack & flag1 && this.suid.Imiu == InputModeInUse.Verify) {
         object oldQuestionValue =
             this.ieiOriginalData[this.irb.ColumnsInData[iweAll.IndexEntry]].ievCurrent.ObjectValue;
         bool removedSupplemental = false;
@@ -231,12 +231,12 @@ namespace VeldaTro.Britenix.Program {
         if (iweAll.Entry.HasResponseFromList) {
           QueVarEntry qve = (QueVarEntry) iweAll.Entry;
           if (qve.HasSupplementalReject && oldQuestionValue != null) {
-            if (qve.AnswerType == AnswerType.SingleFromList) {
+            if (qve.AnswerType == AnswerType.Single) {
               if ((int) oldQuestionValue == qve.SupplementalRejectNumber) {
                 oldQuestionValue = (object) null;
                 removedSupplemental = true;
               }
-            } else if (qve.AnswerType == AnswerType.MultipleFromList) {
+            } else if (qve.AnswerType == AnswerType.Multi) {
               int[] objectValue = (int[]) oldQuestionValue;
               if (objectValue.Length == 1 && objectValue[0] == qve.SupplementalRejectNumber) {
                 oldQuestionValue = (object) null;
@@ -251,9 +251,9 @@ namespace VeldaTro.Britenix.Program {
               oldQuestionValue, newQuestionValue);
           wpfInputVerify.Owner = (Window) this;
           wpfInputVerify.ShowDialog();
-          if (wpfInputVerify.ivrDoNext == InputVerifyReturn.SetAndReturn) {
+          if (wpfInputVerify.ivrDoNext == InputVerifyReturn.GoBack) {
             flag1 = false;
-          } else if (wpfInputVerify.ivrDoNext == InputVerifyReturn.SetAndContinue) {
+          } else if (wpfInputVerify.ivrDoNext == InputVerifyReturn.Original) {
             if (removedSupplemental)
               oldQuestionValue = original;
             int prior = this.indexWhichHasFocusOnScreen;
@@ -262,10 +262,10 @@ namespace VeldaTro.Britenix.Program {
             this.ShowValueInList(iweAll);
             int atTime = this.iriCurrent.IndexRandomNow;
             this.iriCurrent.IndexRandomNow = this.iriCurrent.IndexRandomFirstShowing;
-            this.DrawQuestions(InputMoveDirection.None, atTime);
+            this.DrawQuestions(InputMoveDirection.Static, atTime);
             this.indexWhichHasFocusOnScreen = prior;
             flag1 = true;
-          } else if (wpfInputVerify.ivrDoNext == InputVerifyReturn.OverWriteOldAndContinue) {
+          } else if (wpfInputVerify.ivrDoNext == InputVerifyReturn.New) {
             this.ieiOriginalData[this.irb.ColumnsInData[iweAll.IndexEntry]].ievCurrent.ObjectValue =
                 newQuestionValue;
             ++this.iriCurrent.VerifyChangesMade;
@@ -283,7 +283,7 @@ namespace VeldaTro.Britenix.Program {
           this.ShowValueInList(iweAll);
         }
       } else if (!skippingBack) {
-        this.SetInputBorder((UserControl) iweAll.Uc, InputStatusColour.sFaulty);
+        this.SetInputBorder((UserControl) iweAll.Uc, InputStatusColour.Faulty);
       }
       return flag1;
     }
@@ -336,16 +336,16 @@ namespace VeldaTro.Britenix.Program {
 
     private void SetInputBorder(UserControl uc, InputStatusColour isc) {
       SolidColorBrush x, b;
-      if (isc == InputStatusColour.sCurrent) {
+      if (isc == InputStatusColour.HasFocusNow) {
         x = this.scbCurrent;
         b = this.scbWhite;
-      } else if (isc == InputStatusColour.sFaulty) {
+      } else if (isc == InputStatusColour.Faulty) {
         x = this.scbFaulty;
         b = this.scbWhite;
-      } else if (isc == InputStatusColour.sFaultyNotCurrent) {
+      } else if (isc == InputStatusColour.FaultyNotCurrent) {
         x = this.scbFaultyNotCurrent;
         b = this.scbWhite;
-      } else if (isc == InputStatusColour.sAnswered) {
+      } else if (isc == InputStatusColour.Answered) {
         x = this.scbWhite;
         b = this.scbAnswered;
       } else {
@@ -386,7 +386,7 @@ namespace VeldaTro.Britenix.Program {
 
     private void UpdateRecordForEntry(InputWindowEntry iwe) {
       try {
-        if (iwe.IevNew.Ies == InputEntryStatus.NotSet)
+        if (iwe.IevNew.Ies == InputEntryStatus.Untouched)
           return;
         InputEntryInfo ie = this.iriCurrent.IeiDataValues[
             this.irb.ColumnsInData[iwe.IndexEntry]];

@@ -116,7 +116,7 @@ namespace VeldaTro.Britenix.Program
             {
                 showingVideo = false;
                 // mark as video has been shown
-                iwi.IweiListRandomDo[iwi.IweAll[0].IndexRandomEntry].Iess = InputEntryShowingStatus.IsOKYellow;
+                iwi.IweiListRandomDo[iwi.IweAll[0].IndexRandomEntry].Iess = InputEntryShowingStatus.OK;
             }
             catch (Exception excp)
             {
@@ -127,14 +127,14 @@ namespace VeldaTro.Britenix.Program
 
         private void VideoHasFinished()
         {
-            if (imdVideo == InputMoveDirection.BackOne)
+            if (imdVideo == InputMoveDirection.Backwards)
                 MoveBackwards();
             else if (imdVideo == InputMoveDirection.Forwards)
                 MoveForwards();
-            else if (imdVideo == InputMoveDirection.ToEmpty)
+            else if (imdVideo == InputMoveDirection.NextEmpty)
                 MoveToEmpty();
             else
-                DrawQuestions (InputMoveDirection.None, iriCurrent.IndexRandomNow);
+                DrawQuestions (InputMoveDirection.Static, iriCurrent.IndexRandomNow);
         }
 
         /// <summary>
@@ -211,7 +211,7 @@ namespace VeldaTro.Britenix.Program
             if (kea.Key == Key.Back)
             {
                 InputKeyUsed ikr = this.RemovedCharacter();
-                if (ikr == InputKeyUsed.HavePrevented)
+                if (ikr == InputKeyUsed.Used)
                     kea.Handled = true;
                 return;
             }
@@ -242,16 +242,16 @@ namespace VeldaTro.Britenix.Program
             }
 
             ikr = this.AddedCharacterMain (charTyped);
-            if (ikr == InputKeyUsed.HavePrevented)
+            if (ikr == InputKeyUsed.Used)
             {
                 tcea.Handled = true;
             }
-            else if (ikr == InputKeyUsed.IsComplete)
+            else if (ikr == InputKeyUsed.Completed)
             {
                 tcea.Handled = true;
                 this.CompletedEntry (false, false);
             }
-            else if (ikr == InputKeyUsed.DoBeep)
+            else if (ikr == InputKeyUsed.Faulty)
             {
                 tcea.Handled = true;
                 SystemSounds.Beep.Play();
@@ -297,7 +297,7 @@ namespace VeldaTro.Britenix.Program
 
             ListViewContent lvc = lvcs[listViewEntries.SelectedIndex];
 
-            if (!this.IsCurrentAnswerOK (InputWhenChecking.ManualBackward))
+            if (!this.IsCurrentAnswerOK (InputWhenChecking.Backwards))
                 return;
 
             this.MoveDirectToSelected (lvc.IndexRandom, false);
@@ -316,7 +316,7 @@ namespace VeldaTro.Britenix.Program
                     {
                         if (i != indexWhichHasFocusOnScreen)
                         {
-                            if (this.IsCurrentAnswerOK(InputWhenChecking.MouseMove))
+                            if (this.IsCurrentAnswerOK(InputWhenChecking.Leaving))
                             {
                                 GetOnScreenReached ();
                                 MoveDirectToSelected(iwe.IndexRandomEntry, true);
@@ -346,11 +346,11 @@ namespace VeldaTro.Britenix.Program
 
             if (showingVideo)
             {
-                imdVideo = InputMoveDirection.None;
+                imdVideo = InputMoveDirection.Static;
                 WpfCMS.StopMedia();
             }
             else
-                DrawQuestions(InputMoveDirection.None, iriCurrent.IndexRandomNow);
+                DrawQuestions(InputMoveDirection.Static, iriCurrent.IndexRandomNow);
         }
 
         /// <summary>
@@ -371,12 +371,12 @@ namespace VeldaTro.Britenix.Program
 
         private void ButtonBack_Click(object sender, RoutedEventArgs e)
         {
-            if (!this.IsCurrentAnswerOK(InputWhenChecking.ManualBackward))
+            if (!this.IsCurrentAnswerOK(InputWhenChecking.Backwards))
                 return;
 
             if (showingVideo)
             {
-                imdVideo = InputMoveDirection.BackOne;
+                imdVideo = InputMoveDirection.Backwards;
                 WpfCMS.StopMedia();
                 return;
             }
@@ -424,13 +424,13 @@ namespace VeldaTro.Britenix.Program
 
                     if (iwe.Qve != null)
                     {
-                        if (iwe.Qve.AnswerType == AnswerType.QunexAlpha)
+                        if (iwe.Qve.AnswerType == AnswerType.None)
                         {
                             this.Dispatcher.BeginInvoke(new Action(MoveForwards));
                             return true;
                         }
                     }
-                    if (iwe.IevOld.Ies == InputEntryStatus.Inhibited)
+                    if (iwe.IevOld.Ies == InputEntryStatus.AnswerLock)
                     {
                         System.Media.SystemSounds.Beep.Play();
                         this.Dispatcher.BeginInvoke(new Action(MoveForwards));
@@ -445,7 +445,7 @@ namespace VeldaTro.Britenix.Program
                             return false;
                     }
 
-                    if (iwo.Ifo.Dit == DataInputType.Offline || iwe.Qve == null || iwe.Qve.BlankAllowed)
+                    if (iwo.Ifo.Dit == DataInputType.Paper || iwe.Qve == null || iwe.Qve.BlankAllowed)
                         this.MakeEmpty();
                     else
                         System.Media.SystemSounds.Beep.Play();
@@ -474,7 +474,7 @@ namespace VeldaTro.Britenix.Program
             {
                 InputWindowEntry iwe = iwi.IweAll[indexWhichHasFocusOnScreen];
 
-                if (iwe.Entry.EntryType == EntryTypes.EntryQuestion)
+                if (iwe.Entry.EntryType == EntryTypes.Question)
                 {
                     if (iwe.Uc != null)
                     {
@@ -524,7 +524,7 @@ namespace VeldaTro.Britenix.Program
 
             if (indexWhichHasFocusOnScreen < 0 || iwi.IweAll == null || iwi.IweAll.Count == 0)
             {
-                return InputKeyUsed.HasNotUsed;
+                return InputKeyUsed.Ignored;
             }
 
             try
@@ -532,10 +532,10 @@ namespace VeldaTro.Britenix.Program
                 if (indexWhichHasFocusOnScreen >= 0 && indexWhichHasFocusOnScreen < iwi.IweAll.Count)
                 {
                     InputWindowEntry iwe = iwi.IweAll[indexWhichHasFocusOnScreen];
-                    if (iwe.IevOld.Ies == InputEntryStatus.Inhibited)
-                        return InputKeyUsed.DoBeep;
+                    if (iwe.IevOld.Ies == InputEntryStatus.AnswerLock)
+                        return InputKeyUsed.Faulty;
 
-                    if (iwe.Entry.EntryType == EntryTypes.EntryQuestion)
+                    if (iwe.Entry.EntryType == EntryTypes.Question)
                     {
                         WpfControlInputSingle wcis = iwe.Uc as WpfControlInputSingle;
                         if (wcis != null)
@@ -551,14 +551,14 @@ namespace VeldaTro.Britenix.Program
                         }
                     }
                     else
-                        return InputKeyUsed.DoBeep;
+                        return InputKeyUsed.Faulty;
                 }
             }
             catch (Exception excp)
             {
                 MessageBox.Show(excp.Message, AllTexts.INF_Banner_Request, MessageBoxButton.OK, MessageBoxImage.Error);
             }
-            return InputKeyUsed.HasNotUsed;
+            return InputKeyUsed.Ignored;
         }
 
         /// <summary>
@@ -576,7 +576,7 @@ namespace VeldaTro.Britenix.Program
                 try
                 {
                     InputWindowEntry iwe = iwi.IweAll[indexWhichHasFocusOnScreen];
-                    if (iwe.Entry.EntryType == EntryTypes.EntryQuestion)
+                    if (iwe.Entry.EntryType == EntryTypes.Question)
                     {
                         if (iwe.Uc != null)
                         {
@@ -594,24 +594,24 @@ namespace VeldaTro.Britenix.Program
                             }
                         }
                     }
-                    return InputKeyUsed.HasNotUsed;
+                    return InputKeyUsed.Ignored;
                 }
                 catch (Exception excp)
                 {
                     MessageBox.Show(excp.Message, AllTexts.INF_Banner_Request, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
-            return InputKeyUsed.HasNotUsed;
+            return InputKeyUsed.Ignored;
         }
 
         private void UseArrow(Key key)
         {
             if (key == Key.Up)
             {
-                if (!this.IsCurrentAnswerOK(InputWhenChecking.ManualBackward))
+                if (!this.IsCurrentAnswerOK(InputWhenChecking.Backwards))
                 {
                     InputWindowEntry iweDebug = iwi.IweAll[indexWhichHasFocusOnScreen];
-                    SetInputBorder(iweDebug.Uc, InputStatusColour.Empty);
+                    SetInputBorder(iweDebug.Uc, InputStatusColour.FaultyNotCurrent);
                 }
                 this.MoveBackwards();
             }
@@ -634,7 +634,7 @@ namespace VeldaTro.Britenix.Program
                     for (int j = iwi.IweAll[indexForwards].IndexRandomEntry + 1; j < iwi.IweiListRandomDo.Count; j++)
                     {
                         InputWindowEntryInfo iweiStored = iwi.IweiListRandomDo[j];
-                        if (ShouldShowEntry(j, iweiStored, InputMoveDirection.Forwards) == InputShowEntry.Show)
+                        if (ShouldShowEntry(j, iweiStored, InputMoveDirection.Forwards) == InputShowEntry.Yes)
                         {
                             HaveOneAvailableForward = true;
                             break;
@@ -662,9 +662,9 @@ namespace VeldaTro.Britenix.Program
             iwe = iwi.IweAll[indexWhichHasFocusOnScreen];
 
             // ignore this check if doing a manual background or forward move (prev or next buttons clicked)
-            if (iwc != InputWhenChecking.ManualBackward && iwc != InputWhenChecking.ManualForward)
+            if (iwc != InputWhenChecking.Backwards && iwc != InputWhenChecking.Closing)
             {
-                InputWhyZZZEND iwz = InputWhyZZZEND.Ongoing;
+                InputWhyZZZEND iwz = InputWhyZZZEND.Unknown;
 
                 // check to see if answer closes survey
                 WpfControlInputSingle wcis = iwe.Uc as WpfControlInputSingle;
@@ -677,7 +677,7 @@ namespace VeldaTro.Britenix.Program
                         iwz = wcim.IsRoutingToEnd();
                 }
 
-                if (iwz != InputWhyZZZEND.Ongoing)
+                if (iwz != InputWhyZZZEND.Unknown)
                 {
                     iriCurrent.IndexRandomClosedQFE = iwe.IndexRandomEntry;
                     iriCurrent.IndexRandomReached = iwe.IndexRandomEntry + 1;
@@ -687,14 +687,14 @@ namespace VeldaTro.Britenix.Program
 
                 else
                 {
-                    if (iriCurrent.IwZZZEND != InputWhyZZZEND.Ongoing)
+                    if (iriCurrent.IwZZZEND != InputWhyZZZEND.Unknown)
                     {
                         if (iriCurrent.IndexRandomClosedQFE == iwe.IndexRandomEntry)
                         {
                             iriCurrent.IndexRandomClosedQFE = -1;
-                            iriCurrent.IwZZZEND = InputWhyZZZEND.Ongoing;
+                            iriCurrent.IwZZZEND = InputWhyZZZEND.Unknown;
                             int indexBack = iriCurrent.IndexRandomZZZEND;
-                            if (indexBack > 0 && suid.Imiu != InputModeInUse.Offline)
+                            if (indexBack > 0 && suid.Imiu != InputModeInUse.Verify)
                             {
                                 try
                                 {
@@ -703,7 +703,7 @@ namespace VeldaTro.Britenix.Program
                                     if (ColEntryBack > 0)
                                     {
                                         InputEntryInfo ieiEntryBack = iriCurrent.IeiDataValues[ColEntryBack];
-                                        ieiEntryBack.ReplaceQuestionValue(0, InputEntryStatus.Unknown, 0);
+                                        ieiEntryBack.ReplaceQuestionValue(0, InputEntryStatus.Untouched, 0);
                                         ieiEntryBack.ievCurrent.ObjectValue = null;
                                         iriCurrent.HasBeenUpdated = true;
                                     }
@@ -744,10 +744,10 @@ namespace VeldaTro.Britenix.Program
 
                 // first see if the internal values are known to interrogator code
                 bool doLocalAssesment = true;
-                if (iwc == InputWhenChecking.ManualBackward)
+                if (iwc == InputWhenChecking.Backwards)
                 {
                     if (iwe.IevNew == null ||
-                        (!InputTools.EntryValueManualSet(iwe.IevNew.Ies) && iwe.IevNew.Ies != InputEntryStatus.BlankIsRandomOrWord))
+                        (!InputTools.EntryValueManualSet(iwe.IevNew.Ies) && iwe.IevNew.Ies != InputEntryStatus.ManualFaulty))
                     {
                         doLocalAssesment = false;
                     }
@@ -844,16 +844,16 @@ namespace VeldaTro.Britenix.Program
                         // messsage must have been shown inside the input control just checked
                         if (DoShowError)
                             System.Media.SystemSounds.Beep.Play();
-                        iwei.Iess = InputEntryShowingStatus.IsBadRed;
-                        SetInputBorder(iwe.Uc, InputStatusColour.Error);
+                        iwei.Iess = InputEntryShowingStatus.Faulty;
+                        SetInputBorder(iwe.Uc, InputStatusColour.Faulty);
                         return false;
                     }
                     else
-                        SetInputBorder(iwe.Uc, InputStatusColour.Ok);
+                        SetInputBorder(iwe.Uc, InputStatusColour.HasFocusNow);
                 }
 
                 // further checks are now possible using local and serial checks
-                if (iwe.Entry.EntryType == EntryTypes.EntryQuestion)
+                if (iwe.Entry.EntryType == EntryTypes.Question)
                     irb.CheckQuestionInput(iwe.Irc, iwe.IevNew);
 
                 // local check flagged an exception?
@@ -866,13 +866,13 @@ namespace VeldaTro.Britenix.Program
                         wdl.Show();
                         iwe.Irc.dlLog = new DataLog(this.Title, Pdp.Entries[iwei.IndexEntry].Name, 1000, Pdp.FullPath);
                     }
-                    iwei.Iess = InputEntryShowingStatus.IsBadRed;
+                    iwei.Iess = InputEntryShowingStatus.Faulty;
                     // not ok..
                     return false;
                 }
 
                 // answer is ok: this should remove any error indications from property sheet
-                iwei.Iess = InputEntryShowingStatus.IsOKYellow;
+                iwei.Iess = InputEntryShowingStatus.OK;
 
                 // update the main datafile with the answer provided
                 this.UpdateRecord();
@@ -901,7 +901,7 @@ namespace VeldaTro.Britenix.Program
                     foreach (InputWindowEntry iwe in iwi.IweAll)
                     {
                         // only those which provide a new value are passed across
-                        if (iwe.IevNew.Ies != InputEntryStatus.Unknown)
+                        if (iwe.IevNew.Ies != InputEntryStatus.Untouched)
                         {
                             // The column for this value in the interview info is mapped as the 
                             //  column for this fundamental entry will have been set to in the data

@@ -15,11 +15,11 @@ namespace VeldaTro.Britenix.Program
             {
                 if (!iwei.ShowEntry)
                 {
-                    return InputShowEntry.NoShowSkip;
+                    return InputShowEntry.No;
                 }
 
                 Entry entry = Pdp.Entries[iwei.IndexEntry];
-                if (entry.EntryType == EntryTypes.question)
+                if (entry.EntryType == EntryTypes.Question)
                 {
                     QuestionEntry question = (QuestionEntry)entry;
 
@@ -30,7 +30,7 @@ namespace VeldaTro.Britenix.Program
                         if (question.EntryPreSelect.AutoSelect ||
                            question.EntryPreSelect.ConstantSelect)
                         {
-                            return InputShowEntry.NoShowSkip;
+                            return InputShowEntry.No;
                         }
                     }
 
@@ -48,12 +48,12 @@ namespace VeldaTro.Britenix.Program
                             if (imd == InputMoveDirection.Backwards)
                             {
                                 // It is going past so no one will notice.
-                                return InputShowEntry.NoShowSkip;
+                                return InputShowEntry.No;
                             }
 
                             if (iev.ObjectValue != null &&
-                                (iev.Ies == InputEntryStatus.Known ||
-                                iev.Ies == InputEntryStatus.Original))
+                                (iev.Ies == InputEntryStatus.ManualValue ||
+                                iev.Ies == InputEntryStatus.Existing))
                             {
                                 // There is no on-screen way to check that you
                                 // do want to clear the value.
@@ -65,10 +65,10 @@ namespace VeldaTro.Britenix.Program
                                 {
                                     // Tidy up the data.
                                     InputEntryValue ievZero = new InputEntryValue(
-                                        0, InputEntryStatus.Known);
+                                        0, InputEntryStatus.Cleaned);
                                     iei.ReplaceQuestionValue(0, ievZero.Ies, 
                                         ievZero.ObjectValue);
-                                    iei.dlit = DataLogItemTypes.original;
+                                    iei.dlit = DataLogItemTypes.None;
                                     iriCurrent.HasBeenUpdated = true;
 
                                     // Update the screen.
@@ -99,10 +99,10 @@ namespace VeldaTro.Britenix.Program
                             }
 
                             // It is filtered and has now been highlighted.
-                            return InputShowEntry.NoShowSkip;
+                            return InputShowEntry.No;
                         }
                         else if (imd == InputMoveDirection.Forwards &&
-                           iev.ObjectValue == null && iev.Ies == InputEntryStatus.Unknown)
+                           iev.ObjectValue == null && iev.Ies == InputEntryStatus.Untouched)
                         {
                             // Moving forwards from an empty entry and you cannot add the entry 
                             // back in because it is now going to be skipped.
@@ -112,7 +112,7 @@ namespace VeldaTro.Britenix.Program
                                 MessageBoxImage.Question);
                             if (mbr == MessageBoxResult.Yes)
                             {
-                                return InputShowEntry.ShowSkip;
+                                return InputShowEntry.Stop;
                             }
                         }
                     }
@@ -120,7 +120,7 @@ namespace VeldaTro.Britenix.Program
                     {
                         if (this.irb.IsFiltered(irc))
                         {
-                            return InputShowEntry.NoShowSkip;
+                            return InputShowEntry.No;
                         }
                     }
                 }
@@ -131,7 +131,7 @@ namespace VeldaTro.Britenix.Program
                     MessageBoxButton.OK, MessageBoxImage.Error);
             }
 
-            return InputShowEntry.NoShowNoSkip;
+            return InputShowEntry.Yes;
         }
 
         private void BoundPositionWithinRandom()
@@ -206,7 +206,7 @@ namespace VeldaTro.Britenix.Program
                         if (iwe.IndexRandomEntry == this.iriCurrent.IndexRandomNow)
                         {
                             this.indexWhichHasFocusOnScreen = n;
-                            SetFocusToCurrent(InputWhenChecking.AtOriginalReview);
+                            SetFocusToCurrent(InputWhenChecking.Prepare);
                             ShowButtons();
                         }
                     }
@@ -223,7 +223,7 @@ namespace VeldaTro.Britenix.Program
                     }
 
                     this.iriCurrent.IndexRandomNow = FindFirstToShow(indexFilterStart);
-                    DrawQuestions(InputMoveDirection.DisplayOnly, indexFilterStart);
+                    DrawQuestions(InputMoveDirection.Static, indexFilterStart);
                 }
             }
             catch (Exception ex2)
@@ -241,9 +241,9 @@ namespace VeldaTro.Britenix.Program
             // ShouldShowEntry might change the value if it is filtered out.
             InputWindowEntryInfo iwei = this.iwi.IweiListRandomDo[this.iriCurrent.IndexRandomNow];
             if (ShouldShowEntry(this.iriCurrent.IndexRandomNow, iwei, imd) ==
-               InputShowEntry.NoShowNoSkip)
+               InputShowEntry.Yes)
             {
-                DrawQuestions(InputMoveDirection.DisplayOnly, this.iriCurrent.IndexRandomNow);
+                DrawQuestions(InputMoveDirection.Static, this.iriCurrent.IndexRandomNow);
                 return;
             }
 
@@ -393,11 +393,11 @@ namespace VeldaTro.Britenix.Program
             if (!this.iwo.Ifo.ShowResponseText)
             {
                 // Restricted to numbers and counting.
-                if (entry.AnswerType == AnswerType.DisplayNumberOnly)
+                if (entry.AnswerType == AnswerType.Single)
                 {
                     return ((int)iev.ObjectValue).ToString(CultureInfo.CurrentCulture);
                 }
-                else if (entry.AnswerType == AnswerType.DisplayWithCountFour)
+                else if (entry.AnswerType == AnswerType.Multi)
                 {
                     int[] iarray = (int[])iev.ObjectValue;
                     string strThree = "";
@@ -415,7 +415,7 @@ namespace VeldaTro.Britenix.Program
             }
 
             strValue = DataConvert.DataValueToString(iev, entry);
-            if (entry.AnswerType == AnswerType.DisplayWithCountFour)
+            if (entry.AnswerType == AnswerType.Multi)
             {
                 int[] iarray2 = (int[])iev.ObjectValue;
                 if (iarray2 != null && iarray2.Length > 1)
@@ -593,8 +593,8 @@ namespace VeldaTro.Britenix.Program
 
                     if (bReplace)
                     {
-                        iei.ReplaceQuestionValue(0, InputEntryStatus.OriginalConstant, val);
-                        iei.dlit = DataLogItemTypes.original;
+                        iei.ReplaceQuestionValue(0, InputEntryStatus.SetAsZZZ, val);
+                        iei.dlit = DataLogItemTypes.None;
                         this.iriCurrent.HasBeenUpdated = true;
                         CheckRecord();
                     }
@@ -674,10 +674,10 @@ namespace VeldaTro.Britenix.Program
                 {
                     // If you have this Why indictor, you might not have a question that
                     // shows you why the filling stopped.
-                    if (this.suid.Imiu == InputModeInUse.Question &&
-                       this.iwo.Ifo.Dit != DataInputType.Original)
+                    if (this.suid.Imiu == InputModeInUse.Input &&
+                       this.iwo.Ifo.Dit != DataInputType.Paper)
                     {
-                        this.iriCurrent.IwZZZEND = InputWhyZZZEND.Ended;
+                        this.iriCurrent.IwZZZEND = InputWhyZZZEND.Finished;
                         SetZZZEND();
                     }
 
@@ -705,23 +705,23 @@ namespace VeldaTro.Britenix.Program
                 else if (strZZZ == "ZZZUSB" || strZZZ.StartsWith("ZZZUSE", StringComparison.OrdinalIgnoreCase))
                 {
                     // This is the 'USer Binary'.
-                    if (this.suid.Imiu != InputModeInUse.UserManage)
+                    if (this.suid.Imiu != InputModeInUse.Verify)
                     {
                         val = (long)this.userNumber;
                         bReplace = true;
                     }
                 }
-                else if (strZZZ == "ZZZUSC" && this.suid.Imiu != InputModeInUse.UserManage)
+                else if (strZZZ == "ZZZUSC" && this.suid.Imiu != InputModeInUse.Verify)
                 {
                     val = this.userName;
                     bReplace = true;
                 }
-                else if (strZZZ == "ZZZUSV" && this.suid.Imiu == InputModeInUse.UserManage)
+                else if (strZZZ == "ZZZUSV" && this.suid.Imiu == InputModeInUse.Verify)
                 {
                     val = (long)this.userNumber;
                     bReplace = true;
                 }
-                else if (strZZZ == "ZZZUSW" && this.suid.Imiu == InputModeInUse.UserManage)
+                else if (strZZZ == "ZZZUSW" && this.suid.Imiu == InputModeInUse.Verify)
                 {
                     val = this.userName;
                     bReplace = true;
@@ -746,7 +746,7 @@ namespace VeldaTro.Britenix.Program
                 else if (strZZZ == "ZZZVER")
                 {
                     // Must not give a decimal point to Excel when it is only text.
-                    if (entryZZZ.AnswerType == AnswerType.Number)
+                    if (entryZZZ.AnswerType == AnswerType.Integer)
                     {
                         val = (long)EntryConstants.ProgramVersionAsInteger5;
                     }
@@ -759,8 +759,8 @@ namespace VeldaTro.Britenix.Program
 
                 if (bReplace)
                 {
-                    iei.ReplaceQuestionValue(0, InputEntryStatus.OriginalConstant, val);
-                    iei.dlit = DataLogItemTypes.original;
+                    iei.ReplaceQuestionValue(0, InputEntryStatus.SetAsZZZ, val);
+                    iei.dlit = DataLogItemTypes.None;
                     this.iriCurrent.HasBeenUpdated = true;
                     CheckRecord();
                 }
@@ -875,25 +875,25 @@ namespace VeldaTro.Britenix.Program
                         bReplace = true;
                     }
                 }
-                else if (this.suid.Imiu == InputModeInUse.UserManage &&
+                else if (this.suid.Imiu == InputModeInUse.Verify &&
                    strZZZ == "ZZZUNV")
                 {
                     val = this.iwo.Isd.StrUserName;
                     bReplace = true;
                 }
-                else if (this.suid.Imiu == InputModeInUse.UserManage &&
+                else if (this.suid.Imiu == InputModeInUse.Verify &&
                    strZZZ == "ZZZUSV")
                 {
                     val = (long)this.userNumber;
                     bReplace = true;
                 }
-                else if (this.suid.Imiu == InputModeInUse.UserManage &&
+                else if (this.suid.Imiu == InputModeInUse.Verify &&
                    strZZZ == "ZZZUSW")
                 {
                     val = this.userName;
                     bReplace = true;
                 }
-                else if (this.suid.Imiu == InputModeInUse.UserManage &&
+                else if (this.suid.Imiu == InputModeInUse.Verify &&
                    strZZZ == "ZZZVFC")
                 {
                     val = this.iriCurrent.VerifyChangesMade;
@@ -902,8 +902,8 @@ namespace VeldaTro.Britenix.Program
 
                 if (bReplace)
                 {
-                    iei.ReplaceQuestionValue(0, InputEntryStatus.OriginalConstant, val);
-                    iei.dlit = DataLogItemTypes.original;
+                    iei.ReplaceQuestionValue(0, InputEntryStatus.SetAsZZZ, val);
+                    iei.dlit = DataLogItemTypes.None;
                     this.iriCurrent.HasBeenUpdated = true;
                     CheckRecord();
                 }
@@ -925,7 +925,7 @@ namespace VeldaTro.Britenix.Program
                 return;
             }
 
-            if (this.suid.Imiu == InputModeInUse.UserManage)
+            if (this.suid.Imiu == InputModeInUse.Verify)
             {
                 // This is the same entry so don't overwrite it.
                 return;
@@ -933,7 +933,7 @@ namespace VeldaTro.Britenix.Program
 
             try
             {
-                if (this.iriCurrent.IwZZZEND == InputWhyZZZEND.Ended)
+                if (this.iriCurrent.IwZZZEND == InputWhyZZZEND.Finished)
                 {
                     this.iriCurrent.IndexRandomReachedLQN = whichAtEnd;
                 }
@@ -951,8 +951,8 @@ namespace VeldaTro.Britenix.Program
                 if (iei.ievCurrent.ObjectValue == null)
                 {
                     object val = (int)this.iriCurrent.IwZZZEND;
-                    iei.ReplaceQuestionValue(0, InputEntryStatus.OriginalConstant, val);
-                    iei.dlit = DataLogItemTypes.original;
+                    iei.ReplaceQuestionValue(0, InputEntryStatus.SetAsZZZ, val);
+                    iei.dlit = DataLogItemTypes.None;
                     this.iriCurrent.HasBeenUpdated = true;
                 }
 

@@ -201,7 +201,7 @@ namespace VeldaTro.Britenix.Program
         private void ButtonCancel_Click(object sender, RoutedEventArgs e)
         {
             dispatcherTimerList.Stop();
-            suid.Imiu = InputModeInUse.Unknown;
+            suid.Imiu = InputModeInUse.Close;
             DialogResult = false;
             InputManagedTools.DataIndexFileFrontUnlock(suid);
             InputManagedTools.DataIndexFileFrontAddUnlock(suid);
@@ -368,7 +368,7 @@ namespace VeldaTro.Britenix.Program
                     SlotNumber = suid.SlotNumberInUse
                 };
                 suid.SerialNumbersInManaged.Add(suid.SerialNumberInUse, snim);
-                suid.Imiu = InputModeInUse.Add;
+                suid.Imiu = InputModeInUse.Input;
                 DialogResult = true;
                 InputManagedTools.DataIndexFileFrontUnlock(suid);
                 InputManagedTools.DataIndexFileFrontAddUnlock(suid);

@@ -182,31 +182,31 @@ namespace VeldaTro.Britenix.Program
         #region Button events..............................................
         private void ButtonOK_Click(object sender, RoutedEventArgs e)
         {
-            ivrDoNext = InputVerifyReturn.KeepExisting;
+            ivrDoNext = InputVerifyReturn.GoBack;
             Close();
         }
 
         private void ButtonCancel_Click(object sender, RoutedEventArgs e)
         {
-            ivrDoNext = InputVerifyReturn.KeepExisting;
+            ivrDoNext = InputVerifyReturn.GoBack;
             Close();
         }
 
         private void ButtonOld_Click(object sender, RoutedEventArgs e)
         {
-            ivrDoNext = InputVerifyReturn.UseOriginal;
+            ivrDoNext = InputVerifyReturn.Original;
             Close();
         }
 
         private void ButtonNew_Click(object sender, RoutedEventArgs e)
         {
-            ivrDoNext = InputVerifyReturn.UseNew;
+            ivrDoNext = InputVerifyReturn.New;
             Close();
         }
 
         private void ButtonBack_Click(object sender, RoutedEventArgs e)
         {
-            ivrDoNext = InputVerifyReturn.KeepExisting;
+            ivrDoNext = InputVerifyReturn.GoBack;
             Close();
         }
         #endregion

@@ -96,9 +96,9 @@ namespace VeldaTro.Britenix.Program
                             break;
                         }
 
-                        if (Text.EntryType == EntryTypes.WhileReceiver)
+                        if (Text.EntryType == EntryTypes.Question)
                         {
-                            if (Text.AnswerType == AnswerType.ImageHandler)
+                            if (Text.AnswerType == AnswerType.None)
                             {
                                 if (iwei.NeedsImage)
                                 {
@@ -117,7 +117,7 @@ namespace VeldaTro.Britenix.Program
                                 break;
                             }
                         }
-                        else if (Text.EntryType == EntryTypes.FilterEntry)
+                        else if (Text.EntryType == EntryTypes.Filter)
                         {
                             if (InputTools.FilterRefersCheck(iwi, IndexRandomText))
                             {
@@ -127,14 +127,14 @@ namespace VeldaTro.Britenix.Program
                     }
 
                     // careful we only want questions, filter holds affect whether to proceed, but don't get drawn.
-                    if (Text.EntryType == EntryTypes.FilterEntry && ((FilterEntry)Text).FilterEntryType == FilterEntryTypes.Hold)
+                    if (Text.EntryType == EntryTypes.Filter && ((FilterEntry)Text).FilterEntryType == FilterEntryTypes.Hold)
                     {
                         // Even if the entry is SHOW:NO / HIDDEN it can be forced because it is a Selected answer
                         if (iwi.IweAll.Count > 0)
                         {
                             break;
                         }
-                        if (imd != InputMoveDirection.Backward)
+                        if (imd != InputMoveDirection.Backwards)
                         {
                             WpfInputHold.InputHoldResult ihr = CheckHoldFilter(iwei, iev);
 
@@ -158,8 +158,8 @@ namespace VeldaTro.Britenix.Program
                         }
                     }
 
-                    InputShowEntry ise = ShouldShowEntry(IndexRandomText, iwei, InputMoveDirection.Forward);
-                    if (ise == InputShowEntry.Show)
+                    InputShowEntry ise = ShouldShowEntry(IndexRandomText, iwei, InputMoveDirection.Forwards);
+                    if (ise == InputShowEntry.Yes)
                     {
                         // Normal Entry (when we still have space onscreen)
                         // might be a hidden output that is forced visible
@@ -177,7 +177,7 @@ namespace VeldaTro.Britenix.Program
                             }
                         }
 
-                        if ((suid.Imiu == InputModeInUse.OneByOne || suid.Iwo.Ifo.OneQuestionOnScreen) &&
+                        if ((suid.Imiu == InputModeInUse.Verify || suid.Iwo.Ifo.OneQuestionOnScreen) &&
                             iwi.IweAll.Count > 0)
                         {
                             break;  // end of first page
@@ -190,7 +190,7 @@ namespace VeldaTro.Britenix.Program
                         }
 
                         InputEntryNeeded ien = ShowAnEntry(iwi.IweAll.Count, HeightToCheck, IndexRandomText, imd);
-                        if (ien == InputEntryNeeded.Skip)
+                        if (ien == InputEntryNeeded.DoNotShow)
                         {
                             IndexRandomText++;
                             if (iwi.IweAll.Count == 0)
@@ -205,7 +205,7 @@ namespace VeldaTro.Britenix.Program
                             iwei.FirstOnScreen = true;
                         }
 
-                        if (ien == InputEntryNeeded.CouldntFit)
+                        if (ien == InputEntryNeeded.StopDrawingHere)
                         {
                             break;
                         }
@@ -228,9 +228,9 @@ namespace VeldaTro.Britenix.Program
                 }
                 if (iwi.IweAll.Count == 0)
                 {
-                    if (iriCurrent.IwZZZEND == InputWhyZZZEND.None)
+                    if (iriCurrent.IwZZZEND == InputWhyZZZEND.Unknown)
                     {
-                        iriCurrent.IwZZZEND = InputWhyZZZEND.NormalEnd;
+                        iriCurrent.IwZZZEND = InputWhyZZZEND.Finished;
                     }
                     EndOfRecord();
                 }
@@ -255,7 +255,7 @@ namespace VeldaTro.Britenix.Program
                     }
                     if (!foundIndexOnScreen)
                     {
-                        if (imd == InputMoveDirection.Backward)
+                        if (imd == InputMoveDirection.Backwards)
                         {
                             // ok we decremented the index Now so that we check all backwards from this point properly
                             iriCurrent.IndexRandomNow = IndexRandomText - 1;
@@ -282,7 +282,7 @@ namespace VeldaTro.Britenix.Program
 
         public void DrawFinished()
         {
-            SetFocusToCurrent(InputWhenChecking.Draw);
+            SetFocusToCurrent(InputWhenChecking.Prepare);
             ShowButtons();
         }
 
@@ -360,19 +360,19 @@ namespace VeldaTro.Britenix.Program
             {
                 if (UsedEnterKey)
                 {
-                    imdVideo = InputMoveDirection.NextPage;
+                    imdVideo = InputMoveDirection.NextEmpty;
                 }
                 else
                 {
-                    imdVideo = InputMoveDirection.Forward;
+                    imdVideo = InputMoveDirection.Forwards;
                 }
                 WpfCMS.StopMedia();
                 return;
             }
 
-            if (SetFocusToCurrent(InputWhenChecking.MoveOn))
+            if (SetFocusToCurrent(InputWhenChecking.Leaving))
             {
-                if (MoveOn || iwo.Ifo.Dit == DataInputType.ExhibitionTablet)
+                if (MoveOn || iwo.Ifo.Dit == DataInputType.CAPI)
                 {
                     if (UsedEnterKey)
                     {
@@ -400,7 +400,7 @@ namespace VeldaTro.Britenix.Program
             for (int i = 0; i < iwi.IweAll.Count; i++)
             {
                 InputWindowEntry iweAll = iwi.IweAll[i];
-                if (iwi.IweiListRandomDo[iweAll.IndexRandomEntry].Iess == InputEntryShowingStatus.ManuallyShow)
+                if (iwi.IweiListRandomDo[iweAll.IndexRandomEntry].Iess == InputEntryShowingStatus.OK)
                 {
                     iriCurrent.IndexRandomNow = iweAll.IndexRandomEntry;
                     indexWhichHasFocusOnScreen = i + 1;
@@ -448,8 +448,8 @@ namespace VeldaTro.Britenix.Program
                             InputWindowEntryInfo iwei = iwi.IweiListRandomDo[iriCurrent.IndexRandomNow];
                             Entry e = Pdp.Entries[iwei.IndexEntry];
 
-                            if (e.EntryType == EntryTypes.WhileReceiver &&
-                                    e.AnswerType != AnswerType.ImageHandler && !e.IsZZZ)
+                            if (e.EntryType == EntryTypes.Question &&
+                                    e.AnswerType != AnswerType.None && !e.IsZZZ)
                             {
                                 iriCurrent.IndexRandomReachedLQN = iriCurrent.IndexRandomNow;
                             }
@@ -494,7 +494,7 @@ namespace VeldaTro.Britenix.Program
                 return;
             }
 
-            if (!IsCurrentAnswerOK(InputWhenChecking.MoveOn))
+            if (!IsCurrentAnswerOK(InputWhenChecking.Leaving))
             {
                 return;
             }
@@ -505,9 +505,9 @@ namespace VeldaTro.Britenix.Program
                 if (irb.ColumnsInData[iwei.IndexEntry] >= 0)
                 {
                     InputEntryInfo iei = iriCurrent.IeiDataValues[irb.ColumnsInData[iwei.IndexEntry]];
-                    if (iei != null && iei.ievCurrent != null && iei.ievCurrent.Ies == InputEntryStatus.CurrentlyEntered)
+                    if (iei != null && iei.ievCurrent != null && iei.ievCurrent.Ies == InputEntryStatus.Preset)
                     {
-                        iei.ievCurrent.Ies = InputEntryStatus.Completed;
+                        iei.ievCurrent.Ies = InputEntryStatus.ManualValue;
                     }
                 }
 
@@ -516,14 +516,14 @@ namespace VeldaTro.Britenix.Program
                 {
                     System.Media.SystemSounds.Beep.Play();
                     indexWhichHasFocusOnScreen = foundSkipped;
-                    SetFocusToCurrent(InputWhenChecking.Draw);
+                    SetFocusToCurrent(InputWhenChecking.Prepare);
                     return;
                 }
 
                 indexWhichHasFocusOnScreen++;
                 if (indexWhichHasFocusOnScreen < iwi.IweAll.Count)
                 {
-                    SetFocusToCurrent(InputWhenChecking.Draw);
+                    SetFocusToCurrent(InputWhenChecking.Prepare);
                     ShowButtons();
                     return;
                 }
@@ -538,7 +538,7 @@ namespace VeldaTro.Britenix.Program
             {
                 iriCurrent.IndexRandomNow++;
 
-                DrawQuestions(InputMoveDirection.Forward, iriCurrent.IndexRandomNow);
+                DrawQuestions(InputMoveDirection.Forwards, iriCurrent.IndexRandomNow);
             }
         }
 
@@ -549,7 +549,7 @@ namespace VeldaTro.Britenix.Program
                 return;
             }
 
-            if (!IsCurrentAnswerOK(InputWhenChecking.MoveOn))
+            if (!IsCurrentAnswerOK(InputWhenChecking.Leaving))
             {
                 return;
             }
@@ -560,9 +560,9 @@ namespace VeldaTro.Britenix.Program
                 if (irb.ColumnsInData[iwei.IndexEntry] >= 0)
                 {
                     InputEntryInfo iei = iriCurrent.IeiDataValues[irb.ColumnsInData[iwei.IndexEntry]];
-                    if (iei != null && iei.ievCurrent != null && iei.ievCurrent.Ies == InputEntryStatus.CurrentlyEntered)
+                    if (iei != null && iei.ievCurrent != null && iei.ievCurrent.Ies == InputEntryStatus.Preset)
                     {
-                        iei.ievCurrent.Ies = InputEntryStatus.Completed;
+                        iei.ievCurrent.Ies = InputEntryStatus.ManualValue;
                     }
                 }
                 int foundSkipped = GetOnScreenReached();
@@ -570,10 +570,10 @@ namespace VeldaTro.Britenix.Program
                 {
                     System.Media.SystemSounds.Beep.Play();
                     indexWhichHasFocusOnScreen = foundSkipped;
-                    SetFocusToCurrent(InputWhenChecking.Draw);
+                    SetFocusToCurrent(InputWhenChecking.Prepare);
                     return;
                 }
-                if (suid.Imiu != InputModeInUse.OneByOne)
+                if (suid.Imiu != InputModeInUse.Verify)
                 {
                     while (++indexWhichHasFocusOnScreen < iwi.IweAll.Count)
                     {
@@ -584,17 +584,17 @@ namespace VeldaTro.Britenix.Program
                             InputEntryInfo ieiInfo = iriCurrent.IeiDataValues[irb.ColumnsInData[iweInfo.IndexEntry]];
                             if (ieiInfo != null && ieiInfo.ievCurrent != null)
                             {
-                                if (ieiInfo.ievCurrent.Ies == InputEntryStatus.EmptyNotAnswered)
+                                if (ieiInfo.ievCurrent.Ies == InputEntryStatus.Skipped)
                                 {
                                     continue;
                                 }
 
                                 InputShowEntry ise = ShouldShowEntry(iriCurrent.IndexRandomNow, iweInfo,
-                                                                    InputMoveDirection.Previous);
+                                                                    InputMoveDirection.NextEmpty);
 
-                                if (ieiInfo.ievCurrent.Ies == InputEntryStatus.StartUpEmpty)
+                                if (ieiInfo.ievCurrent.Ies == InputEntryStatus.Untouched)
                                 {
-                                    if (ise != InputShowEntry.Show)
+                                    if (ise != InputShowEntry.Yes)
                                     {
                                         continue;
                                     }
@@ -603,7 +603,7 @@ namespace VeldaTro.Britenix.Program
 
                                 else if (InputTools.EntryValueManualSet(ieiInfo.ievCurrent.Ies))
                                 {
-                                    if (ise != InputShowEntry.ManuallyShow)
+                                    if (ise != InputShowEntry.Stop)
                                     {
                                         continue;
                                     }
@@ -611,7 +611,7 @@ namespace VeldaTro.Britenix.Program
                                 }
                             }
 
-                            SetFocusToCurrent(InputWhenChecking.Draw);
+                            SetFocusToCurrent(InputWhenChecking.Prepare);
                             ShowButtons();
                             return;
                         }
@@ -634,7 +634,7 @@ namespace VeldaTro.Britenix.Program
                         InputEntryValue ievNow = ieiInfo.ievCurrent;
 
                         Entry eNow = Pdp.Entries[iweiNow.IndexEntry];
-                        if (eNow.EntryType == EntryTypes.FilterEntry &&
+                        if (eNow.EntryType == EntryTypes.Filter &&
                             ((FilterEntry)eNow).FilterEntryType == FilterEntryTypes.Hold)
                         {
                             WpfInputHold.InputHoldResult ihr = CheckHoldFilter(iweiNow, ievNow);
@@ -669,21 +669,21 @@ namespace VeldaTro.Britenix.Program
                             }
                         }
 
-                        if (ievNow.Ies != InputEntryStatus.EmptyNotAnswered &&
-                                ievNow.Ies != InputEntryStatus.CurrentlyEntered && !eNow.IsZZZ)
+                        if (ievNow.Ies != InputEntryStatus.Skipped &&
+                                ievNow.Ies != InputEntryStatus.Preset && !eNow.IsZZZ)
                         {
                             InputShowEntry ise = ShouldShowEntry(iriCurrent.IndexRandomNow, iweiNow,
-                                                    InputMoveDirection.Previous);
-                            if (ievNow.Ies == InputEntryStatus.StartUpEmpty)
+                                                    InputMoveDirection.NextEmpty);
+                            if (ievNow.Ies == InputEntryStatus.Untouched)
                             {
-                                if (ise != InputShowEntry.Show)
+                                if (ise != InputShowEntry.Yes)
                                 {
                                     continue;
                                 }
                             }
                             else if (InputTools.EntryValueManualSet(ievNow.Ies))
                             {
-                                if (ise != InputShowEntry.ManuallyShow)
+                                if (ise != InputShowEntry.Stop)
                                 {
                                     continue;
                                 }
@@ -698,7 +698,7 @@ namespace VeldaTro.Britenix.Program
                 }
             }
 
-            DrawQuestions(InputMoveDirection.Forward, iriCurrent.IndexRandomNow);
+            DrawQuestions(InputMoveDirection.Forwards, iriCurrent.IndexRandomNow);
         }
 
         private void MoveBackwards()
@@ -717,7 +717,7 @@ namespace VeldaTro.Britenix.Program
                     }
                     if (indexWhichHasFocusOnScreen >= 0 && indexWhichHasFocusOnScreen < iwi.IweAll.Count)
                     {
-                        SetFocusToCurrent(InputWhenChecking.Draw);
+                        SetFocusToCurrent(InputWhenChecking.Prepare);
                         ShowButtons();
                         ShowInputError("");
                         return;
@@ -729,7 +729,7 @@ namespace VeldaTro.Britenix.Program
                         {
                             System.Media.SystemSounds.Beep.Play();
                             indexWhichHasFocusOnScreen = 0;
-                            SetFocusToCurrent(InputWhenChecking.Draw);
+                            SetFocusToCurrent(InputWhenChecking.Prepare);
                             ShowButtons();
                             return;
                         }
@@ -750,8 +750,8 @@ namespace VeldaTro.Britenix.Program
                         iriCurrent.IndexRandomNow = iriCurrent.IndexRandomReached - 1;
                     }
                 } while (iriCurrent.IndexRandomNow < 0 || ShouldShowEntry(iriCurrent.IndexRandomNow,
-                        iwi.IweiListRandomDo[iriCurrent.IndexRandomNow], InputMoveDirection.Backward)
-                                                            != InputShowEntry.Show);
+                        iwi.IweiListRandomDo[iriCurrent.IndexRandomNow], InputMoveDirection.Backwards)
+                                                            != InputShowEntry.Yes);
 
                 IndexRandomToShow = iriCurrent.IndexRandomNow;
                 iriCurrent.IndexRandomNow = FindFirstToShow(iriCurrent.IndexRandomNow);
@@ -761,7 +761,7 @@ namespace VeldaTro.Britenix.Program
                 System.Windows.MessageBox.Show(ex.Message, AllTexts.INF_Banner_Request, MessageBoxButton.OK, MessageBoxImage.Error);
             }
             ShowInputError("");
-            while (!DrawQuestions(InputMoveDirection.Backward, IndexRandomToShow))
+            while (!DrawQuestions(InputMoveDirection.Backwards, IndexRandomToShow))
             {
                 iriCurrent.IndexRandomNow++;
             }
@@ -793,7 +793,7 @@ namespace VeldaTro.Britenix.Program
                 iwei = iwi.IweiListRandomDo[IndexRandomText];
                 if (iwei.FirstOnScreen &&
                         ShouldShowEntry(IndexRandomText, iwei,
-                        InputMoveDirection.Backward) == InputShowEntry.Show)
+                        InputMoveDirection.Backwards) == InputShowEntry.Yes)
                 {
                     break;
                 }

@@ -24,7 +24,7 @@ namespace VeldaTro.Britenix.Program
                 {
                     InputWindowEntryInfo iwe = iwi.IweiListRandomDo[iwei];
                     Entry ent = Pdp.Entries[iwe.IndexEntry];
-                    if (ent.EntryType == EntryTypes.QUE)
+                    if (ent.EntryType == EntryTypes.Question)
                     {
                         if (ent.IsZZZ == false)
                         {
@@ -40,11 +40,11 @@ namespace VeldaTro.Britenix.Program
                                 else
                                 {
                                     ++questionsAnswered;
-                                    if (qe.AnswerType == AnswerType.NUMERIC_INT)
+                                    if (qe.AnswerType == AnswerType.Single)
                                     {
                                         keystrokesNumeric += qe.ResponseKeyWidth;
                                     }
-                                    else if (qe.AnswerType == AnswerType.NUMERIC_INT_ARRAY)
+                                    else if (qe.AnswerType == AnswerType.Multi)
                                     {
                                         int[] iarr = (int[])iev.ObjectValue;
                                         int narr = iarr.Length;
@@ -54,25 +54,25 @@ namespace VeldaTro.Britenix.Program
                                         }
                                         keystrokesNumeric += narr * qe.ResponseKeyWidth;
                                     }
-                                    else if (qe.AnswerType == AnswerType.DATE_DDMMYYYY)
+                                    else if (qe.AnswerType == AnswerType.Integer)
                                     {
                                         keystrokesNumeric += 1 + ((long)iev.ObjectValue).ToString().Length;
                                     }
-                                    else if (qe.AnswerType == AnswerType.TIME_HHMM)
+                                    else if (qe.AnswerType == AnswerType.Date)
                                     {
                                         ++keystrokesNumeric; // the colon
                                         keystrokesCharacter += 8; // the two bits of HH and MM
                                     }
-                                    else if (qe.AnswerType == AnswerType.TIME_HHMMSS)
+                                    else if (qe.AnswerType == AnswerType.Time)
                                     {
                                         ++keystrokesNumeric; // the colons
                                         keystrokesCharacter += 6; // the six bits of HHMMSS
                                     }
-                                    else if (qe.AnswerType == AnswerType.NUMERIC_FLOATING)
+                                    else if (qe.AnswerType == AnswerType.Float)
                                     {
                                         keystrokesNumeric += 1 + ((double)iev.ObjectValue).ToString().Length;
                                     }
-                                    else if (qe.AnswerType == AnswerType.CHARACTER || qe.AnswerType == AnswerType.VERBATIM)
+                                    else if (qe.AnswerType == AnswerType.Character || qe.AnswerType == AnswerType.Verbatim)
                                     {
                                         ++keystrokesNumeric; // the finish move
                                         keystrokesCharacter += ((String)iev.ObjectValue).Length;
@@ -91,9 +91,9 @@ namespace VeldaTro.Britenix.Program
 
         private void CloseInterview(InputWhyZZZEND iwZZZEND)
         {
-            if (iwZZZEND != InputWhyZZZEND.ABORTED && iwZZZEND != InputWhyZZZEND.MANUALLYCLOSED && iwZZZEND != InputWhyZZZEND.MARKEDOBSOLETE)
+            if (iwZZZEND != InputWhyZZZEND.Aborted && iwZZZEND != InputWhyZZZEND.Partial && iwZZZEND != InputWhyZZZEND.MARKEDOBSOLETE)
             {
-                if (IsCurrentAnswerOK(InputWhenChecking.WANTTOMOVE))
+                if (IsCurrentAnswerOK(InputWhenChecking.Closing))
                 {
                     MoveReached();
                 }
@@ -132,7 +132,7 @@ namespace VeldaTro.Britenix.Program
                     Owner = this
                 };
                 wpfInputEnd.ShowDialog();
-                if (wpfInputEnd.eorrResult == EndOfRecordResult.ABORTRECORD)
+                if (wpfInputEnd.eorrResult == EndOfRecordResult.NoAction)
                 {
                     if (iwi.IweAll == null || iwi.IweAll.Count == 0)
                     {
@@ -144,15 +144,15 @@ namespace VeldaTro.Britenix.Program
                     indexWhichHasFocusOnScreen = 0;
                     ClearForDrawQuestions();
                     ClearEntryDisplay();
-                    if (suid.Imiu == InputModeInUse.IMIUFTPNEXT)
+                    if (suid.Imiu == InputModeInUse.Verify)
                     {
                         for (int i = 0; i < iriCurrent.IeiDataValues.Length; i++)
                         {
-                            iriCurrent.IeiDataValues[i].ReplaceQuestionValue(0, InputEntryStatus.PROVIDED,
+                            iriCurrent.IeiDataValues[i].ReplaceQuestionValue(0, InputEntryStatus.Existing,
                                 ieiOriginalData[i].ievCurrent.ObjectValue);
                         }
                     }
-                    if (wpfInputEnd.eorrResult == EndOfRecordResult.FINISHEDALL)
+                    if (wpfInputEnd.eorrResult == EndOfRecordResult.CloseInput)
                     {
                         if (iwo.UsingDataInput)
                         {
@@ -168,7 +168,7 @@ namespace VeldaTro.Britenix.Program
                             Close();
                         }
                     }
-                    else if (wpfInputEnd.eorrResult == EndOfRecordResult.FINISHEDFOREVER)
+                    else if (wpfInputEnd.eorrResult == EndOfRecordResult.NextRecord)
                     {
                         if (iwo.Ifo.IsManaged)
                         {
@@ -206,7 +206,7 @@ namespace VeldaTro.Britenix.Program
                             InputStartForFTP();
                         }
                     }
-                    else if (wpfInputEnd.eorrResult == EndOfRecordResult.CHANGEENTRY
+                    else if (wpfInputEnd.eorrResult == EndOfRecordResult.GoToEntry
                         && wpfInputEnd.selectedEntryBase1 > 0)
                     {
                         for (int i = 0; i < iwi.IweiListRandomDo.Count; i++)
@@ -255,13 +255,13 @@ namespace VeldaTro.Britenix.Program
                     if (iwo.Ifo.IsManaged)
                     {
                         InputDataFileType idftOut = suid.Iwo.Ifo.Idft;
-                        if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.TODifferentManaged)
+                        if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.Sample)
                         {
                             idftOut = suid.Iwo.Ifo.IdftOut;
                         }
 
                         String strRec;
-                        if (idftOut == InputDataFileType.SPREADSHEET)
+                        if (idftOut == InputDataFileType.CSV)
                         {
                             strRec = HandleSpread.ConvertDataRowToCSV(irb, iriCurrent.DrSource);
                         }
@@ -278,7 +278,7 @@ namespace VeldaTro.Britenix.Program
                                 wpfLog.Show();
                             }
 
-                            if (suid.Iwo.Ifo.Idft == InputDataFileType.SPREADSHEET)
+                            if (suid.Iwo.Ifo.Idft == InputDataFileType.CSV)
                             {
                                 strRec = strRec.TrimEnd(EntryConstants.TrimEndOfCSVRow);
                             }
@@ -289,18 +289,18 @@ namespace VeldaTro.Britenix.Program
                         }
 
 
-                        if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.TODifferentManaged)
+                        if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.Sample)
                         {
                             InputManagedTools.AddSlotToDataIndexFileOut(suid);
                             InputManagedTools.AddNewRecordToDataManagedOut(suid, strRec);
                             InputManagedTools.DeleteRecordFromManaged(suid);
                         }
-                        else if (suid.Imiu == InputModeInUse.IMIUONETOONE)
+                        else if (suid.Imiu == InputModeInUse.Input)
                         {
                             InputManagedTools.AddNewRecordToDataManaged(suid, strRec);
                         }
-                        else if (suid.Imiu == InputModeInUse.IMIUFTPPREV
-                            || suid.Imiu == InputModeInUse.IMIUFTPNEXT)
+                        else if (suid.Imiu == InputModeInUse.Update
+                            || suid.Imiu == InputModeInUse.Verify)
                         {
                             InputManagedTools.UpdateRecordInDataManaged(suid, strRec, suid.SerialNumberInUse);
                         }
@@ -395,7 +395,7 @@ namespace VeldaTro.Britenix.Program
             }
 
             bool entryListDone = iwo.Ifo.ShowEntryList;
-            IsCurrentAnswerOK(InputWhenChecking.WANTTOMOVE);
+            IsCurrentAnswerOK(InputWhenChecking.Closing);
             ClearForDrawQuestions();
 
             WpfInputPause wpfpause = new WpfInputPause(suid, this, irb)
@@ -408,22 +408,22 @@ namespace VeldaTro.Britenix.Program
             {
                 ShowEntryListDisplay(iwo.Ifo.ShowEntryList);
             }
-            if (wpfpause.prDoNext == InputPauseResult.RESTARTINTERVIEW)
+            if (wpfpause.prDoNext == InputPauseResult.SaveRecord)
             {
                 if (!iwo.Ifo.IsTestMode)
                 {
-                    if (suid.Imiu == InputModeInUse.IMIUFTPNEXT)
+                    if (suid.Imiu == InputModeInUse.Verify)
                     {
                         for (int i = 0; i < iriCurrent.IeiDataValues.Length; i++)
                         {
-                            iriCurrent.IeiDataValues[i].ReplaceQuestionValue(0, InputEntryStatus.PROVIDED,
+                            iriCurrent.IeiDataValues[i].ReplaceQuestionValue(0, InputEntryStatus.Existing,
                                 ieiOriginalData[i].ievCurrent.ObjectValue);
                         }
                     }
 
                     EndOfRecordZZZ(false);
 
-                    if (suid.Imiu == InputModeInUse.IMIUFTPPREV)
+                    if (suid.Imiu == InputModeInUse.Update)
                     {
                         int iStart = iriCurrent.IndexRandomNow;
                         int iStop = iriCurrent.IndexRandomZZZEND;
@@ -434,15 +434,15 @@ namespace VeldaTro.Britenix.Program
                         for (int i = iStart; i < iStop; i++)
                         {
                             InputWindowEntryInfo iwe = iwi.IweiListRandomDo[i];
-                            if (ShouldShowEntry(i, iwe, InputMoveDirection.Stay) == InputShowEntry.SHOWNEXT)
+                            if (ShouldShowEntry(i, iwe, InputMoveDirection.Checking) == InputShowEntry.Yes)
                             {
                                 iriCurrent.IndexRandomNow = i;
-                                wpfpause.prDoNext = InputPauseResult.BACKTOINTERVIEW;
+                                wpfpause.prDoNext = InputPauseResult.NoAction;
                                 break;
                             }
                         }
 
-                        if (wpfpause.prDoNext != InputPauseResult.BACKTOINTERVIEW)
+                        if (wpfpause.prDoNext != InputPauseResult.NoAction)
                         {
                             CheckRecord();
                             
@@ -453,28 +453,28 @@ namespace VeldaTro.Britenix.Program
                                     AllTexts.INF_Banner_Question, MessageBoxButton.YesNo, MessageBoxImage.Question)
                                     != MessageBoxResult.Yes)
                                 {
-                                    wpfpause.prDoNext = InputPauseResult.BACKTOINTERVIEW;
+                                    wpfpause.prDoNext = InputPauseResult.NoAction;
                                 }
                             }
                         }
                     }
 
-                    if (wpfpause.prDoNext != InputPauseResult.BACKTOINTERVIEW)
+                    if (wpfpause.prDoNext != InputPauseResult.NoAction)
                     {
                         InputSaveCurrentRecord();
                     }
                 }
-                if (wpfpause.prDoNext != InputPauseResult.BACKTOINTERVIEW)
+                if (wpfpause.prDoNext != InputPauseResult.NoAction)
                 {
                     InputStartForManaged();
                     return;
                 }
             }
 
-            if (wpfpause.prDoNext == InputPauseResult.ENDOFTODAYABORTED)
+            if (wpfpause.prDoNext == InputPauseResult.AbortRecord)
             {
                 bool askIfBlankToKeep = true;
-                if (iwo.Ifo.IsManaged == false || suid.Imiu == InputModeInUse.IMIUONETOONE || suid.Imiu == InputModeInUse.INDEPENDSTART)
+                if (iwo.Ifo.IsManaged == false || suid.Imiu == InputModeInUse.Input || suid.Imiu == InputModeInUse.Test)
                 {
                     if (MessageBox.Show(AllTexts.QUE_Record_Keep, AllTexts.INF_Banner_Question, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.No)
                     {
@@ -489,7 +489,7 @@ namespace VeldaTro.Britenix.Program
                         iwi.IriCurrent = null;
                         iriCurrent = null;
 
-                        if (suid.Imiu == InputModeInUse.IMIUONETOONE)
+                        if (suid.Imiu == InputModeInUse.Input)
                         {
                             InputManagedTools.AbortedNewRecordNotSaved(suid);
                         }
@@ -531,7 +531,7 @@ namespace VeldaTro.Britenix.Program
                     }
                     if (iriCurrent.IwZZZEND != InputWhyZZZEND.MARKEDOBSOLETE)
                     {
-                        iriCurrent.IwZZZEND = InputWhyZZZEND.ENDOFTODAY;
+                        iriCurrent.IwZZZEND = InputWhyZZZEND.Partial;
                     }
 
                     SetZZZEND();
@@ -551,7 +551,7 @@ namespace VeldaTro.Britenix.Program
             {
                 PrepareInputListShow(iwo);
                 PrepareEntryListDisplay(iwo);
-                if (wpfpause.prDoNext == InputPauseResult.CHANGEENTRY && wpfpause.selectedEntryBase1 > 0)
+                if (wpfpause.prDoNext == InputPauseResult.GoToEntry && wpfpause.selectedEntryBase1 > 0)
                 {
                     for (int i = 0; i < iwi.IweiListRandomDo.Count; i++)
                     {
@@ -589,11 +589,11 @@ namespace VeldaTro.Britenix.Program
                 for (int ents = 0; ents < Pdp.Entries.Count; ents++)
                 {
                     Entry ent = Pdp.Entries[ents];
-                    if (ent.EntryType == EntryTypes.PRG)
+                    if (ent.EntryType == EntryTypes.Program)
                     {
                         foundRound = true;
                         ProgramEntry pre = (ProgramEntry)ent;
-                        if (pre.ProgramEntryType == ProgramEntryTypes.RANDOMSTART)
+                        if (pre.ProgramEntryType == ProgramEntryTypes.RandomBegin)
                         {
                             if (iFirstRandomControl < 0)
                             {
@@ -601,19 +601,19 @@ namespace VeldaTro.Britenix.Program
                                 firstInRandomGroup = iwi.IweiListRandomDo.Count;
                             }
                         }
-                        else if (pre.ProgramEntryType == ProgramEntryTypes.RANDOMSTOP)
+                        else if (pre.ProgramEntryType == ProgramEntryTypes.RandomEnd)
                         {
                             iLastRandomControl = ents;
                         }
                     }
-                    if (ent.EntryType == EntryTypes.QUE || ent.EntryType == EntryTypes.FIL || ent.EntryType == EntryTypes.QVR)
+                    if (ent.EntryType == EntryTypes.Question || ent.EntryType == EntryTypes.Filter || ent.EntryType == EntryTypes.Variable)
                     {
                         InputWindowEntryInfo iwei = new InputWindowEntryInfo(ents, true);
                         iwi.IweiListRandomDo.Add(iwei);
                     }
                 }
 
-                if (foundRound && iwo.Ifo.Dit == DataInputType.RANDOMIZED)
+                if (foundRound && iwo.Ifo.Dit == DataInputType.CAPI)
                 {
                     int iCountRandomizeAll = iLastRandomControl - iFirstRandomControl + 1;
                     if (iCountRandomizeAll > 0)
@@ -656,7 +656,7 @@ namespace VeldaTro.Britenix.Program
                         {
                             InputWindowEntryInfo iwei = new InputWindowEntryInfo(iFirstRandomControl + i, true);
                             Entry ent = Pdp.Entries[iwei.IndexEntry];
-                            if (ent.EntryType == EntryTypes.QUE || ent.EntryType == EntryTypes.FIL || ent.EntryType == EntryTypes.QVR)
+                            if (ent.EntryType == EntryTypes.Question || ent.EntryType == EntryTypes.Filter || ent.EntryType == EntryTypes.Variable)
                             {
                                 iwi.IweiListRandomDo[iPass] = iwei;
                                 iPass++;
@@ -703,9 +703,9 @@ namespace VeldaTro.Britenix.Program
                         sOldZZZ = sOldZZZ + " " + ent.Name;
                     }
 
-                    if (ent.EntryType == EntryTypes.QVR)
+                    if (ent.EntryType == EntryTypes.Variable)
                     {
-                        if (suid.Imiu == InputModeInUse.IMIUFTPNEXT)
+                        if (suid.Imiu == InputModeInUse.Verify)
                         {
                             iwei.ShowEntry = false;
                         }
@@ -714,16 +714,16 @@ namespace VeldaTro.Britenix.Program
                             iwei.ShowEntry = iwoUse.Ifo.ShowVariables;
                         }
                     }
-                    else if (ent.EntryType == EntryTypes.FIL)
+                    else if (ent.EntryType == EntryTypes.Filter)
                     {
-                        if (suid.Imiu == InputModeInUse.IMIUFTPNEXT)
+                        if (suid.Imiu == InputModeInUse.Verify)
                         {
                             iwei.ShowEntry = false;
                         }
                         else
                         {
                             FilterEntry fe = (FilterEntry)ent;
-                            if(fe.FilterEntryType == FilterEntryTypes.HOLD)
+                            if(fe.FilterEntryType == FilterEntryTypes.Hold)
                             {
                                 iwei.ShowEntry = iwoUse.Ifo.ShowHoldFilters;
                             }
@@ -733,20 +733,20 @@ namespace VeldaTro.Britenix.Program
                             }
                         }
                     }
-                    else if (ent.EntryType == EntryTypes.QUE)
+                    else if (ent.EntryType == EntryTypes.Question)
                     {
                         QuestionEntry qe = (QuestionEntry)ent;
                         if(qe.IsZZZ)
                         {
-                            iwei.ShowEntry = iwoUse.Ifo.ShowZZZ && ! (suid.Imiu == InputModeInUse.IMIUFTPNEXT);
+                            iwei.ShowEntry = iwoUse.Ifo.ShowZZZ && ! (suid.Imiu == InputModeInUse.Verify);
                         }
-                        else if (qe.AnswerType == AnswerType.VERBATIM)
+                        else if (qe.AnswerType == AnswerType.Verbatim)
                         {
                             iwei.ShowEntry = iwoUse.ShowVerbatim;
                         }
-                        else if (qe.AnswerType == AnswerType.FIXEDTEXT)
+                        else if (qe.AnswerType == AnswerType.None)
                         {
-                            if(iwo.Ifo.Dit == DataInputType.MANUAL)
+                            if(iwo.Ifo.Dit == DataInputType.Paper)
                             {
                                 iwei.ShowEntry = false;
                             }

@@ -388,9 +388,9 @@ namespace VeldaTro.Britenix.Portable.Library
                     wtesSupplementalWarning = pdpMain.WarningSupplemental;
                     wtesVerbatimWarning = pdpMain.WarningVerbatim;
                 }
-                if (wtesSupplementalWarning == WarningsToShow.Blank)
+                if (wtesSupplementalWarning == WarningsToShow.NoneHere)
                     wtesSupplementalWarning = WarningsToShow.NotAsked;
-                if (wtesVerbatimWarning == WarningsToShow.Blank)
+                if (wtesVerbatimWarning == WarningsToShow.NoneHere)
                     wtesVerbatimWarning = WarningsToShow.NotAsked;
                 if (dtcToCheck.DefinitionStatus < DefStatus.SyntaxOK)
                 {

@@ -359,7 +359,7 @@ namespace VeldaTro.Britenix.Portable.Library
         public void GetFileTypeFromSuffix()
         {
            // Work out the input type of the file.
-           if (this.Idft == InputDataFileType.NotKnown)
+           if (this.Idft == InputDataFileType.Unknown)
            {
                DataReadFileSubType drfstX;
                Idft = DataGeneral.GetFileTypeFromName(this.strFullName, out drfstX);

@@ -241,7 +241,7 @@ namespace VeldaTro.Britenix.Portable.Library
             if (blnProceed)
             {
                 // Add the log entry.
-                EntryLogFault elf = new EntryLogFault(EntryLogFaultTypes.Fault, sDetail, sProblem);
+                EntryLogFault elf = new EntryLogFault(EntryLogFaultTypes.Error, sDetail, sProblem);
                 this.elfc.Add(elf);
             }
         }
@@ -270,7 +270,7 @@ namespace VeldaTro.Britenix.Portable.Library
             if (blnProceed)
             {
                 // Add the log entry.
-                EntryLogFault elf = new EntryLogFault(EntryLogFaultTypes.Fault, sDetail, sProblem, eLog);
+                EntryLogFault elf = new EntryLogFault(EntryLogFaultTypes.Error, sDetail, sProblem, eLog);
                 this.elfc.Add(elf);
             }
         }
@@ -298,7 +298,7 @@ namespace VeldaTro.Britenix.Portable.Library
             if (blnProceed)
             {
                 // Add the log entry.
-                EntryLogFault elf = new EntryLogFault(EntryLogFaultTypes.Fault, position, sItem, sDetail, sProblem);
+                EntryLogFault elf = new EntryLogFault(EntryLogFaultTypes.Error, position, sItem, sDetail, sProblem);
                 this.elfc.Add(elf);
             }
         }
@@ -326,7 +326,7 @@ namespace VeldaTro.Britenix.Portable.Library
             if (blnProceed)
             {
                 // Add the log entry.
-                EntryLogFault elf = new EntryLogFault(EntryLogFaultTypes.Fault, position, sItem, sDetail, sProblem, eLog);
+                EntryLogFault elf = new EntryLogFault(EntryLogFaultTypes.Error, position, sItem, sDetail, sProblem, eLog);
                 this.elfc.Add(elf);
             }
         }
@@ -355,7 +355,7 @@ namespace VeldaTro.Britenix.Portable.Library
             if (blnProceed)
             {
                 // Add the log entry.
-                EntryLogFault elf = new EntryLogFault(EntryLogFaultTypes.Fault, position, sItem, sDetail, sProblem);
+                EntryLogFault elf = new EntryLogFault(EntryLogFaultTypes.Error, position, sItem, sDetail, sProblem);
                 this.elfc.Add(elf);
             }
         }

@@ -37,7 +37,8 @@ namespace VeldaTro.Britenix.Portable.Library {
         Date,
         Time,
         Verbatim,
-        None
+        None,
+        SpecialEntry
     }
 
     /// <summary>
@@ -200,6 +201,7 @@ namespace VeldaTro.Britenix.Portable.Library {
     /// </summary>
     [Flags]
     public enum DataEditChecks : int {
+        None = 0,                               // No checks failed
         Clean = 1,                              // No invalid responses detected
         Hold = 2,                               // A HOLD was entered
         Empty = 16,                             // blank rejected                           

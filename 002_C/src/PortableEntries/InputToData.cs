@@ -72,7 +72,7 @@ namespace VeldaTro.Britenix.Portable.Library {
 								break;
 						}
 
-						if (iri.IeiDataValues[iCol].dlit != DataLogItemTypes.Better) {
+						if (iri.IeiDataValues[iCol].dlit != DataLogItemTypes.None) {
 							iri.DrSource.SetColumnError(iCol, DataLogItem.GetRealError(iri.IeiDataValues[iCol].dlit));
 						}
 

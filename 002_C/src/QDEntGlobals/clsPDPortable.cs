@@ -2092,12 +2092,12 @@ namespace VeldaTro.Britenix.Portable.Library
 						ve.FiltersApplied = qveFrom.FiltersApplied.Clone();
 						if (ve.FiltersApplied.BaseCount > 0)
 						{
-							for (int i = (ve.FiltersApplied.BaseCount - 1); i >= 0; i--)
+							for (int iBase = (ve.FiltersApplied.BaseCount - 1); iBase >= 0; iBase--)
 							{
-								BaseFilter bf = ve.FiltersApplied.BaseList[i];
+								BaseFilter bf = ve.FiltersApplied.BaseList[iBase];
 								if (bf.FilterType == FilterTypes.NotResponses || bf.FilterType == FilterTypes.Responses)
 								{
-									ve.FiltersApplied.BaseList.RemoveAt(i);
+									ve.FiltersApplied.BaseList.RemoveAt(iBase);
 								}
 							}
 						}
@@ -2112,7 +2112,7 @@ namespace VeldaTro.Britenix.Portable.Library
 								workingName = sourceName + AllTexts.CON_Entry_CT;
 								ve.Text = AllTexts.CON_Entry_CT + " " + sourceName;
 								ve.AnswerType = AnswerType.Integer;
-								DefArithEntry defArith = new DefArithEntry(DefArithTypes.CountOfResponse, sourceName);
+								DefArithEntry defArith = new DefArithEntry(DefArithTypes.FunctionCount, sourceName);
 								ve.dac = new DefArithCollection(defArith);
 							}
 							else if (IsScore)
@@ -2120,7 +2120,7 @@ namespace VeldaTro.Britenix.Portable.Library
 								workingName = sourceName + AllTexts.CON_Entry_SCORE;
 								ve.Text = AllTexts.CON_Entry_SCORE + " " + sourceName;
 								ve.AnswerType = AnswerType.Float;
-								DefArithEntry defArith = new DefArithEntry(DefArithTypes.ScoreOfResponse, sourceName);
+								DefArithEntry defArith = new DefArithEntry(DefArithTypes.FunctionScore, sourceName);
 								ve.dac = new DefArithCollection(defArith);
 							}
 						}
@@ -2303,7 +2303,7 @@ namespace VeldaTro.Britenix.Portable.Library
 
 		public string TestDefinitionToText(DefTestCollection dtc)
 		{
-			if ((int)dtc.DefinitionStatus >= (int)DefinitionStatuses.Valid)
+			if ((int)dtc.DefinitionStatus >= (int)DefStatus.SyntaxOK)
 			{
 				StringBuilder sb = new StringBuilder();
 

@@ -146,7 +146,7 @@ namespace VeldaTro.Britenix.Portable.Library
 		/// </summary>
 		public void ReplaceSyntax()
 		{
-			if (DefinitionStatus >= DefStatus.SyntaxUpdated)
+			if (DefinitionStatus >= DefStatus.AllOK)
 			{
 				definitionSyntax = ToString();
 			}
@@ -849,7 +849,7 @@ namespace VeldaTro.Britenix.Portable.Library
 		/// <returns></returns>
 		public override string ToString()
 		{
-			if (DefinitionStatus >= DefStatus.SyntaxUpdated)
+			if (DefinitionStatus >= DefStatus.AllOK)
 			{
 				StringBuilder texts = new StringBuilder();
 
@@ -873,7 +873,7 @@ namespace VeldaTro.Britenix.Portable.Library
 		/// <returns></returns>
 		public string ToStringQDF()
 		{
-			if (DefinitionStatus >= DefStatus.SyntaxUpdated)
+			if (DefinitionStatus >= DefStatus.AllOK)
 			{
 				StringBuilder texts = new StringBuilder();
 
@@ -896,7 +896,7 @@ namespace VeldaTro.Britenix.Portable.Library
 		/// <returns></returns>
 		public string ToStringSpaced()
 		{
-			if (DefinitionStatus >= DefStatus.SyntaxUpdated)
+			if (DefinitionStatus >= DefStatus.AllOK)
 			{
 				StringBuilder texts = new StringBuilder();
 
@@ -1073,12 +1073,12 @@ namespace VeldaTro.Britenix.Portable.Library
 				{
 					case DefTestTypes.OneValue:
 					case DefTestTypes.Range:
-					case DefTestTypes.InList:
-					case DefTestTypes.OneResponse:
-					case DefTestTypes.ResponsesCount:
-					case DefTestTypes.Character:
-					case DefTestTypes.FullyBlank:
-					case DefTestTypes.AllFigures:
+					case DefTestTypes.GreaterThan:
+					case DefTestTypes.LessThan:
+					case DefTestTypes.MultiCoded:
+					case DefTestTypes.SingleCoded:
+					case DefTestTypes.Empty:
+					case DefTestTypes.NotValid:
 						return true;
 				}
 				return false;
@@ -1094,10 +1094,10 @@ namespace VeldaTro.Britenix.Portable.Library
 			{
 				switch (TestType)
 				{
-					case DefTestTypes.Character:
-					case DefTestTypes.FullyBlank:
-					case DefTestTypes.ResponsesCount:
-					case DefTestTypes.AllFigures:
+					case DefTestTypes.SingleCoded:
+					case DefTestTypes.Empty:
+					case DefTestTypes.MultiCoded:
+					case DefTestTypes.NotValid:
 						return true;
 				}
 				return false;
@@ -1113,9 +1113,9 @@ namespace VeldaTro.Britenix.Portable.Library
 			{
 				switch (TestType)
 				{
-					case DefTestTypes.GreaterThanVariable:
-					case DefTestTypes.EqualVariable:
-					case DefTestTypes.LessThanVariable:
+					case DefTestTypes.CompareGreaterThan:
+					case DefTestTypes.CompareEqualTo:
+					case DefTestTypes.CompareLessThan:
 						return true;
 				}
 

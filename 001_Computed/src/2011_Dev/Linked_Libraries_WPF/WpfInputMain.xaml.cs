@@ -223,9 +223,9 @@ namespace VeldaTro.Britenix.Program
          lvcs = new ObservableCollection<ListViewContent>();
 
          indexWhichHasFocusOnScreen = -1;
-         if (suid.Iwo.Ifo.Diwt != DataInputWhereTo.View)
+         if (suid.Iwo.Ifo.Diwt != DataInputWhereTo.FromView)
          {
-            iwo.ShowVerbatim = suid.Iwo.Ifo.Idft == InputDataFileType.HandheldIndicator;
+            iwo.ShowVerbatim = suid.Iwo.Ifo.Idft == InputDataFileType.CSV;
          }
 
          if (iwo.UsingDataInput && !iwo.Ifo.IsManaged)
@@ -277,7 +277,7 @@ namespace VeldaTro.Britenix.Program
          SetHandlers();
 
          #region Start different input modes.
-         if (iwo.Ifo.Diwt == DataInputWhereTo.View)
+         if (iwo.Ifo.Diwt == DataInputWhereTo.FromView)
          {
             // From View request:
             this.Dispatcher.BeginInvoke(new Action(InputStartFromView));
@@ -285,7 +285,7 @@ namespace VeldaTro.Britenix.Program
          else if (iwo.Ifo.Diwt == DataInputWhereTo.FTP)
          {
             // We may get back with a future record sent, needing a record add routine.
-            suid.Imiu = InputModeInUse.ModeAdding;                    // This option overrides everything else.
+            suid.Imiu = InputModeInUse.Input;                    // This option overrides everything else.
             this.Dispatcher.BeginInvoke(new Action(InputStartForFTP));
 
             // Valid for test mode.
@@ -304,7 +304,7 @@ namespace VeldaTro.Britenix.Program
             if (hasZZZUSB) suid.Iwo.Isd.StrUserName = userNumber.ToString();
             if (hasZZZUSC) suid.Iwo.Isd.StrUserName = userName;
 
-            if (suid.Iwo.Ifo.Idft != InputDataFileType.HandheldIndicator)
+            if (suid.Iwo.Ifo.Idft != InputDataFileType.CSV)
                 Pdp.EntryLocsReplaceAll ();
             keySerial[1] = 0L;
             if (!InputManagedTools.OpenManagedDataFiles(suid, Pdp.ProjectDirectory, false))
@@ -323,7 +323,7 @@ namespace VeldaTro.Britenix.Program
             }
 
             // If transfer is from managed to managed, must ensure that index file contains the same start.
-            if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.CMManaged)
+            if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.Sample)
             {
                if (!InputManagedTools.CheckIntegrityOfIndexFileOut(suid))
                {
@@ -494,7 +494,7 @@ namespace VeldaTro.Britenix.Program
 
             if (wfs.recordAddRequested)
             {
-               imiuThisRecord = InputModeInUse.ModeAdding; // Not required in the thread, obviously. Need for DataSetNewRecordInput etcetera
+               imiuThisRecord = InputModeInUse.Input; // Not required in the thread, obviously. Need for DataSetNewRecordInput etcetera
                DataRow drNew = null;
                DataNewRecordInputMain(suid, keySerial, ref drNew, 0);
                ChangeRecord(0);
@@ -541,15 +541,15 @@ namespace VeldaTro.Britenix.Program
             }
 
             iwo = suid.Iwo; // We may have changed it!
-            iwo.ShowVerbatim = suid.Iwo.Ifo.Idft == InputDataFileType.HandheldIndicator ||
-                               (suid.Iwo.Ifo.Diwt == DataInputWhereTo.View && suid.Iwo.ShowVerbatim);
+            iwo.ShowVerbatim = suid.Iwo.Ifo.Idft == InputDataFileType.CSV ||
+                               (suid.Iwo.Ifo.Diwt == DataInputWhereTo.FromView && suid.Iwo.ShowVerbatim);
 
             keySerial = new object[5];    // This reinitialises all of them to null.
             keySerial[0] = 0;
             keySerial[1] = suid.SerialNumberInUse;
             keySerial[2] = 0;
 
-            if (suid.Imiu == InputModeInUse.ModeTest)
+            if (suid.Imiu == InputModeInUse.Test)
             {
                iwo.Ifo.IsTestMode = true;
                SetTestModeVisuals(true);
@@ -560,16 +560,16 @@ namespace VeldaTro.Britenix.Program
                SetTestModeVisuals(false);
             }
 
-            if (suid.Imiu == InputModeInUse.ModeAdding || suid.Imiu == InputModeInUse.ModeTest)
+            if (suid.Imiu == InputModeInUse.Input || suid.Imiu == InputModeInUse.Test)
             {
                // Just normal record addition.
                suid.NewRecord = true;
-               imiuThisRecord = InputModeInUse.ModeAdding; // Not required in the thread, obviously. Need for DataSetNewRecordInput etcetera.
+               imiuThisRecord = InputModeInUse.Input; // Not required in the thread, obviously. Need for DataSetNewRecordInput etcetera.
                DataRow drNew = null;
                DataNewRecordInputMain(suid, keySerial, ref drNew, 0);
                ChangeRecord(0);
             }
-            else if (suid.Imiu == InputModeInUse.ModeEditNormal || suid.Imiu == InputModeInUse.ModeEditChange)
+            else if (suid.Imiu == InputModeInUse.Update || suid.Imiu == InputModeInUse.Verify)
             {
                // Modify specified record.
                suid.NewRecord = false;
@@ -579,7 +579,7 @@ namespace VeldaTro.Britenix.Program
                iwi.IriCurrent.VerifyChangesMade = 0;  // Ensure ZZZEND when edited back, encrypted fields only
                iriCurrent = iwi.IriCurrent;
 
-               if (suid.Imiu == InputModeInUse.ModeEditNormal)
+               if (suid.Imiu == InputModeInUse.Update)
                {
                   CheckRecord();
 
@@ -591,7 +591,7 @@ namespace VeldaTro.Britenix.Program
                serialNow = (long)iriCurrent.IeiDataValues[1].ievCurrent.ObjectValue;
                iwi.SerialCurrent = serialNow;  // Just for the appearance of the top title.
 
-               if (suid.Imiu == InputModeInUse.ModeEditChange)
+               if (suid.Imiu == InputModeInUse.Verify)
                {
                   // We do not check the existing values before loading
                   // Also we will check the ZZZEND flag at the end, as below.
@@ -617,7 +617,7 @@ namespace VeldaTro.Britenix.Program
                         Entry entryCheck = drb.EntryCollection[loopW];
                         if (!entryCheck.Name.ToUpper().StartsWith("ZZZ"))
                         {
-                           if (entryCheck.EntryType == EntryTypes.TypeOpen)
+                           if (entryCheck.EntryType == EntryTypes.Filter)
                            {
                               iriCurrent.IeiDataValues[indexBase0] =
                                  new InputEntryInfo(0, InputEntryStatus.Skipped, false);
@@ -625,7 +625,7 @@ namespace VeldaTro.Britenix.Program
                            else
                            {
                               iriCurrent.IeiDataValues[indexBase0] =
-                                 new InputEntryInfo(0, InputEntryStatus.Unknown, null);
+                                 new InputEntryInfo(0, InputEntryStatus.Untouched, null);
                            }
                         }
                      }
@@ -761,7 +761,7 @@ namespace VeldaTro.Britenix.Program
          // ZZZend IS a calculated entry. The warning just here is about setting the ZZZend item or not, nothing else.
 
 
-         if (suid.Imiu == InputModeInUse.ModeAdding)
+         if (suid.Imiu == InputModeInUse.Input)
          {
             for (int X = 0; X < Pdp.Entries.Count; X++)
             {
@@ -833,7 +833,7 @@ namespace VeldaTro.Britenix.Program
             {
                Entry e = Pdp.Entries[iwei.IndexEntry];
 
-               if (!e.IsZZZ && e.EntryType == EntryTypes.TypeQuestion)
+               if (!e.IsZZZ && e.EntryType == EntryTypes.Question)
                {
                   int dataVarIndex = irb.ColumnsInData[iwei.IndexEntry];
                   if (dataVarIndex >= 0)
@@ -842,13 +842,13 @@ namespace VeldaTro.Britenix.Program
                      InputEntryValue iev = iriCurrent.IeiDataValues[dataVarIndex].ievCurrent;
                      if (iev.ObjectValue != null)
                      {
-                        if (qe.AnswerType == AnswerType.SelectSingle)
+                        if (qe.AnswerType == AnswerType.Single)
                         {
                            int val1Base = (int)iev.ObjectValue;
                            if (qe.RejectResponseBase1 == val1Base)
                               continue;
                         }
-                        if (qe.AnswerType == AnswerType.SelectMultiple)
+                        if (qe.AnswerType == AnswerType.Multi)
                         {
                            int[] vals1Base = (int[])iev.ObjectValue;
                            if (vals1Base.Length == 1 && qe.RejectResponseBase1 == vals1Base[0])
@@ -930,7 +930,7 @@ namespace VeldaTro.Britenix.Program
             else if (!closeRequested) // Ensures no double operation; this stops the logic being repeated when the red X is used to stop, but the popup
             {
                // comes up saying missing variable or whatever.
-               IsCurrentAnswerOK(InputWhenChecking.JustBeforeLeaving);
+               IsCurrentAnswerOK(InputWhenChecking.Closing);
                if (suid.NewRecord)
                   EndOfRecordZZZ(false);  // Leave out physical encryption until saving the data
                InputSaveCurrentRecord();

@@ -17,18 +17,18 @@ namespace VeldaTro.Britenix.Portable.Library
       try
       {
 
-        if (suid.Iwo.Ifo.Idfe == InputDataFileEncoding.NotChosen)
+        if (suid.Iwo.Ifo.Idfe == InputDataFileEncoding.Unknown)
         {
           suid.Iwo.Ifo.Idfe = InputDataFileEncoding.UTF8;
         }
         suid.Iwo.Ifo.IdfeOut = suid.Iwo.Ifo.Idfe;
 
         string strFileToUse = "";
-        if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.DataFromFile || suid.Iwo.Ifo.Diwt == DataInputWhereTo.DataFromAndBackToFile)
+        if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.Central || suid.Iwo.Ifo.Diwt == DataInputWhereTo.Sample)
         {
           strFileToUse = suid.Iwo.Ifo.StrDataFileName;
         }
-        else if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.DataFromFolder)
+        else if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.Local)
         {
           string strFileExtension;
           if (suid.Iwo.Ifo.Idft == InputDataFileType.UNI)
@@ -56,7 +56,7 @@ namespace VeldaTro.Britenix.Portable.Library
         }
         suid.StrDataFile = strFileToUse;
         int BOM = 0;
-        InputDataFileEncoding idfe = InputDataFileEncoding.NotChosen;
+        InputDataFileEncoding idfe = InputDataFileEncoding.Unknown;
         string strEnc = null;
         if (!System.IO.File.Exists(suid.StrDataFile))
         {
@@ -118,7 +118,7 @@ namespace VeldaTro.Britenix.Portable.Library
           OpenIndexFile(suid);
         }
 
-        if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.DataFromAndBackToFile)
+        if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.Sample)
         {
           suid.StrDataFileOut = suid.Iwo.Ifo.StrDataFileOut;
           if (!System.IO.File.Exists(suid.StrDataFileOut))
@@ -182,7 +182,7 @@ namespace VeldaTro.Britenix.Portable.Library
     {
       CloseDataFile(suid);
       CloseIndexFile(suid);
-      if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.DataFromAndBackToFile)
+      if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.Sample)
       {
         CloseDataFileOut(suid);
         CloseIndexFileOut(suid);
@@ -448,7 +448,7 @@ namespace VeldaTro.Britenix.Portable.Library
 
         if( suid.Iwo.Ifo.Idfe != suid.Sdif.Idfe)
         {
-          if( suid.Iwo.Ifo.Idfe != InputDataFileEncoding.NotChosen)
+          if( suid.Iwo.Ifo.Idfe != InputDataFileEncoding.Unknown)
           {
             MessageBox.Show( suid.StrDataFile + Environment.NewLine + AllTexts.INF_Encoding_Use + ": " + suid.Iwo.Ifo.Idfe.ToString(), AllTexts.INF_Banner_Information, MessageBoxButton.OK, MessageBoxImage.Information);
           }
@@ -516,7 +516,7 @@ namespace VeldaTro.Britenix.Portable.Library
 
         if( suid.Iwo.Ifo.IdfeOut != suid.SdifOut.Idfe)
         {
-          if( suid.Iwo.Ifo.IdfeOut != InputDataFileEncoding.NotChosen)
+          if( suid.Iwo.Ifo.IdfeOut != InputDataFileEncoding.Unknown)
           {
             MessageBox.Show( suid.StrDataFileOut + Environment.NewLine + AllTexts.INF_Encoding_Use + ": " + suid.SdifOut.Idfe.ToString(), AllTexts.INF_Banner_Information, MessageBoxButton.OK, MessageBoxImage.Information);
           }

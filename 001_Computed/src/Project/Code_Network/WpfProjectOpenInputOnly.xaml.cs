@@ -449,7 +449,7 @@ namespace VeldaTro.Britenix.Program
       if (bHaveOptions)
         {
         Pdp.ifo = ifo;     // and store for next time
-        Pdp.ftiu = FileTypeInUse.Input;    // were opening an input file
+        Pdp.ftiu = FileTypeInUse.QPSMRinput;    // were opening an input file
         GeneralProject.SetProjectFullPath(Pdp, sProjectToOpen);
         Pdp.DataEntryOnly = true;
         }

@@ -8,5 +8,6 @@ namespace VeldaTro.Britenix.Portable.Library
 		Ineligible = 3,
 		Aborted = 4,
 		Partial = 5,
+		MARKEDOBSOLETE = 6,
 	};
 }

@@ -660,7 +660,7 @@ namespace VeldaTro.Britenix.Portable.Library
             // Dividing zero by zero = zero!
             if ((ValA.LongValue == 0) && (ValB.LongValue == 0))
             {
-                return new MRlong(0);
+                return new MRlong(0L);
             }
 
             if (ValB.LongValue == 0)

@@ -286,7 +286,7 @@ namespace VeldaTro.Britenix.Portable.Library
         {
             get
             {
-                if ((Usable == FormatUsable.NotUsable) || (Usable == FormatUsable.Obsolete))
+                if ((Usable == FormatUsable.Unknown) || (Usable == FormatUsable.Obsolete))
                 {
                     return true;
                 }

@@ -21,7 +21,7 @@ namespace VeldaTro.Britenix.Portable.Library
             // cst is Clipboard(to Clipboard) NewFile InputStart or OriginalFile
             // UI must call FinishOffQPSMRda after all records added for InputStart
 
-            if (cst == CSVSaveType.None) { return 0; }              // do nothing
+            if (cst == CSVSaveType.Unknown) { return 0; }              // do nothing
             Stream outStream = null;
             long rows = 0;
 

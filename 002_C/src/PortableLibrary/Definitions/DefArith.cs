@@ -83,8 +83,8 @@ namespace VeldaTro.Britenix.Portable.Library
             {
                 switch (ArithType)
                 {
-                    case DefArithTypes.FunctionSqrt:
-                    case DefArithTypes.FunctionAbs:
+                    case DefArithTypes.FunctionCount:
+                    case DefArithTypes.FunctionScore:
                         return true;
                 }
                 return false;

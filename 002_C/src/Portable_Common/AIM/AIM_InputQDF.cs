@@ -323,7 +323,7 @@ namespace VeldaTro.Britenix.Portable.Library
                 MemoryStream ms = new MemoryStream(SizeNeeded + 1);
                 bwData = new BinaryWriter(ms);
                 bwData.Write(SizeNeeded);
-                bwData.Write((Int16)RawDataTypes.RawData);
+                bwData.Write((Int16)MRDATAIntroMains.RawData);
                 bwData.Write((Int16)RawDataIntroSubs.RawLineBinary);
                 bwData.Write((Int16)0);
                 bwData.Write((Int16)UseCodes.ElectronicData);
@@ -359,8 +359,8 @@ namespace VeldaTro.Britenix.Portable.Library
                 MemoryStream ms = new MemoryStream(SizeNeeded + 1);
                 bwData = new BinaryWriter(ms, System.Text.Encoding.Unicode);
                 bwData.Write(SizeNeeded);
-                bwData.Write((Int16)RawDataTypes.RawData);
-                bwData.Write((Int16)RawDataIntroSubs.RawLine);
+                bwData.Write((Int16)MRDATAIntroMains.RawData);
+                bwData.Write((Int16)RawDataIntroSubs.RawLineUnicode);
                 bwData.Write((Int16)0);
                 bwData.Write((Int16)UseCodes.ElectronicData);
 

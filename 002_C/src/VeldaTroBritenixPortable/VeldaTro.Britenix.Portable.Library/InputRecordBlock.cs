@@ -501,11 +501,11 @@ namespace VeldaTro.Britenix.Portable.Library
                                 {
                                 if (qe.AnswerType == AnswerType.Date)
                                     {
-                                    valDTInt = DataConvertDT.DateTimeToYYYYMMDD((DateTime)ievToCheck.ObjectValue);
+                                    valDTInt = GetCell.DateTimeToYYYYMMDD((DateTime)ievToCheck.ObjectValue);
                                     }
                                 else if (qe.AnswerType == AnswerType.Time)
                                     {
-                                    valDTInt = DataConvertDT.DateTimeToHHMMSS((DateTime)ievToCheck.ObjectValue);
+                                    valDTInt = GetCell.DateTimeToHHMMSS((DateTime)ievToCheck.ObjectValue);
                                     }
                                 else
                                     {
@@ -549,7 +549,7 @@ namespace VeldaTro.Britenix.Portable.Library
                                     if (qe.AnswerType == AnswerType.Date)
                                         {
                                         DateTime temp;
-                                        if (!DataConvertDT.YYYYMMDDToDateTime(valDTInt, out temp))
+                                        if (!GetCell.YYYYMMDDToDateTime(valDTInt, out temp))
                                             {
                                             valueOutOfRange = true;
                                             }
@@ -557,7 +557,7 @@ namespace VeldaTro.Britenix.Portable.Library
                                     else if (qe.AnswerType == AnswerType.Time)
                                         {
                                         DateTime temp;
-                                        if (!DataConvertDT.HHMMSSToDateTime(valDTInt, out temp))
+                                        if (!GetCell.HHMMSSToDateTime(valDTInt, out temp))
                                             {
                                             valueOutOfRange = true;
                                             }

@@ -33,7 +33,7 @@ namespace VeldaTro.Britenix.Program
                 if (iwi == null || iriCurrent == null || indexRandomShowingNow < 0)
                 {
                     showingEntry = false;
-                    return InputEntryNeeded.MoreEntriesNeeded;
+                    return InputEntryNeeded.DoNotShow;
                 }
 
                 InputWindowEntryInfo iwei = iwi.IweiListRandomDo[indexRandomShowingNow];
@@ -52,7 +52,7 @@ namespace VeldaTro.Britenix.Program
 
                 // get the instructions - could have just simple text or
                 // could have colour details.
-                if (entry.EntryType == EntryTypes.EntryQuestion)
+                if (entry.EntryType == EntryTypes.Question)
                 {
                     var qe = (QuestionEntry)entry;
                     if (qe.Instruct != null)
@@ -117,10 +117,10 @@ namespace VeldaTro.Britenix.Program
                         //  probably want to see instructions
                         if (ResponsesToShow(iwe) == 0)
                         {
-                            if ((entry.EntryType == EntryTypes.EntryQuestion) && (iwe.PositionOnScreen > 0))
+                            if ((entry.EntryType == EntryTypes.Question) && (iwe.PositionOnScreen > 0))
                             {
                                 showingEntry = false;
-                                return InputEntryNeeded.ShowEntryNeeded;
+                                return InputEntryNeeded.DoNotShow;
                             }
                         }
                     }
@@ -128,14 +128,14 @@ namespace VeldaTro.Britenix.Program
                     //***********************************************************
                     // preselect - if going forwards, not back, and we have data
                     // to enter, and there is not a value already entered
-                    if ((iCol > 0) && (imd == InputMoveDirection.Forward))
+                    if ((iCol > 0) && (imd == InputMoveDirection.Forwards))
                     { 
-                        if (iwe.Entry.EntryType == EntryTypes.EntryQuestion)
+                        if (iwe.Entry.EntryType == EntryTypes.Question)
                         { 
                             QuestionEntry qe = (QuestionEntry)iwe.Qve;
                             InputEntryInfo iei = iriCurrent.IeiDataValues[iCol];
                             if ((qe.EntryPreSelect != null) &&
-                                (iei.ievCurrent.Ies != InputEntryStatus.Keyed))
+                                (iei.ievCurrent.Ies != InputEntryStatus.ManualValue))
                             { 
                                 if (qe.EntryPreSelect.RefersToEntry)
                                 { 
@@ -153,9 +153,9 @@ namespace VeldaTro.Britenix.Program
 
                                             if (iwe.Qve.AnswerType == entry_P.AnswerType)
                                             { 
-                                                iei.ReplaceQuestionValue(0, InputEntryStatus.PreSelected,
+                                                iei.ReplaceQuestionValue(0, InputEntryStatus.Preset,
                                                                             iei_P.ievCurrent.ObjectValue);
-                                                iei.dlit = DataLogItemTypes.Input;
+                                                iei.dlit = DataLogItemTypes.None;
 
                                                 iriCurrent.HasBeenUpdated = true;
                                                 CheckRecord();
@@ -163,7 +163,7 @@ namespace VeldaTro.Britenix.Program
                                             }
                                             else
                                             {
-                                                if ((iwe.Qve.AnswerType == AnswerType.MultipleSelect) &&
+                                                if ((iwe.Qve.AnswerType == AnswerType.Multi) &&
                                                     (entry_P.AnswerType == AnswerType.Integer))                                                    
                                                 {
                                                     int iRes_Count = 0;
@@ -188,14 +188,14 @@ namespace VeldaTro.Britenix.Program
                                                                 break;
                                                             }
                                                         }
-                                                        iei.ReplaceQuestionValue(0, InputEntryStatus.PreSelected, aiRes);
+                                                        iei.ReplaceQuestionValue(0, InputEntryStatus.Preset, aiRes);
                                                     }
                                                     else
                                                     {
-                                                        iei.ReplaceQuestionValue(0, InputEntryStatus.PreSelected);
+                                                        iei.ReplaceQuestionValue(0, InputEntryStatus.Preset);
                                                     }
 
-                                                    iei.dlit = DataLogItemTypes.Input;
+                                                    iei.dlit = DataLogItemTypes.None;
 
                                                     iriCurrent.HasBeenUpdated = true;
                                                     CheckRecord();
@@ -214,7 +214,7 @@ namespace VeldaTro.Britenix.Program
                                         if (qe.EntryPreSelect.AutoSelect)
                                         { 
                                             showingEntry = false;
-                                            return InputEntryNeeded.MoreEntriesNeeded;
+                                            return InputEntryNeeded.DoNotShow;
                                         }
                                         else
                                         { 
@@ -235,9 +235,9 @@ namespace VeldaTro.Britenix.Program
                                         { 
                                             s = s.Substring(0, qe.DataWidth);
                                         }
-                                        iei.ReplaceQuestionValue(0, InputEntryStatus.PreSelected, s);
+                                        iei.ReplaceQuestionValue(0, InputEntryStatus.Preset, s);
                                         showingEntry = false;
-                                        return InputEntryNeeded.MoreEntriesNeeded;
+                                        return InputEntryNeeded.DoNotShow;
                                     }
 
                                     MessageBox.Show(AllTexts.ERR_Entry_Preselect,
@@ -252,7 +252,7 @@ namespace VeldaTro.Britenix.Program
                     
                     switch (entry.AnswerType)
                     {
-                        case AnswerType.OneOption:
+                        case AnswerType.Single:
                             WpfControlInputSingle wis = new WpfControlInputSingle(psMain, Pdp, iwe);
                             iwe.Uc = wis;
                             panelForQuestions.Children.Add(wis);
@@ -267,7 +267,7 @@ namespace VeldaTro.Britenix.Program
 
                             break;
 
-                        case AnswerType.MultipleSelect:
+                        case AnswerType.Multi:
                             WpfControlInputMulti wim = new WpfControlInputMulti(psMain, Pdp, iwe);
                             iwe.Uc = wim;
                             panelForQuestions.Children.Add(wim);
@@ -310,8 +310,8 @@ namespace VeldaTro.Britenix.Program
                             break;
 
                         case AnswerType.Character:
-                        case AnswerType.VerbEntry:
-                            if ((entry.AnswerType != AnswerType.VerbEntry) || (irb.UsingVerbatimFile) )
+                        case AnswerType.Verbatim:
+                            if ((entry.AnswerType != AnswerType.Verbatim) || (irb.UsingVerbatimFile) )
                             {
                                 WpfControlInputCharacter wic = new WpfControlInputCharacter(psMain, Pdp, iwe);
                                 iwe.Uc = wic;
@@ -320,9 +320,9 @@ namespace VeldaTro.Britenix.Program
                             }
                             break;
 
-                        case AnswerType.NoEntry:
+                        case AnswerType.None:
                             var wino = new WpfControlInputNone(psMain, Pdp, iwe);
-                            iwei.Iess = InputEntryShowingStatus.ShownIsTrue;
+                            iwei.Iess = InputEntryShowingStatus.OK;
                             iwe.Uc = wino;
                             panelForQuestions.Children.Add(wino);
                             panelForQuestions.UpdateLayout();
@@ -352,27 +352,27 @@ namespace VeldaTro.Britenix.Program
                                     buttonNext.Focus();
                                     WpfCMS.OnMediaShowEnded += new WpfControlMediaShow.MediaShowEnded(Video_Ending);
                                     showingVideo = true;
-                                    iwei.Iess = InputEntryShowingStatus.ShowIsFalse;
+                                    iwei.Iess = InputEntryShowingStatus.Unknown;
                                     WpfCMS.PlayMedia();
                                 }
                             }
                             break;
                     }
 
-                    if (entry.EntryType == EntryTypes.EntryVariable)
+                    if (entry.EntryType == EntryTypes.Variable)
                     {
-                        iwei.Iess = InputEntryShowingStatus.ShownIsTrue;
+                        iwei.Iess = InputEntryShowingStatus.OK;
                     }
                 }
 
                 // filter
-                if (entry.EntryType == EntryTypes.EntryFilter)
+                if (entry.EntryType == EntryTypes.Filter)
                 {
                     var fe = (FilterEntry)entry;
                     var wil = new WpfControlInputLogic(psMain, iwe, fe, irb);
                     iwe.Uc = wil;
                     panelForQuestions.Children.Add(wil);
-                    iwei.Iess = InputEntryShowingStatus.ShownIsTrue;
+                    iwei.Iess = InputEntryShowingStatus.OK;
                 }
 
                 panelForQuestions.UpdateLayout();
@@ -396,7 +396,7 @@ namespace VeldaTro.Britenix.Program
                         panelForQuestions.Children.Remove((UserControl)iwe.Uc);
                         panelForQuestions.UpdateLayout();
                         showingEntry = false;
-                        return InputEntryNeeded.ShowEntryNeeded;
+                        return InputEntryNeeded.StopDrawingHere;
                     }
                 }
                 iwi.IweAll.Add(iwe);
@@ -407,7 +407,7 @@ namespace VeldaTro.Britenix.Program
             }
 
             showingEntry = false;
-            return InputEntryNeeded.ShowEntryDone;
+            return InputEntryNeeded.Normal;
         }
 
         private void ShowPicture(InputWindowEntryInfo iwei)
@@ -484,7 +484,7 @@ namespace VeldaTro.Britenix.Program
                         {
                             Response r = ve.ResponseList[i];
                             // if selectable for showing
-                            if (ve.EntryType == EntryTypes.EntryVariable)
+                            if (ve.EntryType == EntryTypes.Variable)
                             {
                                 if (iwe.SelectedResps.Contains(r.ResponseNumber))
                                 {
@@ -519,7 +519,7 @@ namespace VeldaTro.Britenix.Program
 
                         // if randomization of responses, work out the order required:
                         if (qe.RandomizeResponses && iRespInOrder > 0 &&
-                            (iwo.Ifo.Dit == DataInputType.ManualRandomized))
+                            (iwo.Ifo.Dit == DataInputType.CAPI))
                         {
                             // save the order original
                             Response[] rsOld = (Response[])rsConvOrdered.Clone();
@@ -589,7 +589,7 @@ namespace VeldaTro.Britenix.Program
                         // check filtering for response - removing from list 
                         // depend on input modes
                         DataEditChecks dec = iwe.Irc.dec;
-                        iwe.Irc.dec = iwe.Irc.dec | DataEditChecks.Filtering;            
+                        iwe.Irc.dec = iwe.Irc.dec | DataEditChecks.ResponseFiltered;            
                         
                         for (int i = 0; i < rsConvOrdered.Length; i++)
                         {
@@ -603,7 +603,7 @@ namespace VeldaTro.Britenix.Program
                             {
                                 isCanShow = false;
                             }
-                            else if ((iwe.Imiu == InputModeInUse.NotFlying) && (r.SuspendInput))
+                            else if ((iwe.Imiu == InputModeInUse.Input) && (r.SuspendInput))
                             {
                                 isCanShow = false;
                             }
@@ -611,7 +611,7 @@ namespace VeldaTro.Britenix.Program
                             {
                                 isCanShow = false;
                             }
-                            else if (iwe.Irb.CheckResponse(iwe.Irc, r.ResponseNumber) != ResponseValids.ResponseVaildValidate)
+                            else if (iwe.Irb.CheckResponse(iwe.Irc, r.ResponseNumber) != ResponseValids.Valid)
                             {
                                 isCanShow = false;
                             }
@@ -636,14 +636,14 @@ namespace VeldaTro.Britenix.Program
                                                     MessageBoxButton.OK, MessageBoxImage.Error);
                                     iwe.SelectedResps.Remove(r.ResponseNumber);
 
-                                    if (iwe.Entry.AnswerType == AnswerType.OneOption)
+                                    if (iwe.Entry.AnswerType == AnswerType.Single)
                                     {
                                         iriCurrent.IeiDataValues[irb.ColumnsInData[iwe.IndexEntry]].
-                                            ReplaceQuestionValue(0, InputEntryStatus.Empty, null);
+                                            ReplaceQuestionValue(0, InputEntryStatus.Cleaned, null);
 
-                                        iwe.IevOld = new InputEntryValue(0, InputEntryStatus.Empty, null);
+                                        iwe.IevOld = new InputEntryValue(0, InputEntryStatus.Cleaned, null);
                                     }
-                                    else if (iwe.Entry.AnswerType == AnswerType.MultipleSelect)
+                                    else if (iwe.Entry.AnswerType == AnswerType.Multi)
                                     {
                                         var objArray = (int[])iwe.IevOld.ObjectValue;
                                         if (objArray != null)
@@ -658,14 +658,14 @@ namespace VeldaTro.Britenix.Program
                                             {
                                                 objArray = null;
                                             }
-                                            iwe.IevOld = new InputEntryValue(0, InputEntryStatus.Empty, objArray);
+                                            iwe.IevOld = new InputEntryValue(0, InputEntryStatus.Cleaned, objArray);
                                         }
                                         iriCurrent.IeiDataValues[irb.ColumnsInData[iwe.IndexEntry]].
-                                             ReplaceQuestionValue(0, InputEntryStatus.Empty, objArray);
+                                             ReplaceQuestionValue(0, InputEntryStatus.Cleaned, objArray);
 
-                                        iwe.IevOld = new InputEntryValue(0, InputEntryStatus.Empty, objArray);
+                                        iwe.IevOld = new InputEntryValue(0, InputEntryStatus.Cleaned, objArray);
                                     }
-                                    iwi.IweiListRandomDo[iwe.IndexRandomEntry].Iess = InputEntryShowingStatus.ShowIsFalse;
+                                    iwi.IweiListRandomDo[iwe.IndexRandomEntry].Iess = InputEntryShowingStatus.Unknown;
                                     iriCurrent.HasBeenUpdated = true;
                                 }
                             }
@@ -698,7 +698,7 @@ namespace VeldaTro.Britenix.Program
                 else
                 {
                     irc.irct = new InputRecordCheck.InputRecordCheckThis(Pdp.Entries[iwei.IndexEntry],
-                                                                         new InputEntryInfo(0, InputEntryStatus.Empty));
+                                                                         new InputEntryInfo(0, InputEntryStatus.Untouched));
                 }
 
                 return irc;
@@ -740,8 +740,8 @@ namespace VeldaTro.Britenix.Program
                 for (int i = iRandomToTest - 1; i >= 0; i--)
                 {
                     InputWindowEntryInfo iwei = iwi.IweiListRandomDo[i];
-                    if (ShouldShowEntry(i, iwei, InputMoveDirection.Backward) ==
-                        InputShowEntry.ShowAndOrPass2)
+                    if (ShouldShowEntry(i, iwei, InputMoveDirection.Backwards) ==
+                        InputShowEntry.Yes)
                     {
                         hasPrevious = true;
                         break;

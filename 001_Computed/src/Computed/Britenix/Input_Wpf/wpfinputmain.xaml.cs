@@ -32,11 +32,11 @@ namespace VeldaTro.Britenix.Program
 
                 if (string.IsNullOrEmpty(strError))
                 {
-                    SetInputBorder(iWE.Uc, InputStatusColour.Background);
+                    SetInputBorder(iWE.Uc, InputStatusColour.HasFocusNow);
                 }
                 else
                 {
-                    SetInputBorder(iWE.Uc, InputStatusColour.Error);
+                    SetInputBorder(iWE.Uc, InputStatusColour.Faulty);
                 }
             }
 
@@ -55,7 +55,7 @@ namespace VeldaTro.Britenix.Program
 
             if (iwi.IweAll[indexWhichHasFocusOnScreen].IevNew != null)
             {
-                if (iwi.IweAll[indexWhichHasFocusOnScreen].IevNew.Ies != InputEntryStatus.None)
+                if (iwi.IweAll[indexWhichHasFocusOnScreen].IevNew.Ies != InputEntryStatus.Untouched)
                 {
                     suid.ChangedData = true;
                 }

@@ -41,8 +41,8 @@ namespace VeldaTro.Britenix.Program
             {
                 switch (suid.Imiu)
                 {
-                    case InputModeInUse.Enter:
-                    case InputModeInUse.Change:
+                    case InputModeInUse.Input:
+                    case InputModeInUse.Update:
                         this.ButtonSave.Visibility = Visibility.Visible;
                         this.ButtonDiscard.Visibility = Visibility.Visible;
                         this.ButtonAbort.Visibility = Visibility.Collapsed;
@@ -65,35 +65,35 @@ namespace VeldaTro.Britenix.Program
 
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
-            prDoNext = InputPauseResult.Save;
+            prDoNext = InputPauseResult.SaveRecord;
             Close();
         }
 
         private void ButtonDiscard_Click(object sender, RoutedEventArgs e)
         {
-            prDoNext = InputPauseResult.Discard;
+            prDoNext = InputPauseResult.AbortRecord;
             Close();
         }
         private void ButtonAbort_Click(object sender, RoutedEventArgs e)
         {
-            prDoNext = InputPauseResult.Discard;
+            prDoNext = InputPauseResult.AbortRecord;
             Close();
         }
         private void ButtonOK_Click(object sender, RoutedEventArgs e)
         {
             if (changedShow)
             {
-                prDoNext = InputPauseResult.Reset;
+                prDoNext = InputPauseResult.ChangedShow;
             }
             else
             {
-                prDoNext = InputPauseResult.Continue;
+                prDoNext = InputPauseResult.NoAction;
             }
             Close();
         }
         private void ButtonCancel_Click(object sender, RoutedEventArgs e)
         {
-            prDoNext = InputPauseResult.Continue;
+            prDoNext = InputPauseResult.NoAction;
             Close();
         }
 
@@ -113,7 +113,7 @@ namespace VeldaTro.Britenix.Program
                 else if (this.DialogResult == true)
                 {
                     this.selectedEntryBase1 = wir.selectedEntryBase1;
-                    this.prDoNext = InputPauseResult.Entry;
+                    this.prDoNext = InputPauseResult.GoToEntry;
                     Close();
                 }
             }

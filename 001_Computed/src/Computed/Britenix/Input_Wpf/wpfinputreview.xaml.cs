@@ -87,7 +87,7 @@ namespace VeldaTro.Britenix.Program
                     }
                     else
                     {
-                        irc.irct = new InputRecordCheck.InputRecordCheckThis(iwi.Pdp.Entries[iwei.IndexEntry], new InputEntryInfo(0, InputEntryStatus.None));
+                        irc.irct = new InputRecordCheck.InputRecordCheckThis(iwi.Pdp.Entries[iwei.IndexEntry], new InputEntryInfo(0, InputEntryStatus.Untouched));
                     }
 
                     if (irb.IsFiltered(irc))

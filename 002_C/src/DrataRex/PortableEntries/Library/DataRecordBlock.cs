@@ -976,7 +976,7 @@ namespace VeldaTro.Britenix.Portable.Library
                                 {
                                     if (longCSV > 0L)
                                     {
-                                        if (DataConvertDT.YYYYMMDDToDateTime (longCSV, out DateTime dt))
+                                        if (GetCell.YYYYMMDDToDateTime (longCSV, out DateTime dt))
                                         {
                                             datarow[dataColumn] = dt;
                                         }
@@ -992,7 +992,7 @@ namespace VeldaTro.Britenix.Portable.Library
                                 {
                                     if (longCSV > 0L)
                                     {
-                                        if (DataConvertDT.HHMMSSToDateTime (longCSV, out DateTime dt))
+                                        if (GetCell.HHMMSSToDateTime (longCSV, out DateTime dt))
                                         {
                                             datarow[dataColumn] = dt;
                                         }
@@ -1987,11 +1987,11 @@ namespace VeldaTro.Britenix.Portable.Library
                                     Int64 testLong = 0L;
                                     if (qe.AnswerType == AnswerType.Date)
                                     {
-                                        testLong = DataConvertDT.DateTimeToYYYYMMDD ((DateTime)objQuestionData);
+                                        testLong = GetCell.DateTimeToYYYYMMDD ((DateTime)objQuestionData);
                                     }
                                     else if (qe.AnswerType == AnswerType.Time)
                                     {
-                                        testLong = DataConvertDT.DateTimeToHHMMSS ((DateTime)objQuestionData);
+                                        testLong = GetCell.DateTimeToHHMMSS ((DateTime)objQuestionData);
                                     }
                                     else
                                     {
@@ -2031,14 +2031,14 @@ namespace VeldaTro.Britenix.Portable.Library
                                     {
                                         if (qe.AnswerType == AnswerType.Date)
                                         {
-                                            if (!DataConvertDT.YYYYMMDDToDateTime (testLong, out DateTime dtTest))
+                                            if (!GetCell.YYYYMMDDToDateTime (testLong, out DateTime dtTest))
                                             {
                                                 failed = true;
                                             }
                                         }
                                         else if (qe.AnswerType == AnswerType.Time)
                                         {
-                                            if (!DataConvertDT.HHMMSSToDateTime (testLong, out DateTime dtTest))
+                                            if (!GetCell.HHMMSSToDateTime (testLong, out DateTime dtTest))
                                             {
                                                 failed = true;
                                             }
@@ -4188,7 +4188,7 @@ namespace VeldaTro.Britenix.Portable.Library
             for (Int32 i = 0; i < PdpForData.Entries.Count; i++)
             {
                 DataSessionType dst = dstColumns[i];
-                if (dst != DataSessionType.NotZZZ)
+                if (dst != DataSessionType.NotSession)
                 {
                     Int32 dataColumn = ColumnsInData[i];
                     if (Dr[dataColumn] == DBNull.Value)
@@ -4909,7 +4909,7 @@ namespace VeldaTro.Britenix.Portable.Library
                         {
                             if (answerI > 0L)
                             {
-                                if (DataConvertDT.YYYYMMDDToDateTime (answerI, out DateTime dt))
+                                if (GetCell.YYYYMMDDToDateTime (answerI, out DateTime dt))
                                 {
                                     datarow[dataColumn] = dt;
                                 }
@@ -4925,7 +4925,7 @@ namespace VeldaTro.Britenix.Portable.Library
                         {
                             if (answerI > 0L)
                             {
-                                if (DataConvertDT.HHMMSSToDateTime (answerI, out DateTime dt))
+                                if (GetCell.HHMMSSToDateTime (answerI, out DateTime dt))
                                 {
                                     datarow[dataColumn] = dt;
                                 }

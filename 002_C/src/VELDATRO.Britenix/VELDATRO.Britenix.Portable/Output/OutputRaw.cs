@@ -333,7 +333,7 @@ namespace VeldaTro.Britenix.Portable.Library
                             if (questionValue is DateTime)
                             {
                                 DateTime dtDate = (DateTime)questionValue;
-                                ifinal = Library.DataConvertDT.DateTimeToYYYYMMDD(dtDate);
+                                ifinal = Library.GetCell.DateTimeToYYYYMMDD(dtDate);
                             }
                             else if (questionValue is long)
                             {
@@ -350,7 +350,7 @@ namespace VeldaTro.Britenix.Portable.Library
                             if (questionValue is DateTime)
                             {
                                 DateTime dtDate = (DateTime)questionValue;
-                                ifinal = Library.DataConvertDT.DateTimeToHHMMSS(dtDate);
+                                ifinal = Library.GetCell.DateTimeToHHMMSS(dtDate);
                             }
                             else if (questionValue is long)
                             {
@@ -549,7 +549,7 @@ namespace VeldaTro.Britenix.Portable.Library
                             if (questionValue is DateTime)
                             {
                                 DateTime dtDate = (DateTime)questionValue;
-                                ifinal = Library.DataConvertDT.DateTimeToYYYYMMDD(dtDate);
+                                ifinal = Library.GetCell.DateTimeToYYYYMMDD(dtDate);
                             }
                             else if (questionValue is long)
                             {
@@ -566,7 +566,7 @@ namespace VeldaTro.Britenix.Portable.Library
                             if (questionValue is DateTime)
                             {
                                 DateTime dtDate = (DateTime)questionValue;
-                                ifinal = Library.DataConvertDT.DateTimeToHHMMSS(dtDate);
+                                ifinal = Library.GetCell.DateTimeToHHMMSS(dtDate);
                             }
                             else if (questionValue is long)
                             {

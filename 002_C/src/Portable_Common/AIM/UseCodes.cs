@@ -1,0 +1,7 @@
+namespace MsdReaderWriter
+{
+	public enum UseCodes : short
+	{
+		ElectronicData = 1,
+	};
+}
