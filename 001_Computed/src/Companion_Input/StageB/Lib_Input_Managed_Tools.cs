@@ -79,7 +79,7 @@ namespace VeldaTro.Britenix.Portable.Library
         }
         else
         {
-          CheckEncoding.GetFileEncoding(suid.StrDataFile, ref BOM, ref strEnc, ref idfe);
+          CheckEncoding.GetFileEncoding(suid.StrDataFile, out BOM, out strEnc, out idfe);
           suid.SizeOfBOM = BOM;
           suid.Iwo.Ifo.Idfe = idfe;
         }
@@ -134,7 +134,7 @@ namespace VeldaTro.Britenix.Portable.Library
           }
           else
           {
-            CheckEncoding.GetFileEncoding(suid.StrDataFileOut, ref BOM, ref strEnc, ref idfe);
+            CheckEncoding.GetFileEncoding(suid.StrDataFileOut, out BOM, out strEnc, out idfe);
             suid.SizeOfBOMOut = BOM;
             suid.Iwo.Ifo.IdfeOut = idfe;
           }
@@ -650,7 +650,7 @@ namespace VeldaTro.Britenix.Portable.Library
         // Bring in dictionary for whole index file
         suid.SerialNumbersInManagedOut = new SortedDictionary<Int64, SerialNumberInManaged>();
 
-        suid.SequenceWholeLastReadOut = suid.SdifOut.SequenceWholeIndexOut;
+        suid.SequenceWholeLastReadOut = suid.SdifOut.SequenceWholeIndex;
 
         StringBuilder name = new StringBuilder();
 
@@ -1037,7 +1037,7 @@ namespace VeldaTro.Britenix.Portable.Library
     // build index file from data file - output file
     public static bool BuildDataIndexFileOut( StartUpInputDetails suid, Boolean creating)
     {
-      suid.IndexSequenceOut = ++suid.SdifOut.SequenceWholeIndexOut;
+      suid.IndexSequenceOut = ++suid.SdifOut.SequenceWholeIndex;
 
       try
       {
@@ -1080,7 +1080,7 @@ namespace VeldaTro.Britenix.Portable.Library
         suid.SdifOut = new StructDataIndexFront()
         {
           Version = 2,
-          HashHeader = suid.HashHeaderOut,
+          HashHeader = suid.HashHeader,
           SequenceWholeIndex = suid.IndexSequenceOut + 1,
           Idfe = suid.Iwo.Ifo.IdfeOut,
           Idft = suid.Iwo.Ifo.IdftOut,
@@ -1337,7 +1337,7 @@ namespace VeldaTro.Britenix.Portable.Library
             DataIndexFileFrontUnlockOut( suid);
             return false;
           }
-          if (suid.SdifOut.SequenceWholeIndexOut == suid.SequenceWholeLastReadOut)
+          if (suid.SdifOut.SequenceWholeIndex == suid.SequenceWholeLastReadOut)
           {
             break;
           }

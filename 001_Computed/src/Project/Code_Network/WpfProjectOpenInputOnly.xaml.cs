@@ -540,7 +540,7 @@ namespace VeldaTro.Britenix.Program
 
         DataEditChecks dec = DataGeneral.DataEditChecksNormal(Pdp.RejectUnallocated);
 
-        DataStartup.StartupInformation sd = DataStartup.SetStartupInfo(null);
+        InputStartupDetails sd = DataStartup.SetStartupInfo(null);
         iwo.Isd = sd;
 
         StartUpInputDetails siDP = new StartUpInputDetails();

@@ -135,7 +135,7 @@ namespace VeldaTro.Britenix.Portable.Library
         /// </summary>
         /// <param name="dlit">Message identifying the issue - includes the error level</param>
         /// <param name="sExtra">Text with info about it</param>
-        public void AddItem(DataLogItemTypes dlit, string sExtra)
+        public void AddItem(DataLogItemTypes dlit, string sExtra = null)
         {
             this.SetLevel(dlit);
             if (dlic == null)
