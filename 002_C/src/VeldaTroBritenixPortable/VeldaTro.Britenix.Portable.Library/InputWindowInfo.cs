@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Windows.Controls;
 using System.Windows.Media;
 
 namespace VeldaTro.Britenix.Portable.Library
@@ -84,6 +85,6 @@ namespace VeldaTro.Britenix.Portable.Library
         public InputEntryValue IevOld { get; set; }
         public InputEntryValue IevNew { get; set; }
         public DataLogItemTypes Dlit { get; set; }
-        public object Uc { get; set; }
+        public UserControl Uc { get; set; }
     }
 }
