@@ -8,7 +8,7 @@ using VeldaTro.Britenix.Library;
 using VeldaTro.Britenix.Portable.Library;
 
 namespace VeldaTro.Britenix.Program {
-  public partial class WpfInputMain : Window, IComponentConnector {
+  public partial class WpfInputMain : Window {
 
     private void PrepareEntryListDisplay(InputWindowOptions iwoUse) {
       drawingListView = true;

@@ -13,7 +13,6 @@ using System.Collections.ObjectModel;
 using Microsoft.Win32;
 using VeldaTro.Britenix.Portable.Library;
 using VeldaTro.Britenix.Library;
-using VeldaTro.Britenix.Forms.Library;
 
 namespace VeldaTro.Britenix.Program
 {

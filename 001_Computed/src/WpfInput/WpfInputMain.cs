@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using VeldaTro.Britenix.Library;
-using VeldaTro.Britenix.Output;
 using VeldaTro.Britenix.Portable.Library;
 using System;
 using System.CodeDom.Compiler;

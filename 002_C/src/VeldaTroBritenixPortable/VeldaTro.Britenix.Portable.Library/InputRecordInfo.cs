@@ -28,7 +28,12 @@ namespace VeldaTro.Britenix.Portable.Library
 
         public DateTime DtStartSerial { get; set; }
         public DateTime DtLastZZZSEC { get; set; }
-        public GeoCoordinate GcAtStart { get; set; }
+        public GeoCoordinate GcAtStart
+        {
+            get { return (GeoCoordinate)gcAtStart; }
+            set { gcAtStart = value; }
+        }
+        private object gcAtStart;   // System.Device is loaded only when the position is used
     }
 
     /// <summary>
