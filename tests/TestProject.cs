@@ -63,6 +63,19 @@ namespace Tests
             return Pdp;
         }
 
+        // Fixed columns of Survey(): serial 1-3, Q1 at 4, Q2 at 5-7, Q3 at 8-10, Q4 at 11-30.
+        public static void FixedColumns(ProjectDetailsPortable Pdp)
+        {
+            Pdp.LocationSerial = 1;
+            Pdp.WidthSerial = 3;
+            int[] aiLocation = { 4, 0, 5, 8, 0, 11 };
+            for (int i = 0; i < aiLocation.Length; i++)
+            {
+                Pdp.Entries[i].DataLocation = aiLocation[i];
+            }
+            Pdp.EntryLocsReplaceAll();
+        }
+
         public static DataRecordBlock RecordBlock(ProjectDetailsPortable Pdp)
         {
             DataRecordBlock drb = new DataRecordBlock(Pdp);
