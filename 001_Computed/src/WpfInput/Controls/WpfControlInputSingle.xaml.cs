@@ -1,0 +1,275 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using VeldaTro.Britenix.Portable.Library;
+
+namespace VeldaTro.Britenix.Program
+{
+    /// <summary>
+    /// Keys a single response entry: one line per response shown, with its key and text.
+    /// Keying a response key (passed on by the window) or clicking a line selects it.
+    /// </summary>
+    public partial class WpfControlInputSingle : UserControl
+    {
+        #region Members
+        public bool NotWanted { get; set; }
+
+        private readonly ProjectDetailsPortable Pdp;
+        private readonly InputWindowEntry iwe;
+        private string strKeyed = "";
+        private bool settingValue;
+        #endregion
+
+        #region Constructor
+        public WpfControlInputSingle(ProjectSettings psMain, ProjectDetailsPortable PdpIn, InputWindowEntry iweIn)
+        {
+            InitializeComponent();
+
+            Pdp = PdpIn;
+            iwe = iweIn;
+
+            // the value stays the one before keying until the user changes it
+            object objOld = (iwe.IevOld != null) ? iwe.IevOld.ObjectValue : null;
+            iwe.IevNew = new InputEntryValue(0, InputEntryStatus.Untouched, objOld);
+
+            TextBlockQuestion.Text = iwe.StrQuestion;
+            if (String.IsNullOrEmpty(iwe.StrInstruct))
+            {
+                TextBlockInstruct.Visibility = Visibility.Collapsed;
+            }
+            else
+            {
+                TextBlockInstruct.Text = iwe.StrInstruct;
+                if (iwe.SbrInstruct != null && iwe.SbrInstruct.Color.A != 0)
+                {
+                    TextBlockInstruct.Foreground = iwe.SbrInstruct;
+                }
+            }
+
+            if (iwe.RcToShow != null)
+            {
+                foreach (Response r in iwe.RcToShow)
+                {
+                    RadioButton rbResponse = new RadioButton
+                    {
+                        Content = new TextBlock { Text = r.InputKeyDisplay + "  " + r.Text, TextWrapping = TextWrapping.Wrap },
+                        Tag = r,
+                        Focusable = false,
+                        IsChecked = (iwe.SelectedResps != null) && iwe.SelectedResps.Contains(r.ResponseNumber)
+                    };
+                    rbResponse.Checked += RadioButtonResponse_Checked;
+                    PanelResponses.Children.Add(rbResponse);
+                }
+            }
+
+            if (iwe.IevOld != null && iwe.IevOld.Ies == InputEntryStatus.AnswerLock)
+            {
+                PanelResponses.IsEnabled = false;
+            }
+        }
+        #endregion
+
+        #region Called by the window
+        /// <summary>
+        /// False when the entry does not fit in the height left on screen.
+        /// </summary>
+        public bool PrepareLayout()
+        {
+            double dWidth = (iwe.WidthAvailable > 0) ? iwe.WidthAvailable : double.PositiveInfinity;
+            Measure(new Size(dWidth, double.PositiveInfinity));
+            return DesiredSize.Height <= iwe.HeightAvailable;
+        }
+
+        public void GiveResponseFocus()
+        {
+            Focus();
+        }
+
+        /// <summary>
+        /// Prepare: the entry becomes the current one and takes the focus.
+        /// False (with the error shown) while a response key is only partly keyed.
+        /// </summary>
+        public bool IsValueOK(InputWhenChecking iwc)
+        {
+            if (iwc == InputWhenChecking.Prepare)
+            {
+                GiveResponseFocus();
+            }
+
+            if (strKeyed.Length > 0 && FindResponse(strKeyed) == null)
+            {
+                Pdp.DoInputShowError(this, new EventArgsString("Incomplete response key: " + strKeyed));
+                return false;
+            }
+            return true;
+        }
+
+        public void MakeEmpty()
+        {
+            strKeyed = "";
+            settingValue = true;
+            foreach (RadioButton rbResponse in PanelResponses.Children)
+            {
+                rbResponse.IsChecked = false;
+            }
+            settingValue = false;
+
+            iwe.IevNew = new InputEntryValue(0, InputEntryStatus.ManualEmpty, null);
+            Pdp.DoInputShowText(this, new EventArgsString(""));
+            Pdp.DoInputNewValue(this, new EventArgsInt(iwe.PositionOnScreen));
+        }
+
+        /// <summary>
+        /// A character keyed while this entry is current: it is added to the key being keyed.
+        /// Completed when it selects a response whose key cannot grow and the entry moves on when full.
+        /// </summary>
+        public InputKeyUsed AddedCharacter(char charTyped)
+        {
+            InputKeyUsed ikr = UseKeyed(strKeyed + charTyped);
+            if (ikr == InputKeyUsed.Faulty && strKeyed.Length > 0)
+            {
+                // start a new key with this character
+                ikr = UseKeyed(charTyped.ToString());
+            }
+            return ikr;
+        }
+
+        public InputKeyUsed RemovedCharacter()
+        {
+            if (strKeyed.Length == 0)
+            {
+                return InputKeyUsed.Ignored;
+            }
+
+            strKeyed = strKeyed.Substring(0, strKeyed.Length - 1);
+            Pdp.DoInputShowText(this, new EventArgsString(strKeyed));
+            return InputKeyUsed.Used;
+        }
+
+        /// <summary>
+        /// Whether the response now chosen closes the interview.
+        /// </summary>
+        public InputWhyZZZEND IsRoutingToEnd()
+        {
+            if (iwe.IevNew == null || iwe.IevNew.ObjectValue == null)
+            {
+                return InputWhyZZZEND.Unknown;
+            }
+
+            QuestionResponse qr = iwe.Qve.ResponseList.GetResponseNumber((int)iwe.IevNew.ObjectValue) as QuestionResponse;
+            if (qr != null && qr.RoutingAfter != null)
+            {
+                if (qr.RoutingAfter.RoutingType == RoutingTypes.Close)
+                {
+                    return InputWhyZZZEND.OutOfQuota;
+                }
+                if (qr.RoutingAfter.RoutingType == RoutingTypes.Ineligible)
+                {
+                    return InputWhyZZZEND.Ineligible;
+                }
+            }
+            return InputWhyZZZEND.Unknown;
+        }
+
+        public void SetBorder(Brush brush)
+        {
+            BorderEntry.BorderBrush = brush;
+        }
+
+        public void SetBackground(Brush brush)
+        {
+            BorderEntry.Background = brush;
+        }
+        #endregion
+
+        #region Keying
+        private InputKeyUsed UseKeyed(string strTry)
+        {
+            if (iwe.RcToShow == null)
+            {
+                return InputKeyUsed.Faulty;
+            }
+
+            Response rFound = FindResponse(strTry);
+            bool hasLongerKey = false;
+            foreach (Response r in iwe.RcToShow)
+            {
+                string strKey = r.InputKeyDisplay;
+                if (strKey.Length > strTry.Length && strKey.StartsWith(strTry, StringComparison.OrdinalIgnoreCase))
+                {
+                    hasLongerKey = true;
+                    break;
+                }
+            }
+
+            if (rFound == null && !hasLongerKey)
+            {
+                return InputKeyUsed.Faulty;
+            }
+
+            // keep what is keyed while a longer key can still follow
+            strKeyed = hasLongerKey ? strTry : "";
+            if (rFound == null)
+            {
+                Pdp.DoInputShowText(this, new EventArgsString(strKeyed));
+                return InputKeyUsed.Used;
+            }
+
+            SetResponse(rFound);
+            if (!hasLongerKey && iwe.Qve.MoveOnFull)
+            {
+                return InputKeyUsed.Completed;
+            }
+            return InputKeyUsed.Used;
+        }
+
+        private Response FindResponse(string strKey)
+        {
+            if (iwe.RcToShow != null)
+            {
+                foreach (Response r in iwe.RcToShow)
+                {
+                    if (String.Equals(r.InputKeyDisplay, strKey, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return r;
+                    }
+                }
+            }
+            return null;
+        }
+
+        private void SetResponse(Response rChosen)
+        {
+            settingValue = true;
+            foreach (RadioButton rbResponse in PanelResponses.Children)
+            {
+                if (rbResponse.Tag == rChosen)
+                {
+                    rbResponse.IsChecked = true;
+                }
+            }
+            settingValue = false;
+
+            iwe.IevNew = new InputEntryValue(0, InputEntryStatus.ManualValue, rChosen.ResponseNumber);
+            Pdp.DoInputShowText(this, new EventArgsString(rChosen.InputKeyDisplay));
+            Pdp.DoInputNewValue(this, new EventArgsInt(iwe.PositionOnScreen));
+        }
+
+        private void RadioButtonResponse_Checked(object sender, RoutedEventArgs e)
+        {
+            if (settingValue)
+            {
+                return;
+            }
+
+            strKeyed = "";
+            SetResponse((Response)((RadioButton)sender).Tag);
+            if (iwe.Qve.MoveOnFull)
+            {
+                Pdp.DoInputCompletedEntry(this, new EventArgsComplete(false, false));
+            }
+        }
+        #endregion
+    }
+}
