@@ -172,27 +172,27 @@ namespace VeldaTro.Britenix.Program
          gridButtons.Children.Add(buttonNext);
          dockMain.Children.Add(gridButtons);
 
-         // Entry list on top, questions below, with a splitter between them.
+         // Entry list on the left, questions on the right, with a splitter between them.
          GridTop = new Grid();
-         GridTop.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
-         GridTop.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-         GridTop.RowDefinitions.Add(new RowDefinition { Height = new GridLength(2, GridUnitType.Star) });
+         GridTop.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(200.0) });
+         GridTop.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+         GridTop.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
 
          EntryListDisplay = new Grid();
-         Grid.SetRow(EntryListDisplay, 0);
+         Grid.SetColumn(EntryListDisplay, 0);
          listViewEntries = new ListView();
          EntryListDisplay.Children.Add(listViewEntries);
          GridTop.Children.Add(EntryListDisplay);
 
          SplitterTop = new GridSplitter();
-         SplitterTop.Height = 5;
-         SplitterTop.HorizontalAlignment = HorizontalAlignment.Stretch;
-         SplitterTop.ResizeDirection = GridResizeDirection.Rows;
-         Grid.SetRow(SplitterTop, 1);
+         SplitterTop.Width = 5;
+         SplitterTop.VerticalAlignment = VerticalAlignment.Stretch;
+         SplitterTop.ResizeDirection = GridResizeDirection.Columns;
+         Grid.SetColumn(SplitterTop, 1);
          GridTop.Children.Add(SplitterTop);
 
          GridForQuestions = new Grid();
-         Grid.SetRow(GridForQuestions, 2);
+         Grid.SetColumn(GridForQuestions, 2);
          panelForQuestions = new StackPanel();
          GridForQuestions.Children.Add(panelForQuestions);
          GridTop.Children.Add(GridForQuestions);
