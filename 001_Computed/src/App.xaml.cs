@@ -11,7 +11,7 @@ namespace VeldaTro.Britenix.Program
         {
             if (e.Args.Length > 0)
             {
-                Application.Current.Properties["FirstArgAsFileName"] = e.Args[0];
+                Application.Current.Properties["FirstArgAsFileName"] = System.IO.Path.GetFullPath(e.Args[0]);
             }
 
             new WpfProjectOpen().Show();

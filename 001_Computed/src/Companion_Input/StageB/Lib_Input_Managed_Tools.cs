@@ -26,7 +26,7 @@ namespace VeldaTro.Britenix.Portable.Library
         string strFileToUse = "";
         if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.Central || suid.Iwo.Ifo.Diwt == DataInputWhereTo.Sample)
         {
-          strFileToUse = suid.Iwo.Ifo.StrDataFileName;
+          strFileToUse = System.IO.Path.Combine(strFolder, suid.Iwo.Ifo.StrDataFileName);
         }
         else if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.Local)
         {
@@ -120,7 +120,7 @@ namespace VeldaTro.Britenix.Portable.Library
 
         if (suid.Iwo.Ifo.Diwt == DataInputWhereTo.Sample)
         {
-          suid.StrDataFileOut = suid.Iwo.Ifo.StrDataFileOut;
+          suid.StrDataFileOut = System.IO.Path.Combine(strFolder, suid.Iwo.Ifo.StrDataFileOut);
           if (!System.IO.File.Exists(suid.StrDataFileOut))
           {
             if (!InputTools.CreateNewDataFile(suid, suid.Iwo.Ifo, suid.StrDataFileOut, true))
@@ -2430,6 +2430,7 @@ namespace VeldaTro.Britenix.Portable.Library
           suid.Sdis.ByteLength = asBytes.Length;
           suid.Sdis.AddressInData = positionEnd + 1;
           suid.Sdis.SlotSequence++;
+          suid.Sdis.SerialNumber = newSerial;
 
           if (!WriteRecordToManagedData( suid, asBytes))
           {

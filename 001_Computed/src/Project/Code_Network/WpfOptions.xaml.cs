@@ -68,7 +68,7 @@ namespace VeldaTro.Britenix.Program
 
         private void Help_Executed(object sender, ExecutedRoutedEventArgs rea)
         {
-            Pdp.DoHelpCall("options");
+            WpfHelp.ContextHelpShow("options");
             rea.Handled = true;
         }
         #endregion

@@ -197,6 +197,7 @@ namespace VeldaTro.Britenix.Program
         string sExt = System.IO.Path.GetExtension(sFullPathStart);
         if (string.Compare(sExt, ".qpsmrinp") == 0)     // its just input
           {
+          sProjectToOpen = sFullPathStart;
           Pdp = InputOpenQPSMRinp(sFullPathStart);
 
           if (Pdp != null)

@@ -16,14 +16,15 @@ namespace VeldaTro.Britenix.Portable.Library
         public int SeedToUse { get; set; }
         public int VerifyChangesMade { get; set; }
 
-        public int IndexFirstToShow { get; set; }
+        // positions in the order the entries are asked; -1 where there is none (yet)
+        public int IndexFirstToShow { get; set; } = -1;
         public int IndexRandomNow { get; set; }
-        public int IndexRandomFirstShowing { get; set; }
+        public int IndexRandomFirstShowing { get; set; } = -1;
         public int IndexRandomReached { get; set; }
         public int IndexRandomReachedLQN { get; set; }
         public int IndexRandomEndReached { get; set; }
-        public int IndexRandomZZZEND { get; set; }
-        public int IndexRandomClosedQFE { get; set; }
+        public int IndexRandomZZZEND { get; set; } = -1;
+        public int IndexRandomClosedQFE { get; set; } = -1;
         public InputWhyZZZEND IwZZZEND { get; set; }
 
         public DateTime DtStartSerial { get; set; }
