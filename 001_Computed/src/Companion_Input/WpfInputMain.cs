@@ -102,7 +102,7 @@ namespace VeldaTro.Britenix.Program
                             return InputShowEntry.No;
                         }
                         else if (imd == InputMoveDirection.Forwards &&
-                           iev.ObjectValue == null && iev.Ies == InputEntryStatus.Untouched)
+                           iev.ObjectValue == null && iev.Ies == InputEntryStatus.Skipped)
                         {
                             // Moving forwards from an empty entry and you cannot add the entry 
                             // back in because it is now going to be skipped.

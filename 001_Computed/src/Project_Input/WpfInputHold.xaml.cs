@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Media;
 using System.Windows;
 using System.Windows.Input;
+using VeldaTro.Britenix.Library;
 using VeldaTro.Britenix.Portable.Library;
 
 namespace VeldaTro.Britenix.Program
@@ -32,6 +33,8 @@ namespace VeldaTro.Britenix.Program
         public WpfInputHold(ProjectSettings psMain, InputRecordBlock irb, InputWindowEntryInfo iwei, InputWindowInfo iwi, FilterEntry Filter)
         {
             InitializeComponent();
+            FontFamily = WpfHandleProjectSettings.GetFontFamilyGeneralWpf(psMain);
+            FontSize = WpfHandleProjectSettings.GetFontSizeGeneralScaledWpf(psMain);
 
             // closing the window goes back, as the Back button does
             ihr = InputHoldResult.Reset;

@@ -474,7 +474,7 @@ namespace VeldaTro.Britenix.Program
             if (IndexRandomReached >= 0 && IndexRandomReached < iwi.IweiListRandomDo.Count)
             {
                 InputWindowEntryInfo iwei = iwi.IweiListRandomDo[IndexRandomReached];
-                int Index = irb.ColumnsInData[iwei.IndexEntry];
+                int Index = iwei.IndexEntry;
                 if (Index >= 0 && Index < irb.ColumnsInData.Length)
                 {
                     int IndexInResultsTable = irb.ColumnsInData[Index];

@@ -134,8 +134,10 @@ namespace VeldaTro.Britenix.Program
          toolStatusMode = new TextBlock();
          toolStatusType = new TextBlock();
          toolStatusNumlock = new TextBlock();
-         buttonErrors = new Button();
-         buttonPause = new Button();
+         buttonErrors = new Button { Content = "Errors" };
+         buttonPause = new Button { Content = "Pause" };
+         buttonErrors.Click += ButtonErrors_Click;
+         buttonPause.Click += ButtonPause_Click;
          progressText = new TextBlock();
          progressBarInput = new ProgressBar();
          progressBarInput.Width = 150;
@@ -156,16 +158,18 @@ namespace VeldaTro.Britenix.Program
          gridButtons.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
          gridButtons.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
          gridButtons.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-         buttonBack = new Button();
+         buttonBack = new Button { Content = "Back" };
          buttonBack.Margin = new Thickness(4);
+         buttonBack.Click += ButtonBack_Click;
          Grid.SetColumn(buttonBack, 0);
          textBlockError = new TextBlock();
          textBlockError.Margin = new Thickness(4);
          textBlockError.TextWrapping = TextWrapping.Wrap;
          textBlockError.VerticalAlignment = VerticalAlignment.Center;
          Grid.SetColumn(textBlockError, 1);
-         buttonNext = new Button();
+         buttonNext = new Button { Content = "Next" };
          buttonNext.Margin = new Thickness(4);
+         buttonNext.Click += ButtonNext_Click;
          Grid.SetColumn(buttonNext, 2);
          gridButtons.Children.Add(buttonBack);
          gridButtons.Children.Add(textBlockError);
@@ -181,6 +185,18 @@ namespace VeldaTro.Britenix.Program
          EntryListDisplay = new Grid();
          Grid.SetColumn(EntryListDisplay, 0);
          listViewEntries = new ListView();
+         listViewEntries.SelectionChanged += ListViewSelection_changed;
+         // a row's Background holds the name of its state (SetEntryListColour): each name has its colour
+         string[] astrState = { "Control", "Answered", "Current", "Faulty", "Preset", "Cleaned", "NotReached", "Skipped" };
+         Brush[] abrState = { Brushes.White, Brushes.Thistle, Brushes.Yellow, Brushes.Red, Brushes.SkyBlue, Brushes.CadetBlue, Brushes.White, Brushes.LightCoral };
+         Style styleRow = new Style(typeof(ListViewItem));
+         for (int i = 0; i < astrState.Length; i++)
+         {
+            DataTrigger dtState = new DataTrigger { Binding = new System.Windows.Data.Binding("Background"), Value = astrState[i] };
+            dtState.Setters.Add(new Setter(Control.BackgroundProperty, abrState[i]));
+            styleRow.Triggers.Add(dtState);
+         }
+         listViewEntries.ItemContainerStyle = styleRow;
          EntryListDisplay.Children.Add(listViewEntries);
          GridTop.Children.Add(EntryListDisplay);
 
@@ -193,7 +209,9 @@ namespace VeldaTro.Britenix.Program
 
          GridForQuestions = new Grid();
          Grid.SetColumn(GridForQuestions, 2);
+         GridForQuestions.SizeChanged += GridForQuestions_SizeChanged;
          panelForQuestions = new StackPanel();
+         panelForQuestions.PreviewMouseDown += PanelForQuestions_PreviewMouseDown;
          GridForQuestions.Children.Add(panelForQuestions);
          GridTop.Children.Add(GridForQuestions);
 
@@ -203,6 +221,7 @@ namespace VeldaTro.Britenix.Program
 
          Loaded += Window_Loaded;
          Closing += Window_Closing;
+         CommandBindings.Add(new System.Windows.Input.CommandBinding(System.Windows.Input.ApplicationCommands.Help, Help_Executed));
       }
 
       #endregion

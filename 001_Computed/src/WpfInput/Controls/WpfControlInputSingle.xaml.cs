@@ -53,7 +53,7 @@ namespace VeldaTro.Britenix.Program
                 {
                     RadioButton rbResponse = new RadioButton
                     {
-                        Content = new TextBlock { Text = r.InputKeyDisplay + "  " + r.Text, TextWrapping = TextWrapping.Wrap },
+                        Content = new TextBlock { Text = r.InputKeyDisplay + "  " + (r.Text != null && r.Text.Contains("[") ? iwe.Irb.CarryForwardText(iwe.Irc.iri, iwe.IndexEntry + 1, r.Text) : r.Text), TextWrapping = TextWrapping.Wrap },
                         Tag = r,
                         Focusable = false,
                         IsChecked = (iwe.SelectedResps != null) && iwe.SelectedResps.Contains(r.ResponseNumber)

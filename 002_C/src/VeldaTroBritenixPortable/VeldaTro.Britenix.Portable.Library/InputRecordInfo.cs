@@ -28,7 +28,7 @@ namespace VeldaTro.Britenix.Portable.Library
         public InputWhyZZZEND IwZZZEND { get; set; }
 
         public DateTime DtStartSerial { get; set; }
-        public DateTime DtLastZZZSEC { get; set; }
+        public DateTime DtLastZZZSEC { get; set; } = DateTime.Now;
         public GeoCoordinate GcAtStart
         {
             get { return (GeoCoordinate)gcAtStart; }
