@@ -19,25 +19,11 @@ namespace VeldaTro.Britenix.Program
 
             // there is no value: nothing is passed to the record; the window reads
             // the status of the value before keying on each key, so that must exist too
-            iwe.IevNew = new InputEntryValue(0, InputEntryStatus.Untouched);
             if (iwe.IevOld == null)
             {
                 iwe.IevOld = new InputEntryValue(0, InputEntryStatus.Untouched);
             }
-
-            TextBlockQuestion.Text = iwe.StrQuestion;
-            if (String.IsNullOrEmpty(iwe.StrInstruct))
-            {
-                TextBlockInstruct.Visibility = Visibility.Collapsed;
-            }
-            else
-            {
-                TextBlockInstruct.Text = iwe.StrInstruct;
-                if (iwe.SbrInstruct != null && iwe.SbrInstruct.Color.A != 0)
-                {
-                    TextBlockInstruct.Foreground = iwe.SbrInstruct;
-                }
-            }
+            WpfControlInputShared.ShowEntry(iwe, TextBlockQuestion, TextBlockInstruct);
         }
         #endregion
 

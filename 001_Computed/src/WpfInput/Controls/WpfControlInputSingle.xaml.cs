@@ -29,23 +29,7 @@ namespace VeldaTro.Britenix.Program
             Pdp = PdpIn;
             iwe = iweIn;
 
-            // the value stays the one before keying until the user changes it
-            object objOld = (iwe.IevOld != null) ? iwe.IevOld.ObjectValue : null;
-            iwe.IevNew = new InputEntryValue(0, InputEntryStatus.Untouched, objOld);
-
-            TextBlockQuestion.Text = iwe.StrQuestion;
-            if (String.IsNullOrEmpty(iwe.StrInstruct))
-            {
-                TextBlockInstruct.Visibility = Visibility.Collapsed;
-            }
-            else
-            {
-                TextBlockInstruct.Text = iwe.StrInstruct;
-                if (iwe.SbrInstruct != null && iwe.SbrInstruct.Color.A != 0)
-                {
-                    TextBlockInstruct.Foreground = iwe.SbrInstruct;
-                }
-            }
+            object objOld = WpfControlInputShared.ShowEntry(iwe, TextBlockQuestion, TextBlockInstruct);
 
             if (iwe.RcToShow != null)
             {

@@ -28,23 +28,7 @@ namespace VeldaTro.Britenix.Program
             Pdp = PdpIn;
             iwe = iweIn;
 
-            // the value stays the one before keying until the user changes it
-            object objOld = (iwe.IevOld != null) ? iwe.IevOld.ObjectValue : null;
-            iwe.IevNew = new InputEntryValue(0, InputEntryStatus.Untouched, objOld);
-
-            TextBlockQuestion.Text = iwe.StrQuestion;
-            if (String.IsNullOrEmpty(iwe.StrInstruct))
-            {
-                TextBlockInstruct.Visibility = Visibility.Collapsed;
-            }
-            else
-            {
-                TextBlockInstruct.Text = iwe.StrInstruct;
-                if (iwe.SbrInstruct != null && iwe.SbrInstruct.Color.A != 0)
-                {
-                    TextBlockInstruct.Foreground = iwe.SbrInstruct;
-                }
-            }
+            object objOld = WpfControlInputShared.ShowEntry(iwe, TextBlockQuestion, TextBlockInstruct);
             TextBlockFormat.Text = "(" + CultureInfo.CurrentCulture.DateTimeFormat.LongTimePattern + ")";
 
             settingValue = true;
@@ -137,31 +121,9 @@ namespace VeldaTro.Britenix.Program
             Pdp.DoInputNewValue(this, new EventArgsInt(iwe.PositionOnScreen));
         }
 
-        /// <summary>
-        /// Moving and skipping keys go to the window (the text box would keep Up, Down and Page Down).
-        /// </summary>
         private void UserControl_PreviewKeyDown(object sender, KeyEventArgs kea)
         {
-            if (kea.Key == Key.Up || kea.Key == Key.Down)
-            {
-                Pdp.DoInputUpDown(this, kea);
-                kea.Handled = true;
-            }
-            else if (kea.Key == Key.Next)
-            {
-                Pdp.DoInputCompletedEntry(this, new EventArgsComplete(true, true));
-                kea.Handled = true;
-            }
-            else if (kea.Key == Key.F5)
-            {
-                Pdp.DoInputSkipEntry(this);
-                kea.Handled = true;
-            }
-            else if (kea.Key == Key.NumLock)
-            {
-                Pdp.DoInputNumlock(this, kea);
-                kea.Handled = true;
-            }
+            WpfControlInputShared.PassKeyToWindow(Pdp, this, kea);
         }
         #endregion
     }
