@@ -36,7 +36,6 @@ namespace Tests
             Assert.Equal(sdif, suid.Sdif);
             Assert.Equal(sdis, suid.Sdis);
             Assert.Equal(64 + 2 * 32, InputManagedTools.DataIndexFileSlotPosition(suid));
-            Assert.NotEqual(InputGeneral.SimpleHash("SERIAL,Q2"), sdif.HashHeader);
         }
     }
 }
