@@ -1094,10 +1094,10 @@ namespace VeldaTro.Britenix.Portable.Library
 			{
 				switch (TestType)
 				{
-					case DefTestTypes.SingleCoded:
-					case DefTestTypes.Empty:
-					case DefTestTypes.MultiCoded:
-					case DefTestTypes.NotValid:
+					case DefTestTypes.OneValue:
+					case DefTestTypes.Range:
+					case DefTestTypes.GreaterThan:
+					case DefTestTypes.LessThan:
 						return true;
 				}
 				return false;
