@@ -56,11 +56,6 @@ namespace VeldaTro.Britenix.Program
                 ShowSerialFault(AllTexts.ERR_Serial_OutOfRange);
                 return;
             }
-            if (lSerialNew == lSerialOld)
-            {
-                ShowSerialFault("The new serial number is the one the record has now.");
-                return;
-            }
 
             suid.SerialNumberChanged = lSerialNew;
             DialogResult = true;

@@ -58,6 +58,8 @@ namespace VeldaTro.Britenix.Program
             SerialNowValidation.Max = maxSerial;
             SerialLowValidation.Max = maxSerial;
             SerialHighValidation.Max = maxSerial;
+            PercentageValidation.Min = 0;
+            PercentageValidation.Max = 100;
 
             drawingList = true;
             SerialNumberLow = 1;

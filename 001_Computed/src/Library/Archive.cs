@@ -16,13 +16,7 @@ namespace VeldaTro.Britenix.Library
         /// </summary>
         public static string GetArchiveFolder(ProjectDetailsPortable Pdp)
         {
-            string strProjectFolder = Pdp.ProjectDirectory;
-            if (string.IsNullOrWhiteSpace(strProjectFolder))
-            {
-                strProjectFolder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-            }
-
-            string strFolder = Path.Combine(strProjectFolder, StrArchiveFolderName);
+            string strFolder = Path.Combine(Pdp.ProjectDirectory, StrArchiveFolderName);
             Directory.CreateDirectory(strFolder);
             return strFolder;
         }

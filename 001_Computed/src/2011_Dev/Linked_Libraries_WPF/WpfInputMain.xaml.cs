@@ -133,7 +133,7 @@ namespace VeldaTro.Britenix.Program
          toolStatusKeyed = new TextBlock();
          toolStatusMode = new TextBlock();
          toolStatusType = new TextBlock();
-         toolStatusNumlock = new TextBlock();
+         toolStatusNumlock = new TextBlock { Text = "NumLock off" };
          buttonErrors = new Button { Content = "Errors" };
          buttonPause = new Button { Content = "Pause" };
          buttonErrors.Click += ButtonErrors_Click;
@@ -186,15 +186,19 @@ namespace VeldaTro.Britenix.Program
          Grid.SetColumn(EntryListDisplay, 0);
          listViewEntries = new ListView();
          listViewEntries.SelectionChanged += ListViewSelection_changed;
-         // a row's Background holds the name of its state (SetEntryListColour): each name has its colour
-         string[] astrState = { "Control", "Answered", "Current", "Faulty", "Preset", "Cleaned", "NotReached", "Skipped" };
-         Brush[] abrState = { Brushes.White, Brushes.Thistle, Brushes.Yellow, Brushes.Red, Brushes.SkyBlue, Brushes.CadetBlue, Brushes.White, Brushes.LightCoral };
+         // a row's Background and Foreground hold the name of its state (SetEntryListColour, MoveEntryShowingNow): each name has its colours
+         string[] astrState = { "Control", "Answered", "Current", "Faulty", "Preset", "Cleaned", "NotReached", "Skipped", "ManualEmpty", "HighLight" };
+         Brush[] abrState = { Brushes.White, Brushes.Thistle, Brushes.Yellow, Brushes.Red, Brushes.SkyBlue, Brushes.CadetBlue, Brushes.White, Brushes.LightCoral, Brushes.Lavender, SystemColors.HighlightBrush };
+         Brush[] abrStateFore = { Brushes.Black, Brushes.Black, Brushes.Black, Brushes.Black, Brushes.Black, Brushes.Black, Brushes.Black, Brushes.Black, Brushes.Black, SystemColors.HighlightTextBrush };
          Style styleRow = new Style(typeof(ListViewItem));
          for (int i = 0; i < astrState.Length; i++)
          {
             DataTrigger dtState = new DataTrigger { Binding = new System.Windows.Data.Binding("Background"), Value = astrState[i] };
             dtState.Setters.Add(new Setter(Control.BackgroundProperty, abrState[i]));
             styleRow.Triggers.Add(dtState);
+            DataTrigger dtStateFore = new DataTrigger { Binding = new System.Windows.Data.Binding("Foreground"), Value = astrState[i] };
+            dtStateFore.Setters.Add(new Setter(Control.ForegroundProperty, abrStateFore[i]));
+            styleRow.Triggers.Add(dtStateFore);
          }
          listViewEntries.ItemContainerStyle = styleRow;
          EntryListDisplay.Children.Add(listViewEntries);

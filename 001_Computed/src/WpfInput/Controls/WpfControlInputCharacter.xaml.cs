@@ -22,6 +22,7 @@ namespace VeldaTro.Britenix.Program
         public WpfControlInputCharacter(ProjectSettings psMain, ProjectDetailsPortable PdpIn, InputWindowEntry iweIn)
         {
             InitializeComponent();
+            WpfControlInputShared.HandFocusOn(this, GiveResponseFocus);
 
             Pdp = PdpIn;
             iwe = iweIn;

@@ -23,6 +23,7 @@ namespace VeldaTro.Britenix.Program
         public WpfControlInputInteger(ProjectSettings psMain, ProjectDetailsPortable PdpIn, InputWindowEntry iweIn)
         {
             InitializeComponent();
+            WpfControlInputShared.HandFocusOn(this, GiveResponseFocus);
 
             Pdp = PdpIn;
             iwe = iweIn;

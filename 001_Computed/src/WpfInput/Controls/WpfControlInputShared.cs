@@ -7,7 +7,7 @@ using VeldaTro.Britenix.Portable.Library;
 namespace VeldaTro.Britenix.Program
 {
     /// <summary>
-    /// What the answer controls share: the texts above the answer, and the keys their text boxes pass on to the window.
+    /// What the answer controls share: the texts above the answer, the focus handed on to their text boxes, and the keys their text boxes pass on to the window.
     /// </summary>
     internal static class WpfControlInputShared
     {
@@ -34,6 +34,20 @@ namespace VeldaTro.Britenix.Program
                 }
             }
             return objOld;
+        }
+
+        /// <summary>
+        /// The focus that the control itself gets goes on to its text box (GiveResponseFocus), where the keying is.
+        /// </summary>
+        internal static void HandFocusOn(UserControl uc, Action GiveResponseFocus)
+        {
+            uc.GotKeyboardFocus += (sender, kfea) =>
+            {
+                if (kfea.NewFocus == uc)
+                {
+                    GiveResponseFocus();
+                }
+            };
         }
 
         /// <summary>

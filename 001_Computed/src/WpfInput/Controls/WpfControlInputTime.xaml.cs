@@ -24,6 +24,7 @@ namespace VeldaTro.Britenix.Program
         public WpfControlInputTime(ProjectSettings psMain, ProjectDetailsPortable PdpIn, InputWindowEntry iweIn)
         {
             InitializeComponent();
+            WpfControlInputShared.HandFocusOn(this, GiveResponseFocus);
 
             Pdp = PdpIn;
             iwe = iweIn;

@@ -42,6 +42,11 @@ namespace VeldaTro.Britenix.Program
             RadioPaper.IsChecked = ifo.Dit == DataInputType.Paper;
             RadioCAPI.IsChecked = ifo.Dit == DataInputType.CAPI;
             GroupStart.IsEnabled = atOpen && !inInput;
+            CheckBoxTestMode.IsEnabled = ifo.AllowActionInput && ifo.AllowActionTest;
+            if (GroupStart.IsEnabled && !CheckBoxTestMode.IsEnabled)
+            {
+                CheckBoxTestMode.IsChecked = !ifo.AllowActionInput;
+            }
             RadioPaper.IsEnabled = ifo.AllowChangeType;
             RadioCAPI.IsEnabled = ifo.AllowChangeType;
 
