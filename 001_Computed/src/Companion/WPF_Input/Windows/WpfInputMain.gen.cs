@@ -384,7 +384,7 @@ namespace VeldaTro.Britenix.Program
                 }
                 else
                 {
-                    heightForEntry = ((UserControl)iwe.Uc).ActualHeight;
+                    heightForEntry = iwe.Uc == null ? 0 : ((UserControl)iwe.Uc).ActualHeight;
                 }
 
                 usedHeightSoFar = usedHeightSoFar + heightForEntry;
