@@ -104,13 +104,13 @@ namespace VeldaTro.Britenix.Program
                 fimClass.PrepareInputListShow(iwo);
                 WpfInputReview wir = new WpfInputReview(psMain, suid, irb, iwi);
                 wir.Owner = this;
-                this.DialogResult = wir.ShowDialog();
+                bool? reviewResult = wir.ShowDialog();
 
-                if (this.DialogResult == false)
+                if (reviewResult == false)
                 {
                     return;
                 }
-                else if (this.DialogResult == true)
+                else if (reviewResult == true)
                 {
                     this.selectedEntryBase1 = wir.selectedEntryBase1;
                     this.prDoNext = InputPauseResult.GoToEntry;
