@@ -212,9 +212,10 @@ namespace VeldaTro.Britenix.Program
                 return InputKeyUsed.Faulty;
             }
 
-            // keep what is keyed while a longer key can still follow
+            // keep what is keyed while a longer key can still follow; a shorter key keyed so far gives way to it
+            Response rShorter = (strKeyed.Length > 0 && strTry.Length > strKeyed.Length) ? FindResponse(strKeyed) : null;
             strKeyed = hasLongerKey ? strTry : "";
-            if (rFound == null)
+            if (rFound == null && rShorter == null)
             {
                 Pdp.DoInputShowText(this, new EventArgsString(strKeyed));
                 return InputKeyUsed.Used;
@@ -223,7 +224,7 @@ namespace VeldaTro.Britenix.Program
             settingValue = true;
             foreach (CheckBox cbResponse in PanelResponses.Children)
             {
-                if (cbResponse.Tag == rFound)
+                if (cbResponse.Tag == rFound || cbResponse.Tag == rShorter)
                 {
                     cbResponse.IsChecked = (cbResponse.IsChecked != true);
                 }
