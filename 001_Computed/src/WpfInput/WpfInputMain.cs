@@ -588,7 +588,7 @@ namespace VeldaTro.Britenix.Program
                                     continue;
                                 }
 
-                                InputShowEntry ise = ShouldShowEntry(iriCurrent.IndexRandomNow, iweInfo,
+                                InputShowEntry ise = ShouldShowEntry(iweAll.IndexRandomEntry, iweInfo,
                                                                     InputMoveDirection.NextEmpty);
 
                                 if (ieiInfo.ievCurrent.Ies == InputEntryStatus.Untouched)
