@@ -628,7 +628,7 @@ namespace VeldaTro.Britenix.Program
                 else if (indexForwards < iwi.IweAll.Count - 1)
                     HaveOneAvailableForward = true;
 
-                if (!HaveOneAvailableForward)
+                if (!HaveOneAvailableForward && indexForwards >= 0)
                 {
                     for (int j = iwi.IweAll[indexForwards].IndexRandomEntry + 1; j < iwi.IweiListRandomDo.Count; j++)
                     {
