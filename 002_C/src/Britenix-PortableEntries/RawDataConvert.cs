@@ -324,7 +324,9 @@ namespace VeldaTro.Britenix.Portable.Library
             if (Index < 0 || Length <= 0 || (Index + Length) > sbRecord.Length)
                 return false;
             string strValueToStore;
-            RawDataConvert.PutValueToString(ValueToStore, Length, out strValueToStore);
+            DataValueTypes dvt = RawDataConvert.PutValueToString(ValueToStore, Length, out strValueToStore);
+            if (dvt != DataValueTypes.Good)
+                return false;
             sbRecord.Remove(Index, Length);
             sbRecord.Insert(Index, strValueToStore);
             return true;
@@ -336,7 +338,9 @@ namespace VeldaTro.Britenix.Portable.Library
             if (Index < 0 || Length <= 0 || (Index + Length) > sbRecord.Length)
                 return false;
             string strValueToStore;
-            RawDataConvert.PutValueToString(ValueToStore, Length, out strValueToStore);
+            DataValueTypes dvt = RawDataConvert.PutValueToString(ValueToStore, Length, out strValueToStore);
+            if (dvt != DataValueTypes.Good)
+                return false;
             sbRecord.Remove(Index, Length);
             sbRecord.Insert(Index, strValueToStore);
             return true;
@@ -380,7 +384,9 @@ namespace VeldaTro.Britenix.Portable.Library
             if (Index < 0 || Length <= 0 || (Index + Length) > BinaryRecord.Length)
                 return false;
             string strValueToStore;
-            RawDataConvert.PutValueToString(ValueToStore, Length, out strValueToStore);
+            DataValueTypes dvt = RawDataConvert.PutValueToString(ValueToStore, Length, out strValueToStore);
+            if (dvt != DataValueTypes.Good)
+                return false;
             StringToBinary(strValueToStore).CopyTo(BinaryRecord, Index);
             return true;
         }
@@ -391,7 +397,9 @@ namespace VeldaTro.Britenix.Portable.Library
             if (Index < 0 || Length <= 0 || (Index + Length) > BinaryRecord.Length)
                 return false;
             string strValueToStore;
-            RawDataConvert.PutValueToString(ValueToStore, Length, out strValueToStore);
+            DataValueTypes dvt = RawDataConvert.PutValueToString(ValueToStore, Length, out strValueToStore);
+            if (dvt != DataValueTypes.Good)
+                return false;
             StringToBinary(strValueToStore).CopyTo(BinaryRecord, Index);
             return true;
         }
@@ -405,7 +413,9 @@ namespace VeldaTro.Britenix.Portable.Library
             if (DecimalPlaces > (Length - 2))
                 return false;
             string strValueToStore;
-            RawDataConvert.PutValueToString(ValueToStore, Length, DecimalPlaces, out strValueToStore);
+            DataValueTypes dvt = RawDataConvert.PutValueToString(ValueToStore, Length, DecimalPlaces, out strValueToStore);
+            if (dvt != DataValueTypes.Good)
+                return false;
             StringToBinary(strValueToStore).CopyTo(BinaryRecord, Index);
             return true;
         }
