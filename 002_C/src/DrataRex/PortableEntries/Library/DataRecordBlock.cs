@@ -4284,7 +4284,11 @@ namespace VeldaTro.Britenix.Portable.Library
                                         if (qve.AnswerType == AnswerType.Single)
                                         {
                                             Int32 thisResponse = (Int32)dr[dataColumn];
-                                            dracArray[i].ResponseValues[thisResponse - 1]++;
+                                            Int32 respIndex = qve.ResponseList.FindIndexOfNumber (thisResponse);
+                                            if (respIndex >= 0)
+                                            {
+                                                dracArray[i].ResponseValues[respIndex]++;
+                                            }
                                         }
                                         else if (entry.AnswerType == AnswerType.Multi)
                                         {
@@ -4295,7 +4299,11 @@ namespace VeldaTro.Britenix.Portable.Library
                                             }
                                             foreach (Int32 thisResponse in multiAnswers)
                                             {
-                                                dracArray[i].ResponseValues[thisResponse - 1]++;
+                                                Int32 respIndex = qve.ResponseList.FindIndexOfNumber (thisResponse);
+                                                if (respIndex >= 0)
+                                                {
+                                                    dracArray[i].ResponseValues[respIndex]++;
+                                                }
                                             }
                                         }
                                     }
