@@ -69,6 +69,6 @@ namespace VeldaTro.Britenix.Portable.Library
         public static string ProgramVersionFull => StrThisVersion;
         public static string ProgramVersionShort => StrThisVersion.Substring(0, 6);
 
-        public static int ProgramVersionAsInteger5 => short.Parse(StrThisVersion.Substring(0, 4) + StrThisVersion.Substring(5, 1));
+        public static int ProgramVersionAsInteger5 => short.Parse(StrThisVersion.Split('.')[0] + StrThisVersion.Split('.')[1].PadLeft(2, '0') + StrThisVersion.Split('.')[2]);
         }
     }
