@@ -203,7 +203,7 @@ namespace VeldaTro.Britenix.Portable.Library
       if(cell.GetType() == Type.GetType("System.Boolean"))
         return (bool)cell ? 1 : 0;
 
-      return (int)cell;
+      return Convert.ToInt32(cell);
       }
 
     public static long GetLongFromDR(object cell)
@@ -229,7 +229,7 @@ namespace VeldaTro.Britenix.Portable.Library
         return (d >= Int64.MinValue && d <= Int64.MaxValue) ? (long)d : 0;
         }
 
-      return (long)cell;
+      return Convert.ToInt64(cell);
       }
 
     public static double GetDoubleFromDR(object cell)
@@ -243,7 +243,7 @@ namespace VeldaTro.Britenix.Portable.Library
       if(cell.GetType() == Type.GetType("System.Int32"))
         return (int)cell;
 
-      return (double)cell;
+      return Convert.ToDouble(cell);
       }
 
     public static bool GetBoolFromDR(object cell)
