@@ -18,6 +18,7 @@ namespace VeldaTro.Britenix.Portable.Library
         public ProjectDistinct(string strUserNameStart)
         {
             Pdp = new ProjectDetailsPortable(strUserNameStart);
+            ppiList = new List<PackagePartInfo>();
         }
 
         public ProjectDistinct CloneGlobal()
