@@ -37,6 +37,9 @@ namespace VeldaTro.Britenix.Portable.Library
         public void StartNewLog(String sOccasionNew, String sDetailsNew)
         {
             this.elfc = null;
+            this.WarningsCount = 0;
+            this.ErrorsCount = 0;
+            this.DuplicatesCount = 0;
             this.dtStart = DateTime.UtcNow;
             this.sOccasion = sOccasionNew;
             this.sDetails = sDetailsNew;
