@@ -204,7 +204,7 @@ namespace VeldaTro.Britenix.Portable.Library
                     ValueSize = ValueSizes.IsInt;
                 }
 
-                if ((dRound > Int64.MinValue) && (dRound < Int64.MaxValue))
+                if ((ValueSize != ValueSizes.IsInt) && (dRound > Int64.MinValue) && (dRound < Int64.MaxValue))
                 {
                     ValueSize = ValueSizes.IsLong;
                 }
@@ -219,7 +219,7 @@ namespace VeldaTro.Britenix.Portable.Library
             }
 
             int iHowMany = 0;
-            string str = DoubleValue.ToString("0.####################");
+            string str = DoubleValue.ToString("0.####################", System.Globalization.NumberFormatInfo.InvariantInfo);
             int iDot = str.IndexOf('.');
             if (iDot > 0)
             {
