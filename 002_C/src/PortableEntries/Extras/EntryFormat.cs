@@ -331,6 +331,7 @@ namespace VeldaTro.Britenix.Portable.Library
             StrDescription = StrDescriptionNew;
             Usable         = UsableNew;
             ValueBool      = DefaultNew;
+            Ft             = FormatType.Logical;
         }
 
         public FormatInfoBoolean NewValue(bool valueNew)
@@ -368,6 +369,7 @@ namespace VeldaTro.Britenix.Portable.Library
             ValueLong      = DefaultNew;
             Min            = MinNew;
             Max            = MaxNew;
+            Ft             = FormatType.Long;
         }
 
         public FormatInfoNumeric NewValue(long valueNew)
@@ -398,6 +400,7 @@ namespace VeldaTro.Britenix.Portable.Library
             StrDescription = StrDescriptionNew;
             Usable         = UsableNew;
             ValueChar      = DefaultNew;
+            Ft             = FormatType.Character;
         }
 
         public FormatInfoCharacter NewValue(char valueNew)
