@@ -13,7 +13,7 @@ namespace VeldaTro.Britenix.Portable.Library
 {
     public class HandleSpread
     {
-        const string strProblemChars = ",\t\"\r\n";
+        const string strProblemChars = ",;\t\"\r\n";
         static readonly char[] ProblemChars = strProblemChars.ToCharArray();
         public static long SaveDataToQPSMRda(SpreadFileDetails sfd, CSVSaveType cst)
         {
@@ -445,6 +445,11 @@ namespace VeldaTro.Britenix.Portable.Library
             {
                 sb.Append(strSeparator);
             }
+            else if (String.IsNullOrEmpty(strCell))
+            {
+                sb.Append("\"\"");
+                return;
+            }
             sb.Append(TextToColumn(strCell));
         }
 
@@ -670,7 +675,7 @@ namespace VeldaTro.Britenix.Portable.Library
                     }
                 }
                 sfd.FsSpread.Position = 0;
-                sfd.TrSpread = new StreamReader(sfd.FsSpread, Encoding.Default, true);
+                sfd.TrSpread = new StreamReader(sfd.FsSpread, sfd.EncodingSpread, true);
 
             }
             ReadDataCSV(sfd);
@@ -685,7 +690,7 @@ namespace VeldaTro.Britenix.Portable.Library
             try
             {
                 sfd.FsSpread.Position = 0;
-                sfd.TrSpread = new StreamReader(sfd.FsSpread, Encoding.Default, true);
+                sfd.TrSpread = new StreamReader(sfd.FsSpread, sfd.UseTheseSettings ? sfd.EncodingSpread : Encoding.Default, true);
                 if (!sfd.UseTheseSettings)
                 {
                     var line1 = sfd.TrSpread.ReadLine();
@@ -1358,6 +1363,7 @@ namespace VeldaTro.Britenix.Portable.Library
             catch (Exception ex)
             {
                 sfd.ElLogSpread.AddFault("", AllTexts.ERR_Load_Fail, ex);
+                if (strLine == null) { return null; }          // reading failed so treat as eof
             }
 
             return fields;
