@@ -231,7 +231,7 @@ namespace VeldaTro.Britenix.Portable.Library
                             hasVal = false;
                             hasOp = false;
                             iBracket = 1;
-                            ii = 0;
+                            ii = i;
                             for (iTest = i + 1; iTest < Count; iTest++)
                             {
                                 ii = iTest;
