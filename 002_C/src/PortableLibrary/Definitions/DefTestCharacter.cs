@@ -81,7 +81,7 @@ namespace VeldaTro.Britenix.Portable.Library
         {
             string s;
 
-            s = '\'' + TestString.TrimEnd().Replace("'", "''") + '\'';
+            s = '\'' + (TestString ?? string.Empty).TrimEnd().Replace("'", "''") + '\'';
             return s;
         }
     }
