@@ -22,6 +22,10 @@ namespace VeldaTro.Britenix.Portable.Library
             {
                 return floatingLow;
             }
+            set
+            {
+                floatingLow = value;
+            }
         }
         [XmlAttribute]
         public double TestValueHighFloat
@@ -29,6 +33,10 @@ namespace VeldaTro.Britenix.Portable.Library
             get
             {
                 return floatingHigh;
+            }
+            set
+            {
+                floatingHigh = value;
             }
         }
         private double floatingLow { get; set; }
@@ -82,7 +90,8 @@ namespace VeldaTro.Britenix.Portable.Library
             set
             {
                 integerLow = value;
-                floatingLow = (double)integerLow;
+                if (value != Int64.MinValue)
+                    floatingLow = (double)integerLow;
             }
         }
         public Int64 TestValueHigh
@@ -98,7 +107,8 @@ namespace VeldaTro.Britenix.Portable.Library
             set
             {
                 integerHigh = value;
-                floatingHigh = (double)integerHigh;
+                if (value != Int64.MinValue)
+                    floatingHigh = (double)integerHigh;
             }
         }
 
