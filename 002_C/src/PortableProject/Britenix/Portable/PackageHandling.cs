@@ -52,7 +52,7 @@ namespace VeldaTro.Britenix.Portable.Library
             try
             {
                 // Open the extract and start checking
-                using (FileStream fs = new FileStream(sProjectToOpen, FileMode.Open))
+                using (FileStream fs = new FileStream(sProjectToOpen, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     using (ZipArchive archive = new ZipArchive(fs, ZipArchiveMode.Read))
                     {
@@ -269,7 +269,10 @@ namespace VeldaTro.Britenix.Portable.Library
                             ppi.PftType = PackageFileType.Image;
                             using (Stream sImage = zae.Open())
                             {
-                                ppi.BitmapImage = (Bitmap)Bitmap.FromStream(sImage);
+                                MemoryStream msImage = new MemoryStream();
+                                sImage.CopyTo(msImage);
+                                msImage.Position = 0;
+                                ppi.BitmapImage = (Bitmap)Bitmap.FromStream(msImage);
                             }
                         }
                         else if (EntryConstants.VideoFileTypes.Contains(strExt) ||
