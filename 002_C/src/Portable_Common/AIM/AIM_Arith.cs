@@ -141,7 +141,7 @@ namespace VeldaTro.Britenix.Portable.Library
         /// <summary>
         /// entry names for min or max lists
         /// </summary>
-        [XmlAttribute]
+        [XmlArray]
         public List<DefArithMMEntry> EntryNames { get; set; }
 
         /// <summary>
