@@ -399,7 +399,7 @@ namespace VeldaTro.Britenix.Portable.Library
 							bool isEntry = false;
 							bool haveOR = false;
 							int level = 1;
-							int j = 0;
+							int j = i;
 							for (int k = i + 1; k < Count; k++)
 							{
 								j = k;
@@ -440,7 +440,7 @@ namespace VeldaTro.Britenix.Portable.Library
 								break;
 							}
 
-							if (isEntry && !haveOR)
+							if (isEntry && !haveOR && this[i].TestType == DefTestTypes.ControlOpen)
 							{
 								this.RemoveAt(j);
 								this.RemoveAt(i);
@@ -713,7 +713,7 @@ namespace VeldaTro.Britenix.Portable.Library
 						for (int prevLevel = num - 1; prevLevel >= 0; prevLevel--)
 						{
 							DefTest prevtst = this[prevLevel];
-							if (prevtst.OrderLevel == level)
+							if (prevtst.OrderLevel == tst.OrderLevel)
 							{
 								if (prevtst.TestType == DefTestTypes.ControlNotOpen)
 								{
