@@ -49,6 +49,20 @@ namespace VeldaTro.Britenix.Portable.Library
                 buffer = new byte[bufLen];
                 bytesread = fs.Read(buffer, 0, bufLen);
                 fs.Close();
+                if (totalLen > bytesread && bytesread > 0)
+                {
+                    // The sample may end partway through a multibyte character; leave that out.
+                    int lead = bytesread - 1;
+                    while (lead > 0 && lead > bytesread - 4 && buffer[lead] >= 0x80 && buffer[lead] < 0xC0)
+                    {
+                        lead--;
+                    }
+                    int needed = buffer[lead] >= 0xF0 ? 4 : (buffer[lead] >= 0xE0 ? 3 : 2);
+                    if (buffer[lead] >= 0xC0 && bytesread - lead < needed)
+                    {
+                        bytesread = lead;
+                    }
+                }
                 bool bNoUTF8_Curlies;
 
                 if (CheckEncoding.AreBytesUTF8(buffer, bytesread, out bNoUTF8_Curlies) == true
@@ -97,7 +111,7 @@ namespace VeldaTro.Britenix.Portable.Library
                 {
                     BOMLength = 4;
                     idfe = InputDataFileEncoding.UTF32BE;
-                    return System.Text.Encoding.UTF32;
+                    return new System.Text.UTF32Encoding(true, true);
                 }
                 if (BytesLen >= 4
                                 && BytesToCheck[0] == 0xFF
