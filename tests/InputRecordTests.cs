@@ -45,6 +45,20 @@ namespace Tests
         }
 
         [Fact]
+        public void CheckQuestionInputAddsTheRejectToAnEmptyQuestion()
+        {
+            QuestionEntry q1 = (QuestionEntry)Pdp.Entries[0];
+            q1.ResponseList.Add(new QuestionResponse() { Text = "No answer", RejectEmbedded = true });
+            q1.AllocateResponseNumbers();
+            q1.GetSpecialResponseNumbers();
+
+            irb.CheckQuestionInput(TestProject.Check(irb, iri, "Q1", DataEditChecks.Clean), Value("Q1").ievCurrent);
+
+            Assert.Equal(3, Value("Q1").ievCurrent.ObjectValue);
+            Assert.Equal(InputEntryStatus.RejectAdded, Value("Q1").ievCurrent.Ies);
+        }
+
+        [Fact]
         public void QuestionIsFilteredWhenItsFilterIsFalse()
         {
             TestProject.Key(irb, iri, "Q1", 2);

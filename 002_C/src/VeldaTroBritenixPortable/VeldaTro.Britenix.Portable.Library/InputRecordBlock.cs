@@ -218,11 +218,12 @@ namespace VeldaTro.Britenix.Portable.Library
             try
                 {
                 QuestionEntry qe = (QuestionEntry)irc.irct.entry;
-                int rejectType = -1;  // Reject Type Base 1.
+                int rejectType = -1;  // Reject Type Base 0 (index in the response list).
                 int rejectNum = -1;   // Reject Number from Entry.
                 bool rejectSuppOnly = false;   // Reject Type can be ignored for some tests.
                 if (qe.HasOnePlusResponses && qe.RejectResponseBase1 > 0)
                     {
+                    rejectType = qe.RejectResponseBase1 - 1;
                     rejectNum = qe.ResponseList[qe.RejectResponseBase1 - 1].ResponseNumber;
                     rejectSuppOnly = qe.ResponseList[qe.RejectResponseBase1 - 1].RejectSupplemental;
                     }
