@@ -47,5 +47,18 @@ namespace Tests
             Assert.Equal(EntryLogFaultTypes.Error, elf.EntryLogFaultType);
             Assert.Equal("F2", elf.Item);
         }
+
+        [Fact]
+        public void CheckBuildDefsAllRefusesCloseBeforeOpen()
+        {
+            ProjectDetailsPortable Pdp = TestProject.Project(
+                TestProject.Question("Q2", AnswerType.Integer, 3),
+                TestProject.Question("Q3", AnswerType.Integer, 3),
+                TestProject.Variable("V1", AnswerType.Integer, "Q2)+(Q3"));
+
+            CheckDefinitionsClass.CheckBuildDefsAll(new EntryLog("test", "check"), Pdp);
+
+            Assert.Equal(DefStatus.Faulty, ((VariableEntry)Pdp.Entries[2]).dac.DefinitionStatus);
+        }
     }
 }

@@ -37,6 +37,7 @@ namespace VeldaTro.Britenix.Portable.Library
                     return false;
                 }
 
+                dacToCheck.DefinitionStatus = DefStatus.SyntaxOK;
                 // Each Match in this MatchCollection is a descriptor of a single arithmetic item
                 foreach (Match m in mcWhole) {
                     DefArithTypes eType = DefArithTypes.Unknown; // Not valid
@@ -162,7 +163,8 @@ namespace VeldaTro.Britenix.Portable.Library
                             }
                             break;
                         case DefArithTypes.ControlClose:
-                            if (eLast == DefArithTypes.ControlOpen
+                            if (iParenCheck <= 0
+                                    || eLast == DefArithTypes.ControlOpen
                                     || eLast == DefArithTypes.ControlPlus
                                     || eLast == DefArithTypes.ControlMinus
                                     || eLast == DefArithTypes.ControlTimes
@@ -264,6 +266,8 @@ namespace VeldaTro.Britenix.Portable.Library
                 dacToCheck.DefinitionStatus = DefStatus.Faulty;
                 return false;
             }
+            if (dacToCheck.DefinitionStatus == DefStatus.Faulty)
+                return false;
             dacToCheck.DefinitionStatus = DefStatus.SyntaxOK;
             return true;
         }
@@ -491,7 +495,7 @@ namespace VeldaTro.Britenix.Portable.Library
                         break;
                 }
             }
-            return true;
+            return dacToCheck.DefinitionStatus != DefStatus.Faulty;
         }
         //-------------------------------------------------
         public static Boolean CheckBuildArithOrder(EntryLog elLog, ProjectDetailsPortable pdpCheck,
