@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -69,7 +70,7 @@ namespace VeldaTro.Britenix.Portable.Library
                 sb1.Append('-');
                 sb1.Append('9', Width - 3);
                 sb1.Append(".9");
-                dMinP = double.Parse(sb1.ToString());
+                dMinP = double.Parse(sb1.ToString(), CultureInfo.InvariantCulture);
                 }
             else
                 dMinP = double.MinValue;
@@ -87,7 +88,7 @@ namespace VeldaTro.Britenix.Portable.Library
                 StringBuilder sb1 = new StringBuilder(Width);
                 sb1.Append('9', Width - 2);
                 sb1.Append(".9");
-                dMaxP = double.Parse(sb1.ToString());
+                dMaxP = double.Parse(sb1.ToString(), CultureInfo.InvariantCulture);
                 }
             else
                 dMaxP = double.MaxValue;
