@@ -216,7 +216,7 @@ namespace VeldaTro.Britenix.Portable.Library
                 // For VARIABLE, remove Name from start of Name and Name from start of Text
                 if (this is VariableEntry && entryName.StartsWith("V") && entryText != null && entryText.StartsWith(entryName.Substring(1), StringComparison.CurrentCultureIgnoreCase))
                 {
-                    string strT = entryText.Substring(entryName.Length+1);
+                    string strT = entryText.Substring(entryName.Length-1);
                     if (strT.StartsWith(AllTexts.INF_Separator_NameText))
                         strT = strT.Substring(AllTexts.INF_Separator_NameText.Length);
                     return strT;
@@ -387,7 +387,7 @@ namespace VeldaTro.Britenix.Portable.Library
                     zat = AnswerType.Integer;
                 else if (strType == "ZZZUSB" || strType == "ZZZUSE")
                     zat = AnswerType.Integer;
-                else if (strBase == "ZZZUS")
+                else if (strBase == "ZZZUS" && strType != "ZZZUSC" && strType != "ZZZUSW")
                     zat = AnswerType.Integer;
                 else if (strType == "ZZZUSC")
                     zat = AnswerType.Character;
