@@ -50,18 +50,18 @@ namespace VeldaTro.Britenix.Program
                     toolStatusNumlock.Visibility = Visibility.Visible;
                 }
 
-                int IndexRandomText = iriCurrent.IndexRandomNow;
+                int indexRandom = iriCurrent.IndexRandomNow;
 
-                while (IndexRandomText < iwi.IweiListRandomDo.Count)
+                while (indexRandom < iwi.IweiListRandomDo.Count)
                 {
-                    if (IndexRandomText < 0)
+                    if (indexRandom < 0)
                     {
-                        IndexRandomText = 0;
+                        indexRandom = 0;
                     }
-                    InputWindowEntryInfo iwei = iwi.IweiListRandomDo[IndexRandomText];
+                    InputWindowEntryInfo iwei = iwi.IweiListRandomDo[indexRandom];
                     iwei.FirstOnScreen = false;
 
-                    Entry Text = Pdp.Entries[iwei.IndexEntry];
+                    Entry entry = Pdp.Entries[iwei.IndexEntry];
 
                     int IndexInResultsTable = irb.ColumnsInData[iwei.IndexEntry];
 
@@ -73,52 +73,52 @@ namespace VeldaTro.Britenix.Program
 
                     // are we dropping to a ZZZ, no more text boxes appear
                     // because the record has terminated.
-                    if (Text.IsZZZ && !Text.IsObsoleteZZZType)
+                    if (entry.IsZZZ && !entry.IsObsoleteZZZType)
                     {
                         if (iwi.IweAll.Count > 0)
                         {
                             break;
                         }
-                        DoZZZDuring(Text, iwei);
+                        DoZZZDuring(entry, iwei);
                     }
 
                     // Is this a new page and we filled previous page then stop
                     if (iwi.IweAll.Count > 0 && iwei.ShowEntry)
                     {
-                        if (InputTools.CarryForwardCheck(iwi, IndexRandomText))
+                        if (InputTools.CarryForwardCheck(iwi, indexRandom))
                         {
                             break;
                         }
 
-                        if (InputTools.FilterUsedCheck(iwi, IndexRandomText))
+                        if (InputTools.FilterUsedCheck(iwi, indexRandom))
                         {
                             break;
                         }
 
-                        if (Text.EntryType == EntryTypes.Question)
+                        if (entry.EntryType == EntryTypes.Question)
                         {
-                            if (Text.AnswerType == AnswerType.None)
+                            if (entry.AnswerType == AnswerType.None)
                             {
                                 if (iwei.NeedsImage)
                                 {
                                     break;
                                 }
                             }
-                            if (InputTools.PreSelectCheck(iwi, IndexRandomText))
+                            if (InputTools.PreSelectCheck(iwi, indexRandom))
                             {
                                 break;
                             }
                         }
-                        else if (Text.EntryType == EntryTypes.Variable)
+                        else if (entry.EntryType == EntryTypes.Variable)
                         {
-                            if (InputTools.VariableRefersCheck(iwi, IndexRandomText))
+                            if (InputTools.VariableRefersCheck(iwi, indexRandom))
                             {
                                 break;
                             }
                         }
-                        else if (Text.EntryType == EntryTypes.Filter)
+                        else if (entry.EntryType == EntryTypes.Filter)
                         {
-                            if (InputTools.FilterRefersCheck(iwi, IndexRandomText))
+                            if (InputTools.FilterRefersCheck(iwi, indexRandom))
                             {
                                 break;
                             }
@@ -126,7 +126,7 @@ namespace VeldaTro.Britenix.Program
                     }
 
                     // careful we only want questions, filter holds affect whether to proceed, but don't get drawn.
-                    if (Text.EntryType == EntryTypes.Filter && ((FilterEntry)Text).FilterEntryType == FilterEntryTypes.Hold)
+                    if (entry.EntryType == EntryTypes.Filter && ((FilterEntry)entry).FilterEntryType == FilterEntryTypes.Hold)
                     {
                         // Even if the entry is SHOW:NO / HIDDEN it can be forced because it is a Selected answer
                         if (iwi.IweAll.Count > 0)
@@ -139,7 +139,7 @@ namespace VeldaTro.Britenix.Program
 
                             if (ihr == WpfInputHold.InputHoldResult.Forward)
                             {
-                                IndexRandomText++;
+                                indexRandom++;
                                 MoveReached();
                                 ClearForDrawQuestions();
                                 continue;
@@ -157,7 +157,7 @@ namespace VeldaTro.Britenix.Program
                         }
                     }
 
-                    InputShowEntry ise = ShouldShowEntry(IndexRandomText, iwei, InputMoveDirection.Forwards);
+                    InputShowEntry ise = ShouldShowEntry(indexRandom, iwei, InputMoveDirection.Forwards);
                     if (ise == InputShowEntry.Yes)
                     {
                         // Normal Entry (when we still have space onscreen)
@@ -166,7 +166,7 @@ namespace VeldaTro.Britenix.Program
 
                         if (iwi.IweAll.Count == 0)
                         {
-                            MoveEntryShowingNow(IndexRandomText);
+                            MoveEntryShowingNow(indexRandom);
                         }
                         else
                         {
@@ -185,13 +185,13 @@ namespace VeldaTro.Britenix.Program
                         // to be used later for SET forwards and previous question information
                         if (iriCurrent.IndexRandomFirstShowing < 0)
                         {
-                            iriCurrent.IndexRandomFirstShowing = IndexRandomText;
+                            iriCurrent.IndexRandomFirstShowing = indexRandom;
                         }
 
-                        InputEntryNeeded ien = ShowAnEntry(iwi.IweAll.Count, HeightToCheck, IndexRandomText, imd);
+                        InputEntryNeeded ien = ShowAnEntry(iwi.IweAll.Count, HeightToCheck, indexRandom, imd);
                         if (ien == InputEntryNeeded.DoNotShow)
                         {
-                            IndexRandomText++;
+                            indexRandom++;
                             if (iwi.IweAll.Count == 0)
                             {
                                 MoveReached();
@@ -218,7 +218,7 @@ namespace VeldaTro.Britenix.Program
                             break;
                         }
                     }
-                    IndexRandomText++;
+                    indexRandom++;
 
                     if (showingVideo)
                     {
@@ -235,9 +235,9 @@ namespace VeldaTro.Britenix.Program
                 }
                 else
                 {
-                    if (IndexRandomText < iwi.IweiListRandomDo.Count)
+                    if (indexRandom < iwi.IweiListRandomDo.Count)
                     {
-                        iwi.IweiListRandomDo[IndexRandomText].FirstOnScreen = true;
+                        iwi.IweiListRandomDo[indexRandom].FirstOnScreen = true;
                     }
 
                     // If the IndexRandomNow is after all of the items on screen, and subsequently
@@ -257,7 +257,7 @@ namespace VeldaTro.Britenix.Program
                         if (imd == InputMoveDirection.Backwards)
                         {
                             // ok we decremented the index Now so that we check all backwards from this point properly
-                            iriCurrent.IndexRandomNow = IndexRandomText - 1;
+                            iriCurrent.IndexRandomNow = indexRandom - 1;
                             drawInProgress = false;
                             return false;
                         }
@@ -292,8 +292,8 @@ namespace VeldaTro.Britenix.Program
         // during the drawquestions if a variable or selected filter then require extra wpf to show
         private WpfInputHold.InputHoldResult CheckHoldFilter(InputWindowEntryInfo iwei, InputEntryValue iev)
         {
-            Entry Text = Pdp.Entries[iwei.IndexEntry];
-            FilterEntry Filter = (FilterEntry)Text;
+            Entry entry = Pdp.Entries[iwei.IndexEntry];
+            FilterEntry fe = (FilterEntry)entry;
 
             if (iev.ObjectValue != null && (bool)iev.ObjectValue == true)
             {
@@ -304,7 +304,7 @@ namespace VeldaTro.Britenix.Program
                     foundInSelected = false;
                     foreach (Entry eSel in iwo.EcToTest)
                     {
-                        if (String.Compare(eSel.Name, Text.Name, true) == 0)
+                        if (String.Compare(eSel.Name, entry.Name, true) == 0)
                         {
                             foundInSelected = true;
                             break;
@@ -313,7 +313,7 @@ namespace VeldaTro.Britenix.Program
                 }
                 if (foundInSelected)
                 {
-                    wpfIH = new WpfInputHold(psMain, irb, iwei, iwi, Filter)
+                    wpfIH = new WpfInputHold(psMain, irb, iwei, iwi, fe)
                     {
                         Owner = this,
                     };
@@ -353,7 +353,7 @@ namespace VeldaTro.Britenix.Program
 
         private void CompletedEntry(bool UsedEnterKey, bool MoveOn)
         {
-            HasDataChanged();
+            NoteDataChanged();
 
             if (showingVideo)
             {
@@ -395,28 +395,28 @@ namespace VeldaTro.Britenix.Program
         private int GetOnScreenReached()
         {
             int IndexAtStart = indexWhichHasFocusOnScreen;
-            int foundSkipped = iwi.IweAll.Count;
+            int indexFirstSkipped = iwi.IweAll.Count;
             for (int i = 0; i < iwi.IweAll.Count; i++)
             {
-                InputWindowEntry iweAll = iwi.IweAll[i];
-                if (iwi.IweiListRandomDo[iweAll.IndexRandomEntry].Iess == InputEntryShowingStatus.OK)
+                InputWindowEntry iwe = iwi.IweAll[i];
+                if (iwi.IweiListRandomDo[iwe.IndexRandomEntry].Iess == InputEntryShowingStatus.OK)
                 {
-                    iriCurrent.IndexRandomNow = iweAll.IndexRandomEntry;
+                    iriCurrent.IndexRandomNow = iwe.IndexRandomEntry;
                     indexWhichHasFocusOnScreen = i + 1;
 
-                    SetEntryNameColour(iweAll);
-                    if (foundSkipped == iwi.IweAll.Count)
+                    SetEntryNameColour(iwe);
+                    if (indexFirstSkipped == iwi.IweAll.Count)
                     {
                         MoveReached();
                     }
                 }
-                else if (foundSkipped == iwi.IweAll.Count)
+                else if (indexFirstSkipped == iwi.IweAll.Count)
                 {
-                    foundSkipped = i;
+                    indexFirstSkipped = i;
                 }
             }
             indexWhichHasFocusOnScreen = IndexAtStart;
-            return foundSkipped;
+            return indexFirstSkipped;
 
         }
 
@@ -510,11 +510,11 @@ namespace VeldaTro.Britenix.Program
                     }
                 }
 
-                int foundSkipped = GetOnScreenReached();
-                if (foundSkipped < indexWhichHasFocusOnScreen)
+                int indexFirstSkipped = GetOnScreenReached();
+                if (indexFirstSkipped < indexWhichHasFocusOnScreen)
                 {
                     System.Media.SystemSounds.Beep.Play();
-                    indexWhichHasFocusOnScreen = foundSkipped;
+                    indexWhichHasFocusOnScreen = indexFirstSkipped;
                     SetFocusToCurrent(InputWhenChecking.Prepare);
                     return;
                 }
@@ -564,11 +564,11 @@ namespace VeldaTro.Britenix.Program
                         iei.ievCurrent.Ies = InputEntryStatus.ManualValue;
                     }
                 }
-                int foundSkipped = GetOnScreenReached();
-                if (foundSkipped < indexWhichHasFocusOnScreen)
+                int indexFirstSkipped = GetOnScreenReached();
+                if (indexFirstSkipped < indexWhichHasFocusOnScreen)
                 {
                     System.Media.SystemSounds.Beep.Play();
-                    indexWhichHasFocusOnScreen = foundSkipped;
+                    indexWhichHasFocusOnScreen = indexFirstSkipped;
                     SetFocusToCurrent(InputWhenChecking.Prepare);
                     return;
                 }
@@ -576,8 +576,8 @@ namespace VeldaTro.Britenix.Program
                 {
                     while (++indexWhichHasFocusOnScreen < iwi.IweAll.Count)
                     {
-                        InputWindowEntry iweAll = iwi.IweAll[indexWhichHasFocusOnScreen];
-                        InputWindowEntryInfo iweInfo = iwi.IweiListRandomDo[iweAll.IndexRandomEntry];
+                        InputWindowEntry iwe = iwi.IweAll[indexWhichHasFocusOnScreen];
+                        InputWindowEntryInfo iweInfo = iwi.IweiListRandomDo[iwe.IndexRandomEntry];
                         if (irb.ColumnsInData[iweInfo.IndexEntry] != 0)
                         {
                             InputEntryInfo ieiInfo = iriCurrent.IeiDataValues[irb.ColumnsInData[iweInfo.IndexEntry]];
@@ -588,7 +588,7 @@ namespace VeldaTro.Britenix.Program
                                     continue;
                                 }
 
-                                InputShowEntry ise = ShouldShowEntry(iweAll.IndexRandomEntry, iweInfo,
+                                InputShowEntry ise = ShouldShowEntry(iwe.IndexRandomEntry, iweInfo,
                                                                     InputMoveDirection.NextEmpty);
 
                                 if (ieiInfo.ievCurrent.Ies == InputEntryStatus.Untouched)
@@ -710,9 +710,9 @@ namespace VeldaTro.Britenix.Program
                 {
                     if (indexWhichHasFocusOnScreen >= 0 && indexWhichHasFocusOnScreen < iwi.IweAll.Count)
                     {
-                        InputWindowEntry iweAll = iwi.IweAll[indexWhichHasFocusOnScreen];
+                        InputWindowEntry iwe = iwi.IweAll[indexWhichHasFocusOnScreen];
                         indexWhichHasFocusOnScreen--;
-                        ShowValueInList(iweAll);
+                        ShowValueInList(iwe);
                     }
                     if (indexWhichHasFocusOnScreen >= 0 && indexWhichHasFocusOnScreen < iwi.IweAll.Count)
                     {
@@ -772,33 +772,33 @@ namespace VeldaTro.Britenix.Program
         // but not necessarily.
         private int FindFirstToShow(int IndexRandomToShow)
         {
-            int IndexRandomText = IndexRandomToShow;
-            InputWindowEntryInfo iwei = iwi.IweiListRandomDo[IndexRandomText];
+            int indexRandom = IndexRandomToShow;
+            InputWindowEntryInfo iwei = iwi.IweiListRandomDo[indexRandom];
             if (iwei.FirstOnScreen)
             {
-                return IndexRandomText;
+                return indexRandom;
             }
-            while (IndexRandomText > 0)
+            while (indexRandom > 0)
             {
-                IndexRandomText--;
-                if (IndexRandomText >= iwi.IweiListRandomDo.Count)
+                indexRandom--;
+                if (indexRandom >= iwi.IweiListRandomDo.Count)
                 {
-                    IndexRandomText = iwi.IweiListRandomDo.Count - 1;
+                    indexRandom = iwi.IweiListRandomDo.Count - 1;
                 }
-                if (iriCurrent.IndexRandomZZZEND >= 0 && IndexRandomText == iriCurrent.IndexRandomZZZEND)
+                if (iriCurrent.IndexRandomZZZEND >= 0 && indexRandom == iriCurrent.IndexRandomZZZEND)
                 {
-                    IndexRandomText = iriCurrent.IndexRandomReached;
+                    indexRandom = iriCurrent.IndexRandomReached;
                 }
-                iwei = iwi.IweiListRandomDo[IndexRandomText];
+                iwei = iwi.IweiListRandomDo[indexRandom];
                 if (iwei.FirstOnScreen &&
-                        ShouldShowEntry(IndexRandomText, iwei,
+                        ShouldShowEntry(indexRandom, iwei,
                         InputMoveDirection.Backwards) == InputShowEntry.Yes)
                 {
                     break;
                 }
             }
 
-            return IndexRandomText;
+            return indexRandom;
         }
         
         #endregion Moving Through Q list

@@ -20,16 +20,16 @@ namespace VeldaTro.Britenix.Program
 
             try
             {
-                for (int iwei = 0; iwei < iwi.IweiListRandomDo.Count; iwei++)
+                for (int i = 0; i < iwi.IweiListRandomDo.Count; i++)
                 {
-                    InputWindowEntryInfo iwe = iwi.IweiListRandomDo[iwei];
-                    Entry ent = Pdp.Entries[iwe.IndexEntry];
+                    InputWindowEntryInfo iwei = iwi.IweiListRandomDo[i];
+                    Entry ent = Pdp.Entries[iwei.IndexEntry];
                     if (ent.EntryType == EntryTypes.Question)
                     {
                         if (ent.IsZZZ == false)
                         {
                             QuestionEntry qe = (QuestionEntry)ent;
-                            int icol = irb.ColumnsInData[iwe.IndexEntry];
+                            int icol = irb.ColumnsInData[iwei.IndexEntry];
                             if (icol > 0)
                             {
                                 InputEntryValue iev = iriCurrent.IeiDataValues[icol].ievCurrent;
@@ -326,10 +326,10 @@ namespace VeldaTro.Britenix.Program
                 CountKeystrokes();
             }
 
-            for (int iwei = 0; iwei < iwi.IweiListRandomDo.Count; iwei++)
+            for (int i = 0; i < iwi.IweiListRandomDo.Count; i++)
             {
-                InputWindowEntryInfo iwe = iwi.IweiListRandomDo[iwei];
-                Entry ent = Pdp.Entries[iwe.IndexEntry];
+                InputWindowEntryInfo iwei = iwi.IweiListRandomDo[i];
+                Entry ent = Pdp.Entries[iwei.IndexEntry];
 
                 if (ent.IsZZZ && !ent.IsObsoleteZZZType)
                 {
@@ -350,7 +350,7 @@ namespace VeldaTro.Britenix.Program
 
                     if (doIt)
                     {
-                        DoZZZAtEnd(ent, iwe);
+                        DoZZZAtEnd(ent, iwei);
                     }
                 }
             }
@@ -394,7 +394,7 @@ namespace VeldaTro.Britenix.Program
                 return;
             }
 
-            bool entryListDone = iwo.Ifo.ShowEntryList;
+            bool showEntryListBefore = iwo.Ifo.ShowEntryList;
             IsCurrentAnswerOK(InputWhenChecking.Closing);
             ClearForDrawQuestions();
 
@@ -404,7 +404,7 @@ namespace VeldaTro.Britenix.Program
             };
             wpfpause.ShowDialog();
             iwo = suid.Iwo;
-            if (entryListDone != iwo.Ifo.ShowEntryList)
+            if (showEntryListBefore != iwo.Ifo.ShowEntryList)
             {
                 ShowEntryListDisplay(iwo.Ifo.ShowEntryList);
             }
@@ -433,8 +433,8 @@ namespace VeldaTro.Britenix.Program
                         }
                         for (int i = iStart; i < iStop; i++)
                         {
-                            InputWindowEntryInfo iwe = iwi.IweiListRandomDo[i];
-                            if (ShouldShowEntry(i, iwe, InputMoveDirection.Checking) == InputShowEntry.Yes)
+                            InputWindowEntryInfo iwei = iwi.IweiListRandomDo[i];
+                            if (ShouldShowEntry(i, iwei, InputMoveDirection.Checking) == InputShowEntry.Yes)
                             {
                                 iriCurrent.IndexRandomNow = i;
                                 wpfpause.prDoNext = InputPauseResult.NoAction;
@@ -473,15 +473,15 @@ namespace VeldaTro.Britenix.Program
 
             if (wpfpause.prDoNext == InputPauseResult.AbortRecord)
             {
-                bool askIfBlankToKeep = true;
+                bool discardRecord = true;
                 if (iwo.Ifo.IsManaged == false || suid.Imiu == InputModeInUse.Input || suid.Imiu == InputModeInUse.Test)
                 {
                     if (MessageBox.Show(AllTexts.QUE_Record_Keep, AllTexts.INF_Banner_Question, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.No)
                     {
-                        askIfBlankToKeep = false;
+                        discardRecord = false;
                     }
                 }
-                if (askIfBlankToKeep)
+                if (discardRecord)
                 {
                     if (iwo.Ifo.IsManaged)
                     {
@@ -586,9 +586,9 @@ namespace VeldaTro.Britenix.Program
                 int firstInRandomGroup = -1;
 
                 iwi.IweiListRandomDo = new List<InputWindowEntryInfo>();
-                for (int ents = 0; ents < Pdp.Entries.Count; ents++)
+                for (int indexEntry = 0; indexEntry < Pdp.Entries.Count; indexEntry++)
                 {
-                    Entry ent = Pdp.Entries[ents];
+                    Entry ent = Pdp.Entries[indexEntry];
                     if (ent.EntryType == EntryTypes.Program)
                     {
                         foundRound = true;
@@ -597,18 +597,18 @@ namespace VeldaTro.Britenix.Program
                         {
                             if (iFirstRandomControl < 0)
                             {
-                                iFirstRandomControl = ents;
+                                iFirstRandomControl = indexEntry;
                                 firstInRandomGroup = iwi.IweiListRandomDo.Count;
                             }
                         }
                         else if (pre.ProgramEntryType == ProgramEntryTypes.RandomEnd)
                         {
-                            iLastRandomControl = ents;
+                            iLastRandomControl = indexEntry;
                         }
                     }
                     if (ent.EntryType == EntryTypes.Question || ent.EntryType == EntryTypes.Filter || ent.EntryType == EntryTypes.Variable)
                     {
-                        InputWindowEntryInfo iwei = new InputWindowEntryInfo(ents, true);
+                        InputWindowEntryInfo iwei = new InputWindowEntryInfo(indexEntry, true);
                         iwi.IweiListRandomDo.Add(iwei);
                     }
                 }
@@ -640,9 +640,9 @@ namespace VeldaTro.Britenix.Program
                                 {
                                     if(iStop != i)
                                     {
-                                        int izBefore = lsOrder.IndexOf(iStop);
-                                        int izNow = lsOrder.IndexOf(i);
-                                        lsUpdated[izBefore] = lsOrder[izNow];
+                                        int indexBefore = lsOrder.IndexOf(iStop);
+                                        int indexNow = lsOrder.IndexOf(i);
+                                        lsUpdated[indexBefore] = lsOrder[indexNow];
                                     }
                                     ++iStop;
                                 }

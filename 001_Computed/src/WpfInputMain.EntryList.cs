@@ -36,7 +36,7 @@ namespace VeldaTro.Britenix.Program {
             }
           }
         }
-        this.listViewEntries.ItemsSource = (System.Collections.IEnumerable) this.lvcs;
+        this.listViewEntries.ItemsSource = this.lvcs;
       } catch (Exception ex) {
         MessageBox.Show(ex.Message, AllTexts.INF_Banner_Request, MessageBoxButton.OK, MessageBoxImage.Hand);
       }
@@ -60,7 +60,7 @@ namespace VeldaTro.Britenix.Program {
     }
 
     private void SetEntryNameColour(InputWindowEntry iwe) {
-      foreach (ListViewContent listViewContent in (System.Collections.IEnumerable) this.listViewEntries.Items) {
+      foreach (ListViewContent listViewContent in this.listViewEntries.Items) {
         if (listViewContent.Name == iwe.Entry.Name) {
           this.SetEntryListColour(iwe.IndexRandomEntry, iwe.Entry, listViewContent);
           break;
@@ -73,12 +73,12 @@ namespace VeldaTro.Britenix.Program {
       Entry entry,
       ListViewContent lvc) {
       bool isCurrentEntry = false;
-      UserControl uc = (UserControl) null;
+      UserControl uc = null;
       if (this.iwi.IweAll != null) {
         for (int index = 0; index < this.iwi.IweAll.Count; index++) {
-          InputWindowEntry iweAll = this.iwi.IweAll[index];
-          if (iweAll.IndexRandomEntry == WhichInRandomList) {
-            uc = (UserControl) iweAll.Uc;
+          InputWindowEntry iwe = this.iwi.IweAll[index];
+          if (iwe.IndexRandomEntry == WhichInRandomList) {
+            uc = iwe.Uc;
             if (index == this.indexWhichHasFocusOnScreen)
               isCurrentEntry = true;
           }
@@ -86,10 +86,10 @@ namespace VeldaTro.Britenix.Program {
       }
       lvc.Foreground = "Control";
       if (isCurrentEntry) {
-        bool dl = this.drawingListView;
+        bool wasDrawingListView = this.drawingListView;
         this.drawingListView = true;
-        this.listViewEntries.SelectedItem = (object) lvc;
-        this.drawingListView = dl;
+        this.listViewEntries.SelectedItem = lvc;
+        this.drawingListView = wasDrawingListView;
         lvc.Background = "Current";
         if (uc != null)
           this.SetInputBorder(uc, InputStatusColour.HasFocusNow);
@@ -100,9 +100,9 @@ namespace VeldaTro.Britenix.Program {
             this.SetInputBorder(uc, InputStatusColour.Answered);
           return;
         }
-        InputWindowEntryInfo iiey = this.iwi.IweiListRandomDo[WhichInRandomList];
+        InputWindowEntryInfo iwei = this.iwi.IweiListRandomDo[WhichInRandomList];
         InputEntryInfo iei =
-            this.iriCurrent.IeiDataValues[this.irb.ColumnsInData[iiey.IndexEntry]];
+            this.iriCurrent.IeiDataValues[this.irb.ColumnsInData[iwei.IndexEntry]];
         if (iei != null && iei.ievCurrent != null) {
           if (iei.ievCurrent.Ies == InputEntryStatus.Skipped) {
             lvc.Background = "Skipped";
@@ -146,146 +146,146 @@ namespace VeldaTro.Britenix.Program {
     private bool SetFocusToCurrent(InputWhenChecking iwc) {
       if (this.iwi.IweAll == null)
         return true;
-      InputWindowEntry iweAll = this.iwi.IweAll[this.indexWhichHasFocusOnScreen];
+      InputWindowEntry iwe = this.iwi.IweAll[this.indexWhichHasFocusOnScreen];
       bool isContinueAttempt = iwc == InputWhenChecking.Leaving;
       bool skippingBack = iwc == InputWhenChecking.Backwards;
-      bool flag1 = true;
-      string str = AllTexts.INF_Question_Marks;
-      if (iweAll.Uc is WpfControlInputSingle) {
-        WpfControlInputSingle uc = (WpfControlInputSingle) iweAll.Uc;
-        flag1 = uc.IsValueOK(iwc);
-        if (skippingBack || !flag1 & isContinueAttempt) {
-          str = AllTexts.INF_Input_Single;
-          ((UIElement) uc).Focus();
+      bool isValueOK = true;
+      string strStatusType = AllTexts.INF_Question_Marks;
+      if (iwe.Uc is WpfControlInputSingle) {
+        WpfControlInputSingle uc = (WpfControlInputSingle) iwe.Uc;
+        isValueOK = uc.IsValueOK(iwc);
+        if (skippingBack || !isValueOK & isContinueAttempt) {
+          strStatusType = AllTexts.INF_Input_Single;
+          uc.Focus();
           uc.GiveResponseFocus();
         }
-      } else if (iweAll.Uc is WpfControlInputMulti) {
-        WpfControlInputMulti uc = (WpfControlInputMulti) iweAll.Uc;
-        flag1 = uc.IsValueOK(iwc);
-        if (skippingBack || !flag1 & isContinueAttempt) {
-          str = AllTexts.INF_Input_Multi;
-          ((UIElement) uc).Focus();
+      } else if (iwe.Uc is WpfControlInputMulti) {
+        WpfControlInputMulti uc = (WpfControlInputMulti) iwe.Uc;
+        isValueOK = uc.IsValueOK(iwc);
+        if (skippingBack || !isValueOK & isContinueAttempt) {
+          strStatusType = AllTexts.INF_Input_Multi;
+          uc.Focus();
           uc.GiveResponseFocus();
         }
-      } else if (iweAll.Uc is WpfControlInputInteger) {
-        WpfControlInputInteger uc = (WpfControlInputInteger) iweAll.Uc;
-        flag1 = uc.IsValueOK(iwc);
-        if (skippingBack || !flag1 & isContinueAttempt) {
-          str = AllTexts.INF_Input_Integer;
-          ((UIElement) uc).Focus();
+      } else if (iwe.Uc is WpfControlInputInteger) {
+        WpfControlInputInteger uc = (WpfControlInputInteger) iwe.Uc;
+        isValueOK = uc.IsValueOK(iwc);
+        if (skippingBack || !isValueOK & isContinueAttempt) {
+          strStatusType = AllTexts.INF_Input_Integer;
+          uc.Focus();
           uc.GiveResponseFocus();
         }
-      } else if (iweAll.Uc is WpfControlInputDate) {
-        WpfControlInputDate uc = (WpfControlInputDate) iweAll.Uc;
-        flag1 = uc.IsValueOK(iwc);
-        if (skippingBack || !flag1 & isContinueAttempt) {
-          str = "";
-          ((UIElement) uc).Focus();
+      } else if (iwe.Uc is WpfControlInputDate) {
+        WpfControlInputDate uc = (WpfControlInputDate) iwe.Uc;
+        isValueOK = uc.IsValueOK(iwc);
+        if (skippingBack || !isValueOK & isContinueAttempt) {
+          strStatusType = "";
+          uc.Focus();
           uc.GiveResponseFocus();
         }
-      } else if (iweAll.Uc is WpfControlInputTime) {
-        WpfControlInputTime uc = (WpfControlInputTime) iweAll.Uc;
-        flag1 = uc.IsValueOK(iwc);
-        if (skippingBack || !flag1 & isContinueAttempt) {
-          str = "";
-          ((UIElement) uc).Focus();
+      } else if (iwe.Uc is WpfControlInputTime) {
+        WpfControlInputTime uc = (WpfControlInputTime) iwe.Uc;
+        isValueOK = uc.IsValueOK(iwc);
+        if (skippingBack || !isValueOK & isContinueAttempt) {
+          strStatusType = "";
+          uc.Focus();
           uc.GiveResponseFocus();
         }
-      } else if (iweAll.Uc is WpfControlInputFloat) {
-        WpfControlInputFloat uc = (WpfControlInputFloat) iweAll.Uc;
-        flag1 = uc.IsValueOK(iwc);
-        if (skippingBack || !flag1 & isContinueAttempt) {
-          str = AllTexts.INF_Input_Float;
-          ((UIElement) uc).Focus();
+      } else if (iwe.Uc is WpfControlInputFloat) {
+        WpfControlInputFloat uc = (WpfControlInputFloat) iwe.Uc;
+        isValueOK = uc.IsValueOK(iwc);
+        if (skippingBack || !isValueOK & isContinueAttempt) {
+          strStatusType = AllTexts.INF_Input_Float;
+          uc.Focus();
           uc.GiveResponseFocus();
         }
-      } else if (iweAll.Uc is WpfControlInputCharacter) {
-        WpfControlInputCharacter uc = (WpfControlInputCharacter) iweAll.Uc;
-        flag1 = uc.IsValueOK(iwc);
-        if (skippingBack || !flag1 & isContinueAttempt) {
-          str = "";
-          ((UIElement) uc).Focus();
+      } else if (iwe.Uc is WpfControlInputCharacter) {
+        WpfControlInputCharacter uc = (WpfControlInputCharacter) iwe.Uc;
+        isValueOK = uc.IsValueOK(iwc);
+        if (skippingBack || !isValueOK & isContinueAttempt) {
+          strStatusType = "";
+          uc.Focus();
           uc.GiveResponseFocus();
         }
-      } else if (iweAll.Uc is WpfControlInputNone) {
-        WpfControlInputNone uc = (WpfControlInputNone) iweAll.Uc;
-        flag1 = uc.IsValueOK(iwc);
-        if (skippingBack || !flag1 & isContinueAttempt) {
-          str = "";
-          ((UIElement) uc).Focus();
+      } else if (iwe.Uc is WpfControlInputNone) {
+        WpfControlInputNone uc = (WpfControlInputNone) iwe.Uc;
+        isValueOK = uc.IsValueOK(iwc);
+        if (skippingBack || !isValueOK & isContinueAttempt) {
+          strStatusType = "";
+          uc.Focus();
           uc.GiveResponseFocus();
         }
-      } else if (iweAll.Uc is WpfControlInputLogic) {
-        WpfControlInputLogic uc = (WpfControlInputLogic) iweAll.Uc;
+      } else if (iwe.Uc is WpfControlInputLogic) {
+        WpfControlInputLogic uc = (WpfControlInputLogic) iwe.Uc;
         if (isContinueAttempt | skippingBack) {
-          str = "";
+          strStatusType = "";
           uc.GiveResponseFocus();
         }
       }
-      this.toolStatusType.Text = str;
-      if (!skippingBack & flag1 && this.suid.Imiu == InputModeInUse.Verify) {
+      this.toolStatusType.Text = strStatusType;
+      if (!skippingBack & isValueOK && this.suid.Imiu == InputModeInUse.Verify) {
         object oldQuestionValue =
-            this.ieiOriginalData[this.irb.ColumnsInData[iweAll.IndexEntry]].ievCurrent.ObjectValue;
+            this.ieiOriginalData[this.irb.ColumnsInData[iwe.IndexEntry]].ievCurrent.ObjectValue;
         bool removedSupplemental = false;
         object original = oldQuestionValue;
-        if (iweAll.Entry.HasResponseFromList) {
-          QueVarEntry qve = (QueVarEntry) iweAll.Entry;
+        if (iwe.Entry.HasResponseFromList) {
+          QueVarEntry qve = (QueVarEntry) iwe.Entry;
           if (qve.HasSupplementalReject && oldQuestionValue != null) {
             if (qve.AnswerType == AnswerType.Single) {
               if ((int) oldQuestionValue == qve.SupplementalRejectNumber) {
-                oldQuestionValue = (object) null;
+                oldQuestionValue = null;
                 removedSupplemental = true;
               }
             } else if (qve.AnswerType == AnswerType.Multi) {
-              int[] objectValue = (int[]) oldQuestionValue;
-              if (objectValue.Length == 1 && objectValue[0] == qve.SupplementalRejectNumber) {
-                oldQuestionValue = (object) null;
+              int[] aiOld = (int[]) oldQuestionValue;
+              if (aiOld.Length == 1 && aiOld[0] == qve.SupplementalRejectNumber) {
+                oldQuestionValue = null;
                 removedSupplemental = true;
               }
             }
           }
         }
-        object newQuestionValue = iweAll.IevNew.ObjectValue;
-        if (this.IsVerifyAnswerDifferent(iweAll, oldQuestionValue, newQuestionValue)) {
-          WpfInputVerify wpfInputVerify = new WpfInputVerify(this.suid, iweAll,
+        object newQuestionValue = iwe.IevNew.ObjectValue;
+        if (this.IsVerifyAnswerDifferent(iwe, oldQuestionValue, newQuestionValue)) {
+          WpfInputVerify wpfInputVerify = new WpfInputVerify(this.suid, iwe,
               oldQuestionValue, newQuestionValue);
-          wpfInputVerify.Owner = (Window) this;
+          wpfInputVerify.Owner = this;
           wpfInputVerify.ShowDialog();
           if (wpfInputVerify.ivrDoNext == InputVerifyReturn.GoBack) {
-            flag1 = false;
+            isValueOK = false;
           } else if (wpfInputVerify.ivrDoNext == InputVerifyReturn.Original) {
             if (removedSupplemental)
               oldQuestionValue = original;
             int prior = this.indexWhichHasFocusOnScreen;
-            iweAll.IevNew.ObjectValue = oldQuestionValue;
-            this.UpdateRecordForEntry(iweAll);
-            this.ShowValueInList(iweAll);
-            int atTime = this.iriCurrent.IndexRandomNow;
+            iwe.IevNew.ObjectValue = oldQuestionValue;
+            this.UpdateRecordForEntry(iwe);
+            this.ShowValueInList(iwe);
+            int indexRandomNow = this.iriCurrent.IndexRandomNow;
             this.iriCurrent.IndexRandomNow = this.iriCurrent.IndexRandomFirstShowing;
-            this.DrawQuestions(InputMoveDirection.Static, atTime);
+            this.DrawQuestions(InputMoveDirection.Static, indexRandomNow);
             this.indexWhichHasFocusOnScreen = prior;
-            flag1 = true;
+            isValueOK = true;
           } else if (wpfInputVerify.ivrDoNext == InputVerifyReturn.New) {
-            this.ieiOriginalData[this.irb.ColumnsInData[iweAll.IndexEntry]].ievCurrent.ObjectValue =
+            this.ieiOriginalData[this.irb.ColumnsInData[iwe.IndexEntry]].ievCurrent.ObjectValue =
                 newQuestionValue;
             ++this.iriCurrent.VerifyChangesMade;
           }
         }
       }
-      if (flag1) {
+      if (isValueOK) {
         if (isContinueAttempt) {
           int prior = this.indexWhichHasFocusOnScreen;
           this.indexWhichHasFocusOnScreen = -1;
-          this.UpdateRecordForEntry(iweAll);
-          this.ShowValueInList(iweAll);
+          this.UpdateRecordForEntry(iwe);
+          this.ShowValueInList(iwe);
           this.indexWhichHasFocusOnScreen = prior;
         } else {
-          this.ShowValueInList(iweAll);
+          this.ShowValueInList(iwe);
         }
       } else if (!skippingBack) {
-        this.SetInputBorder((UserControl) iweAll.Uc, InputStatusColour.Faulty);
+        this.SetInputBorder(iwe.Uc, InputStatusColour.Faulty);
       }
-      return flag1;
+      return isValueOK;
     }
 
     private bool IsVerifyAnswerDifferent(
@@ -303,12 +303,12 @@ namespace VeldaTro.Britenix.Program {
           if ((int) objectNew != (int) objectOriginal)
             return true;
         } else if (iwe.Uc is WpfControlInputMulti) {
-          int[] numArray1 = (int[]) objectOriginal;
-          int[] numArray2 = (int[]) objectNew;
-          if (numArray1.Length != numArray2.Length)
+          int[] aiOriginal = (int[]) objectOriginal;
+          int[] aiNew = (int[]) objectNew;
+          if (aiOriginal.Length != aiNew.Length)
             return true;
-          for (int index = 0; index < numArray1.Length; ++index) {
-            if (numArray2[index] != numArray1[index])
+          for (int index = 0; index < aiOriginal.Length; ++index) {
+            if (aiNew[index] != aiOriginal[index])
               return true;
           }
         } else if (iwe.Uc is WpfControlInputInteger) {
@@ -335,52 +335,52 @@ namespace VeldaTro.Britenix.Program {
     }
 
     private void SetInputBorder(UserControl uc, InputStatusColour isc) {
-      SolidColorBrush x, b;
+      SolidColorBrush scbBorder, scbBackground;
       if (isc == InputStatusColour.HasFocusNow) {
-        x = this.scbCurrent;
-        b = this.scbWhite;
+        scbBorder = this.scbCurrent;
+        scbBackground = this.scbWhite;
       } else if (isc == InputStatusColour.Faulty) {
-        x = this.scbFaulty;
-        b = this.scbWhite;
+        scbBorder = this.scbFaulty;
+        scbBackground = this.scbWhite;
       } else if (isc == InputStatusColour.FaultyNotCurrent) {
-        x = this.scbFaultyNotCurrent;
-        b = this.scbWhite;
+        scbBorder = this.scbFaultyNotCurrent;
+        scbBackground = this.scbWhite;
       } else if (isc == InputStatusColour.Answered) {
-        x = this.scbWhite;
-        b = this.scbAnswered;
+        scbBorder = this.scbWhite;
+        scbBackground = this.scbAnswered;
       } else {
-        x = this.scbWhite;
-        b = this.scbNotReached;
+        scbBorder = this.scbWhite;
+        scbBackground = this.scbNotReached;
       }
       if (uc is WpfControlInputSingle) {
-        ((WpfControlInputSingle) uc).SetBorder(x);
-        ((WpfControlInputSingle) uc).SetBackground(b);
+        ((WpfControlInputSingle) uc).SetBorder(scbBorder);
+        ((WpfControlInputSingle) uc).SetBackground(scbBackground);
       } else if (uc is WpfControlInputMulti) {
-        ((WpfControlInputMulti) uc).SetBorder(x);
-        ((WpfControlInputMulti) uc).SetBackground(b);
+        ((WpfControlInputMulti) uc).SetBorder(scbBorder);
+        ((WpfControlInputMulti) uc).SetBackground(scbBackground);
       } else if (uc is WpfControlInputInteger) {
-        ((WpfControlInputInteger) uc).SetBorder(x);
-        ((WpfControlInputInteger) uc).SetBackground(b);
+        ((WpfControlInputInteger) uc).SetBorder(scbBorder);
+        ((WpfControlInputInteger) uc).SetBackground(scbBackground);
       } else if (uc is WpfControlInputDate) {
-        ((WpfControlInputDate) uc).SetBorder(x);
-        ((WpfControlInputDate) uc).SetBackground(b);
+        ((WpfControlInputDate) uc).SetBorder(scbBorder);
+        ((WpfControlInputDate) uc).SetBackground(scbBackground);
       } else if (uc is WpfControlInputTime) {
-        ((WpfControlInputTime) uc).SetBorder(x);
-        ((WpfControlInputTime) uc).SetBackground(b);
+        ((WpfControlInputTime) uc).SetBorder(scbBorder);
+        ((WpfControlInputTime) uc).SetBackground(scbBackground);
       } else if (uc is WpfControlInputFloat) {
-        ((WpfControlInputFloat) uc).SetBorder(x);
-        ((WpfControlInputFloat) uc).SetBackground(b);
+        ((WpfControlInputFloat) uc).SetBorder(scbBorder);
+        ((WpfControlInputFloat) uc).SetBackground(scbBackground);
       } else if (uc is WpfControlInputCharacter) {
-        ((WpfControlInputCharacter) uc).SetBorder(x);
-        ((WpfControlInputCharacter) uc).SetBackground(b);
+        ((WpfControlInputCharacter) uc).SetBorder(scbBorder);
+        ((WpfControlInputCharacter) uc).SetBackground(scbBackground);
       } else if (uc is WpfControlInputNone) {
-        ((WpfControlInputNone) uc).SetBorder(x);
-        ((WpfControlInputNone) uc).SetBackground(b);
+        ((WpfControlInputNone) uc).SetBorder(scbBorder);
+        ((WpfControlInputNone) uc).SetBackground(scbBackground);
       } else {
         if (!(uc is WpfControlInputLogic))
           return;
-        ((WpfControlInputLogic) uc).SetBorder(x);
-        ((WpfControlInputLogic) uc).SetBackground(b);
+        ((WpfControlInputLogic) uc).SetBorder(scbBorder);
+        ((WpfControlInputLogic) uc).SetBackground(scbBackground);
       }
     }
 

@@ -20,10 +20,8 @@ namespace VeldaTro.Britenix.Program
             }
             else
             {
-                Brush brushBackground = Brushes.Tomato;
-                Brush brushForeground = Brushes.White;
-                this.textBlockError.Background = brushBackground;
-                this.textBlockError.Foreground = brushForeground;
+                this.textBlockError.Background = Brushes.Tomato;
+                this.textBlockError.Foreground = Brushes.White;
             }
 
             if (iwi.IweAll != null && iwi.IweAll.Count > indexWhichHasFocusOnScreen && indexWhichHasFocusOnScreen >=0)
@@ -41,7 +39,7 @@ namespace VeldaTro.Britenix.Program
             }
 
         }
-        private void HasDataChanged()
+        private void NoteDataChanged()
         {
             if (suid.ChangedData)
             {

@@ -373,8 +373,7 @@ namespace VeldaTro.Britenix.Program
                 {
                     if (lvc.Name == entry.Name)
                     {
-                        string strData = DataCountPlusString(iwe.IevNew, entry, iwei.IndexEntry);
-                        lvc.Value = strData;
+                        lvc.Value = DataCountPlusString(iwe.IevNew, entry, iwei.IndexEntry);
                         this.listViewEntries.Items.Refresh();
                         break;
                     }
@@ -400,17 +399,17 @@ namespace VeldaTro.Britenix.Program
                 else if (entry.AnswerType == AnswerType.Multi)
                 {
                     int[] iarray = (int[])iev.ObjectValue;
-                    string strThree = "";
+                    string strNumbers = "";
                     foreach (int i in iarray)
                     {
-                        strThree += " " + i.ToString(CultureInfo.CurrentCulture);
+                        strNumbers += " " + i.ToString(CultureInfo.CurrentCulture);
                     }
                     if (iarray != null && iarray.Length > 1)
                     {
                         return "{x" + iarray.Length.ToString(CultureInfo.CurrentCulture) + "}" +
-                           strThree;
+                           strNumbers;
                     }
-                    return strThree.TrimStart();
+                    return strNumbers.TrimStart();
                 }
             }
 
@@ -950,8 +949,7 @@ namespace VeldaTro.Britenix.Program
                 InputEntryInfo iei = this.iriCurrent.IeiDataValues[whichInData];
                 if (iei.ievCurrent.ObjectValue == null)
                 {
-                    object val = (int)this.iriCurrent.IwZZZEND;
-                    iei.ReplaceQuestionValue(0, InputEntryStatus.SetAsZZZ, val);
+                    iei.ReplaceQuestionValue(0, InputEntryStatus.SetAsZZZ, (int)this.iriCurrent.IwZZZEND);
                     iei.dlit = DataLogItemTypes.None;
                     this.iriCurrent.HasBeenUpdated = true;
                 }

@@ -69,7 +69,7 @@ namespace VeldaTro.Britenix.Program
                             }
                         }
 
-                        // if we have arbg details, set them in a solid colour brush to use for instructions.
+                        // if we have ARGB details, set them in a solid colour brush to use for instructions.
                         if (qe.Instruct.ARGB != null)
                         {
                             string s = "#" + qe.Instruct.ARGB.ToString();
@@ -327,7 +327,7 @@ namespace VeldaTro.Britenix.Program
                             panelForQuestions.Children.Add(wino);
                             panelForQuestions.UpdateLayout();
 
-                            heightForEntry = ((UserControl)iwe.Uc).ActualHeight;
+                            heightForEntry = iwe.Uc.ActualHeight;
                             if (iwe.HeightAvailable - heightForEntry > 0)
                             {
                                 wino.mediaGrid.Height = iwe.HeightAvailable - heightForEntry;
@@ -384,7 +384,7 @@ namespace VeldaTro.Britenix.Program
                 }
                 else
                 {
-                    heightForEntry = iwe.Uc == null ? 0 : ((UserControl)iwe.Uc).ActualHeight;
+                    heightForEntry = iwe.Uc == null ? 0 : iwe.Uc.ActualHeight;
                 }
 
                 usedHeightSoFar = usedHeightSoFar + heightForEntry;
@@ -393,7 +393,7 @@ namespace VeldaTro.Britenix.Program
                 {
                     if (isShowAllFailed || (usedHeightSoFar > GridForQuestions.ActualHeight))
                     {
-                        panelForQuestions.Children.Remove((UserControl)iwe.Uc);
+                        panelForQuestions.Children.Remove(iwe.Uc);
                         panelForQuestions.UpdateLayout();
                         showingEntry = false;
                         return InputEntryNeeded.StopDrawingHere;
@@ -645,25 +645,25 @@ namespace VeldaTro.Britenix.Program
                                     }
                                     else if (iwe.Entry.AnswerType == AnswerType.Multi)
                                     {
-                                        var objArray = (int[])iwe.IevOld.ObjectValue;
-                                        if (objArray != null)
+                                        var aiResponses = (int[])iwe.IevOld.ObjectValue;
+                                        if (aiResponses != null)
                                         {
-                                            var arrayList = objArray.ToList();
-                                            if (arrayList.Contains(r.ResponseNumber))
+                                            var liResponses = aiResponses.ToList();
+                                            if (liResponses.Contains(r.ResponseNumber))
                                             {
-                                                arrayList.Remove(r.ResponseNumber);
+                                                liResponses.Remove(r.ResponseNumber);
                                             }
-                                            objArray = arrayList.ToArray();
-                                            if (objArray.Length == 0)
+                                            aiResponses = liResponses.ToArray();
+                                            if (aiResponses.Length == 0)
                                             {
-                                                objArray = null;
+                                                aiResponses = null;
                                             }
-                                            iwe.IevOld = new InputEntryValue(0, InputEntryStatus.Cleaned, objArray);
+                                            iwe.IevOld = new InputEntryValue(0, InputEntryStatus.Cleaned, aiResponses);
                                         }
                                         iriCurrent.IeiDataValues[irb.ColumnsInData[iwe.IndexEntry]].
-                                             ReplaceQuestionValue(0, InputEntryStatus.Cleaned, objArray);
+                                             ReplaceQuestionValue(0, InputEntryStatus.Cleaned, aiResponses);
 
-                                        iwe.IevOld = new InputEntryValue(0, InputEntryStatus.Cleaned, objArray);
+                                        iwe.IevOld = new InputEntryValue(0, InputEntryStatus.Cleaned, aiResponses);
                                     }
                                     iwi.IweiListRandomDo[iwe.IndexRandomEntry].Iess = InputEntryShowingStatus.Unknown;
                                     iriCurrent.HasBeenUpdated = true;
@@ -754,9 +754,7 @@ namespace VeldaTro.Britenix.Program
                 buttonErrors.IsEnabled = (dlLogForRecord != null) && (dlLogForRecord.HasContents);
                 if (buttonErrors.IsEnabled)
                 {
-                    Brush tomatoBrush = new SolidColorBrush();
-                    tomatoBrush = Brushes.Tomato;
-                    buttonErrors.Foreground = tomatoBrush;
+                    buttonErrors.Foreground = Brushes.Tomato;
                 }
                 else
                 {

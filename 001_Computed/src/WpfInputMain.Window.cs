@@ -110,10 +110,10 @@ namespace VeldaTro.Britenix.Program
          doingStartup = true;
 
          suid = suidIn;
-         ppiList = (List<PackagePartInfo>)suid.PpiList;
+         ppiList = suid.PpiList;
          psMain = suid.Ps;
          Pdp = suid.Pdp;
-         drb = (DataRecordBlock)suid.Drb;
+         drb = suid.Drb;
          iwi = suid.Iwi;
          iwo = suid.Iwo.Clone();
 
@@ -237,7 +237,6 @@ namespace VeldaTro.Britenix.Program
 
          FontFamily = WpfHandleProjectSettings.GetFontFamilyGeneralWpf(psMain);
          FontSize = WpfHandleProjectSettings.GetFontSizeGeneralScaledWpf(psMain);
-         Brush toolStatusBackKeep = toolStatusKeyed.Background;
          iriCurrent = iwi.IriCurrent;
          Pdp.Entries.GetAllSpecialResponseNumbers();
 
@@ -357,8 +356,7 @@ namespace VeldaTro.Britenix.Program
             }
             do
             {
-               bool isOk = InputManagedTools.ReadWholeDataIndexFile(suid);
-               if (isOk) break;
+               if (InputManagedTools.ReadWholeDataIndexFile(suid)) break;
 
                // Watch out: this might have failed if there is no index file present.
                // If so, it should be rebuilt.
@@ -622,22 +620,22 @@ namespace VeldaTro.Britenix.Program
                   ieiOriginalData = new InputEntryInfo[iriCurrent.IeiDataValues.Length];  
                   // We will argue that it can be the base used by undo-do stacking, as required.
 
-                  for (int loopZ = 0; loopZ < iriCurrent.IeiDataValues.Length; loopZ++)
-                     ieiOriginalData[loopZ] = iriCurrent.IeiDataValues[loopZ].Clone();
+                  for (int indexValue = 0; indexValue < iriCurrent.IeiDataValues.Length; indexValue++)
+                     ieiOriginalData[indexValue] = iriCurrent.IeiDataValues[indexValue].Clone();
 
                   // Now ensure that any unprotected variables allow new values to be entered, no matter what.
                   // Ensure that all ZZZEND, ZZZDET or ZZZHLD truly have no reasonable values 
                   // NOTE: Only do this if it is a managed response record; no need to worry about this with other data files.
-                  for (int loopW = 0; loopW < drb.EntryCollection.Count; loopW++)
+                  for (int indexEntry = 0; indexEntry < drb.EntryCollection.Count; indexEntry++)
                   {
                      // When records are read by index, the arrangement of them actually
                      // can change to suit the list columns. The ZZZEND entry must be resolved in
                      // physical entry numbers, hence the need to change to iterate through the
                      // data value indices instead.
-                     int indexBase0 = drb.ColumnsInData[loopW];
+                     int indexBase0 = drb.ColumnsInData[indexEntry];
                      if (indexBase0 > 0)
                      {
-                        Entry entryCheck = drb.EntryCollection[loopW];
+                        Entry entryCheck = drb.EntryCollection[indexEntry];
                         if (!entryCheck.Name.ToUpper().StartsWith("ZZZ"))
                         {
                            if (entryCheck.EntryType == EntryTypes.Filter)
@@ -946,8 +944,8 @@ namespace VeldaTro.Britenix.Program
                {
                   DataLog dlLogCloseWindow = new DataLog(Title, "WpfInputMain_Closing", 100, Pdp.FullPath);
                   InputRecordInfo iri = drb.DataRowToInputRecordInfo(iriCurrent.DrSource, 0, dlLogCloseWindow, false); // ZZZend by recalculation ... base1
-                  int irbIndexCurrent = GetCell.GetIntFromDR(iriCurrent.DrSource[4]);
-                  suid.IriAll[irbIndexCurrent] = iri;
+                  int indexIriCurrent = GetCell.GetIntFromDR(iriCurrent.DrSource[4]);
+                  suid.IriAll[indexIriCurrent] = iri;
                }
             }
             else if (!closeRequested) // Ensures no double operation; this stops the logic being repeated when the red X is used to stop, but the popup

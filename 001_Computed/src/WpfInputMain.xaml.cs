@@ -88,7 +88,7 @@ namespace VeldaTro.Britenix.Program
             if (!drawInProgress)
             {
                 toolStatusKeyed.Text = eas.EventString;
-                HasDataChanged();
+                NoteDataChanged();
             }
         }
 
@@ -99,11 +99,11 @@ namespace VeldaTro.Britenix.Program
 
         private void OnInputNewValue(object sender, EventArgsInt eai)
         {
-            int indexValue = eai.EventInt;
+            int indexOnScreen = eai.EventInt;
             if (iwi.IweAll.Count > 0)
             {
-                if (indexValue < iwi.IweAll.Count)
-                    ShowNewValueInList(iwi.IweAll[indexValue]);
+                if (indexOnScreen < iwi.IweAll.Count)
+                    ShowNewValueInList(iwi.IweAll[indexOnScreen]);
             }
         }
 
@@ -144,7 +144,7 @@ namespace VeldaTro.Britenix.Program
         /// <param name="kea"></param>
         internal void WpfInputMain_KeyDown (object sender, KeyEventArgs kea)
         {
-            string sDebug;
+            string strKey;
             Key key = kea.Key;
 
             if (WpfTools.InputIgnoreKey(key))
@@ -189,10 +189,10 @@ namespace VeldaTro.Britenix.Program
                 return;
             }
 
-            sDebug = key.ToString();
+            strKey = key.ToString();
             if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
             {
-                if (sDebug == "A")
+                if (strKey == "A")
                 {
                     this.InputDoControlA();
                     kea.Handled = true;
@@ -229,7 +229,7 @@ namespace VeldaTro.Britenix.Program
             char charTyped;
             InputKeyUsed ikr;
 
-            charTyped = (char)tcea.Text[0];
+            charTyped = tcea.Text[0];
 
             if (charTyped == '*')
             {
@@ -266,7 +266,7 @@ namespace VeldaTro.Britenix.Program
                     WpfControlInputMulti wcim = iwi.IweAll[indexWhichHasFocusOnScreen].Uc as WpfControlInputMulti;
                     if (wcim != null)
                     {
-                        ((WpfControlInputMulti)wcim).SetAll();
+                        wcim.SetAll();
                     }
                     else
                         System.Media.SystemSounds.Beep.Play();
@@ -519,8 +519,6 @@ namespace VeldaTro.Britenix.Program
         /// <returns></returns>
         private InputKeyUsed AddedCharacterMain(char charTyped)
         {
-            InputKeyUsed ikr;
-
             if (indexWhichHasFocusOnScreen < 0 || iwi.IweAll == null || iwi.IweAll.Count == 0)
             {
                 return InputKeyUsed.Ignored;
@@ -539,14 +537,12 @@ namespace VeldaTro.Britenix.Program
                         WpfControlInputSingle wcis = iwe.Uc as WpfControlInputSingle;
                         if (wcis != null)
                         {
-                            ikr = wcis.AddedCharacter(charTyped);
-                            return ikr;
+                            return wcis.AddedCharacter(charTyped);
                         }
                         WpfControlInputMulti wcim = iwe.Uc as WpfControlInputMulti;
                         if (wcim != null)
                         {
-                            ikr = wcim.AddedCharacter(charTyped);
-                            return ikr;
+                            return wcim.AddedCharacter(charTyped);
                         }
                     }
                     else
@@ -569,7 +565,6 @@ namespace VeldaTro.Britenix.Program
         /// <returns></returns>
         private InputKeyUsed RemovedCharacter()
         {
-            InputKeyUsed ivfr;
             if (indexWhichHasFocusOnScreen >= 0)
             {
                 try
@@ -582,14 +577,12 @@ namespace VeldaTro.Britenix.Program
                             WpfControlInputSingle wcis = iwe.Uc as WpfControlInputSingle;
                             if (wcis != null)
                             {
-                                ivfr = wcis.RemovedCharacter();
-                                return ivfr;
+                                return wcis.RemovedCharacter();
                             }
                             WpfControlInputMulti wcim = iwe.Uc as WpfControlInputMulti;
                             if (wcim != null)
                             {
-                                ivfr = wcim.RemovedCharacter();
-                                return ivfr;
+                                return wcim.RemovedCharacter();
                             }
                         }
                     }
@@ -609,8 +602,8 @@ namespace VeldaTro.Britenix.Program
             {
                 if (!this.IsCurrentAnswerOK(InputWhenChecking.Backwards))
                 {
-                    InputWindowEntry iweDebug = iwi.IweAll[indexWhichHasFocusOnScreen];
-                    SetInputBorder(iweDebug.Uc, InputStatusColour.FaultyNotCurrent);
+                    InputWindowEntry iweCurrent = iwi.IweAll[indexWhichHasFocusOnScreen];
+                    SetInputBorder(iweCurrent.Uc, InputStatusColour.FaultyNotCurrent);
                 }
                 this.MoveBackwards();
             }
@@ -756,14 +749,14 @@ namespace VeldaTro.Britenix.Program
                 //    if problem then it focusses and returns false, ready for action
                 if (iwe.Uc != null && doLocalAssesment)
                 {
-                    bool blRet = false;
+                    bool isFaulty = false;
                     WpfControlInputSingle wcis = iwe.Uc as WpfControlInputSingle;
                     if (wcis != null)
                     {
                         if (!wcis.IsValueOK(iwc))
                         {
                             wcis.Focus();
-                            blRet = true;
+                            isFaulty = true;
                         }
                     }
                     else
@@ -774,7 +767,7 @@ namespace VeldaTro.Britenix.Program
                             if (!wcim.IsValueOK(iwc))
                             {
                                 wcim.Focus();
-                                blRet = true;
+                                isFaulty = true;
                             }
                         }
                         else
@@ -785,7 +778,7 @@ namespace VeldaTro.Britenix.Program
                                 if (!wcii.IsValueOK(iwc))
                                 {
                                     wcii.Focus();
-                                    blRet = true;
+                                    isFaulty = true;
                                 }
                             }
                             else
@@ -796,7 +789,7 @@ namespace VeldaTro.Britenix.Program
                                     if (!wcid.IsValueOK(iwc))
                                     {
                                         wcid.Focus();
-                                        blRet = true;
+                                        isFaulty = true;
                                     }
                                 }
                                 else
@@ -807,7 +800,7 @@ namespace VeldaTro.Britenix.Program
                                         if (!wcit.IsValueOK(iwc))
                                         {
                                             wcit.Focus();
-                                            blRet = true;
+                                            isFaulty = true;
                                         }
                                     }
                                     else
@@ -818,7 +811,7 @@ namespace VeldaTro.Britenix.Program
                                             if (!wcif.IsValueOK(iwc))
                                             {
                                                 wcif.Focus();
-                                                blRet = true;
+                                                isFaulty = true;
                                             }
                                         }
                                         else
@@ -829,7 +822,7 @@ namespace VeldaTro.Britenix.Program
                                                 if (!wcic.IsValueOK(iwc))
                                                 {
                                                     wcic.Focus();
-                                                    blRet = true;
+                                                    isFaulty = true;
                                                 }
                                             }
                                         }
@@ -838,7 +831,7 @@ namespace VeldaTro.Britenix.Program
                             }
                         }
                     }
-                    if (blRet)
+                    if (isFaulty)
                     {
                         // messsage must have been shown inside the input control just checked
                         if (DoShowError)
@@ -904,11 +897,11 @@ namespace VeldaTro.Britenix.Program
                         {
                             // The column for this value in the interview info is mapped as the 
                             //  column for this fundamental entry will have been set to in the data
-                            int tCol = irb.ColumnsInData[iwe.IndexEntry];
+                            int iCol = irb.ColumnsInData[iwe.IndexEntry];
 
                             // the value may be numerical or may be the next index in the numeric value choice list
                             // it is placed in the data interview record                      
-                            InputEntryInfo ieiDataValue = iriCurrent.IeiDataValues[tCol];
+                            InputEntryInfo ieiDataValue = iriCurrent.IeiDataValues[iCol];
 
                             ieiDataValue.ReplaceQuestionValue(0, iwe.IevNew.Ies, iwe.IevNew.ObjectValue);
                             ieiDataValue.dlit = iwe.Dlit;

@@ -101,13 +101,13 @@ namespace VeldaTro.Britenix.Program
             {
                 TextRecordsTotal.Text = suid.SerialNumbersInManaged.Count.ToString();
 
-                long finish = suid.FileStreamData.Length;
-                if (finish > 0)
+                long lFileLength = suid.FileStreamData.Length;
+                if (lFileLength > 0)
                 {
-                    long spaceLeftNow = finish - suid.DataHeaderSize - suid.UsedSpaceSizeNow;
+                    long spaceLeftNow = lFileLength - suid.DataHeaderSize - suid.UsedSpaceSizeNow;
                     if (spaceLeftNow > 0)
                     {
-                        TextNotUsed.Text = ((double)spaceLeftNow / (double)finish).ToString("0%");
+                        TextNotUsed.Text = ((double)spaceLeftNow / (double)lFileLength).ToString("0%");
                     }
                     else if (spaceLeftNow == 0)
                     {
@@ -426,7 +426,7 @@ namespace VeldaTro.Britenix.Program
                 }
 
                 suid.DataLogForRecord = new DataLog(suid.StrDataFile, suid.SerialNumberInUse.ToString(), 1000L);
-                DataRecordBlock drb = (DataRecordBlock)suid.Drb;
+                DataRecordBlock drb = suid.Drb;
 
                 if (suid.Iwo.Ifo.Idft == InputDataFileType.CSV)
                 {
@@ -535,10 +535,10 @@ namespace VeldaTro.Britenix.Program
                 }
                 line = InputManagedTools.PutSerialToLine(suid, line);
                 InputManagedTools.UpdateRecordInDataManaged(suid, line, suid.SerialNumberChanged);
-                suid.SerialNumbersInManaged.TryGetValue(originalSerial, out SerialNumberInManaged precordsSerialNumberInManaged);
+                suid.SerialNumbersInManaged.TryGetValue(originalSerial, out SerialNumberInManaged snim);
                 suid.SerialNumbersInManaged.Remove(originalSerial);
-                precordsSerialNumberInManaged.SerialNumber = suid.SerialNumberChanged;
-                suid.SerialNumbersInManaged.Add(suid.SerialNumberChanged, precordsSerialNumberInManaged);
+                snim.SerialNumber = suid.SerialNumberChanged;
+                suid.SerialNumbersInManaged.Add(suid.SerialNumberChanged, snim);
                 StartListRefresh(false);
                 return;
             }
@@ -614,12 +614,12 @@ namespace VeldaTro.Britenix.Program
                     MessageBox.Show(AllTexts.ERR_Serial_NotFound, AllTexts.INF_Banner_Request, MessageBoxButton.OK, MessageBoxImage.Hand);
                     return false;
                 }
-                if (!suid.SerialNumbersInManaged.TryGetValue(SerialNumberNow, out SerialNumberInManaged pecordsSerialNumberInManaged))
+                if (!suid.SerialNumbersInManaged.TryGetValue(SerialNumberNow, out SerialNumberInManaged snim))
                 {
                     MessageBox.Show(AllTexts.ERR_Serial_NotFound, AllTexts.INF_Banner_Request, MessageBoxButton.OK, MessageBoxImage.Hand);
                     return false;
                 }
-                slot = pecordsSerialNumberInManaged.SlotNumber;
+                slot = snim.SlotNumber;
                 return true;
             }
             catch (Exception exc)

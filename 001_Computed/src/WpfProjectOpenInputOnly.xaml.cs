@@ -164,7 +164,7 @@ namespace VeldaTro.Britenix.Program
       this.listViewRecent.FontFamily = WpfHandleProjectSettings.GetFontFamilyListViewWpf(psMain);
       this.listViewRecent.FontSize   = WpfHandleProjectSettings.GetFontSizeListViewScaledWpf(psMain);
 
-      this.Closing += new CancelEventHandler(closing_Click);
+      this.Closing += new CancelEventHandler(WpfProjectOpen_Closing);
 
       ShowRecentList();
 
@@ -358,7 +358,7 @@ namespace VeldaTro.Britenix.Program
       } // end of GetProjectDirectory
 
     /// <summary>
-    /// OpenQPSMRinp -- Open data, called from FileOpen
+    /// InputOpenQPSMRinp -- Open data, called from FileOpen
     /// </summary>
     /// <param name="sProjectToOpen">file name to open</param>
     private ProjectDetailsPortable InputOpenQPSMRinp(string sProjectToOpen)
@@ -434,7 +434,7 @@ namespace VeldaTro.Britenix.Program
         }
 
       return Pdp;
-      } // end of OpenQPSMRinp
+      } // end of InputOpenQPSMRinp
 
     private bool GetInputOptions(ProjectDetailsPortable Pdp, InputFileOptions ifo)
 
@@ -474,7 +474,7 @@ namespace VeldaTro.Britenix.Program
 
       DataInputData(Pdp.ifo);
 
-      } // end of DoDataEntryOnly
+      } // end of DoDataEntry
 
     /// <summary>
     /// RebuildDefinitionsInput -- re-creates methods and indices into entries for faster program execution
@@ -541,27 +541,26 @@ namespace VeldaTro.Britenix.Program
 
         DataEditChecks dec = DataGeneral.DataEditChecksNormal(Pdp.RejectUnallocated);
 
-        InputStartupDetails sd = DataStartup.SetStartupInfo(null);
-        iwo.Isd = sd;
+        iwo.Isd = DataStartup.SetStartupInfo(null);
 
-        StartUpInputDetails siDP = new StartUpInputDetails();
+        StartUpInputDetails suid = new StartUpInputDetails();
 
-        siDP.IriAll  = new List<InputRecordInfo>();
-        siDP.Ps      = psMain;
-        siDP.PpiList = this.ppiList;
+        suid.IriAll  = new List<InputRecordInfo>();
+        suid.Ps      = psMain;
+        suid.PpiList = this.ppiList;
 
-        siDP.Pdp = Pdp;
-        siDP.Iwo = iwo;
-        siDP.Iwi = new InputWindowInfo();
-        siDP.Dec = dec;
-        siDP.EpZZZ = new EntryPositionsZZZ(Pdp);
+        suid.Pdp = Pdp;
+        suid.Iwo = iwo;
+        suid.Iwi = new InputWindowInfo();
+        suid.Dec = dec;
+        suid.EpZZZ = new EntryPositionsZZZ(Pdp);
 
-        siDP.Iwo.Ifo.StrDataFileName = ifo.StrDataFileName;
+        suid.Iwo.Ifo.StrDataFileName = ifo.StrDataFileName;
 
-        siDP.Drb = new DataRecordBlock(Pdp);
-        siDP.Drb.dlLog = new DataLog(AllTexts.INF_Test_Input, AllTexts.INF_Test_Input, 100);
+        suid.Drb = new DataRecordBlock(Pdp);
+        suid.Drb.dlLog = new DataLog(AllTexts.INF_Test_Input, AllTexts.INF_Test_Input, 100);
 
-        siDP.Drb.MakeDataSet();
+        suid.Drb.MakeDataSet();
 
         // save the file user and path
 
@@ -569,20 +568,20 @@ namespace VeldaTro.Britenix.Program
           {
           if (iwo.Ifo.Diwt == DataInputWhereTo.FTP || iwo.Ifo.Diwt == DataInputWhereTo.Unknown)    // create new data file if FTP
             {
-            InputTools.CreateNewDataFileFTP(siDP);  // execute this FTP command
+            InputTools.CreateNewDataFileFTP(suid);  // execute this FTP command
             }
           }
 
         if (inputWindowPos != null && inputWindowPos.HasBeenSet())
-          siDP.WindowPosition = inputWindowPos.Clone();
+          suid.WindowPosition = inputWindowPos.Clone();
 
         this.Visibility = System.Windows.Visibility.Hidden;
 
-        WpfInputMain wi = new WpfInputMain(siDP);
+        WpfInputMain wi = new WpfInputMain(suid);
         wi.ShowDialog();
 
-        if (siDP.WindowPosition != null && siDP.WindowPosition.HasBeenSet())
-          inputWindowPos = siDP.WindowPosition.Clone();
+        if (suid.WindowPosition != null && suid.WindowPosition.HasBeenSet())
+          inputWindowPos = suid.WindowPosition.Clone();
 
         if (useNamedFile)
           Close();
@@ -729,11 +728,11 @@ namespace VeldaTro.Britenix.Program
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void closing_Click(object sender, System.ComponentModel.CancelEventArgs e)
+    private void WpfProjectOpen_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 
       {
       menuFileExit();
-      } // end of closing_Click
+      } // end of WpfProjectOpen_Closing
 
     /// <summary>
     /// open an input file
@@ -935,16 +934,16 @@ namespace VeldaTro.Britenix.Program
 
               try
                 {
-                string uppercase = Path.Combine(sStartDirectory, sLine.Trim());    // full name of file
+                string strFullPath = Path.Combine(sStartDirectory, sLine.Trim());    // full name of file
 
-                if (File.Exists(uppercase))
+                if (File.Exists(strFullPath))
                   {
-                  if (hsTop.ContainsKey(uppercase))       // if exists, remove so we can bring up to end
+                  if (hsTop.ContainsKey(strFullPath))       // if exists, remove so we can bring up to end
                     {
-                    hsTop.Remove(uppercase);
+                    hsTop.Remove(strFullPath);
                     iUsed--;
                     }
-                  hsTop.Add(uppercase, (iWasted.ToString("000000") + uppercase));   // put adjusted index number
+                  hsTop.Add(strFullPath, (iWasted.ToString("000000") + strFullPath));   // put adjusted index number
                   iUsed++;
                   }
                 }
@@ -978,8 +977,7 @@ namespace VeldaTro.Britenix.Program
                   alRecentWanted.RemoveAt(i);
                 }
 
-              int q = alRecentWanted.Count;
-              for (int i = 0; i < q; i++)
+              for (int i = 0; i < alRecentWanted.Count; i++)
                 {
                 ListViewContentOpen newContent = new ListViewContentOpen();
                 string strPathPlusNumber = alRecentWanted[i].ToString();
@@ -1022,7 +1020,7 @@ namespace VeldaTro.Britenix.Program
         if (iWasted > (iUsed + MaxWastedLines))
           bRewrite = true;
 
-        if (iUsed > (MaxUsedLines+ 20))
+        if (iUsed > (MaxUsedLines + MaxExtraLines))
           {
           bRewrite = true;
           iWrite   = MaxUsedLines;
@@ -1034,7 +1032,7 @@ namespace VeldaTro.Britenix.Program
 
           try
             {
-            sw = new StreamWriter(psMain.RecentFileComp, false, (Encoding)(new UTF8Encoding(true, false)));
+            sw = new StreamWriter(psMain.RecentFileComp, false, new UTF8Encoding(true, false));
 
             if (sw != null)
               {
