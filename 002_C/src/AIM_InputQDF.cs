@@ -364,9 +364,9 @@ namespace VeldaTro.Britenix.Portable.Library
                 bwData.Write((Int16)0);
                 bwData.Write((Int16)UseCodes.ElectronicData);
 
-                foreach (char Ca in RecordAsString)
+                foreach (char ch in RecordAsString)
                 {
-                    bwData.Write(Ca);
+                    bwData.Write(ch);
                 }
 
                 Answer = ms.ToArray();

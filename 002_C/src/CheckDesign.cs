@@ -11,14 +11,13 @@ namespace VeldaTro.Britenix.Portable.Library
             try
             {
                 for (Int32 i = 1; i <= pdpCheck.Entries.Count; i++) {
-                    Entry ec = pdpCheck.Entries[i - 1];
+                    Entry entry = pdpCheck.Entries[i - 1];
                     try {
-                        CheckBuildDefsEntry(elLog, pdpCheck, i, ec);
+                        CheckBuildDefsEntry(elLog, pdpCheck, i, entry);
                     }
                     catch (Exception ex)
                     {
-                        String qt = ec.Name;
-                        elLog.AddFault(i, qt, null, AllTexts.ERR_Entry_Syntax, ex);
+                        elLog.AddFault(i, entry.Name, null, AllTexts.ERR_Entry_Syntax, ex);
                     }
                 }
             }

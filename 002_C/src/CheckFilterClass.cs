@@ -30,7 +30,7 @@ namespace VeldaTro.Britenix.Portable.Library
         {
             String strToCheck;
             String strAdd;
-            bool boo;
+            bool bPrevRefersToEntry;
             DefTestTypes dttTemp;
 
             try
@@ -254,7 +254,7 @@ namespace VeldaTro.Britenix.Portable.Library
                 }
                 dttTemp = DefTestTypes.Unknown;
                 int opens = 0;
-                boo = false;
+                bPrevRefersToEntry = false;
                 foreach (DefTest dtCheck in dtcToCheck)
                 {
                     switch (dtCheck.TestType)
@@ -290,7 +290,7 @@ namespace VeldaTro.Britenix.Portable.Library
                             break;
                         case DefTestTypes.ControlClose:
                         case DefTestTypes.ControlNotClose:
-                            if (!boo && dttTemp != DefTestTypes.ControlClose && dttTemp != DefTestTypes.ControlNotClose)
+                            if (!bPrevRefersToEntry && dttTemp != DefTestTypes.ControlClose && dttTemp != DefTestTypes.ControlNotClose)
                             {
                                 elLog.AddFault(indexEntryBase1, strWhatToCheck, dtCheck.ToString(), AllTexts.ERR_Logic_Parens);
                                 dtcToCheck.DefinitionStatus = DefStatus.Faulty;
@@ -300,7 +300,7 @@ namespace VeldaTro.Britenix.Portable.Library
                             break;
                         case DefTestTypes.ControlAnd:
                         case DefTestTypes.ControlOr:
-                            if (!boo && dttTemp != DefTestTypes.ControlClose && dttTemp != DefTestTypes.ControlNotClose)
+                            if (!bPrevRefersToEntry && dttTemp != DefTestTypes.ControlClose && dttTemp != DefTestTypes.ControlNotClose)
                             {
                                 elLog.AddFault(indexEntryBase1, strWhatToCheck, dtCheck.ToString(), AllTexts.ERR_Logic_Operator);
                                 dtcToCheck.DefinitionStatus = DefStatus.Faulty;
@@ -332,7 +332,7 @@ namespace VeldaTro.Britenix.Portable.Library
                             }
                             break;
                     }
-                    boo = dtCheck.TestRefersToEntry || dtCheck.TestRefersToEntryCompare;
+                    bPrevRefersToEntry = dtCheck.TestRefersToEntry || dtCheck.TestRefersToEntryCompare;
                     dttTemp = dtCheck.TestType;
                 }
                 if (opens != 0)

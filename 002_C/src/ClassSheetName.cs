@@ -14,8 +14,8 @@ namespace VeldaTro.Britenix.Portable.Library
                 int found = -1;
                 for (int i = 0; i < strNew.Length; i++)
                 {
-                    char ok = strNew[i];
-                    if (!char.IsLetterOrDigit(ok) && (ok != '_'))
+                    char ch = strNew[i];
+                    if (!char.IsLetterOrDigit(ch) && (ch != '_'))
                     {
                         found = i;
                         break;

@@ -361,8 +361,8 @@ namespace VeldaTro.Britenix.Portable.Library
            // Work out the input type of the file.
            if (this.Idft == InputDataFileType.Unknown)
            {
-               DataReadFileSubType drfstX;
-               Idft = DataGeneral.GetFileTypeFromName(this.strFullName, out drfstX);
+               DataReadFileSubType drfst;
+               Idft = DataGeneral.GetFileTypeFromName(this.strFullName, out drfst);
            }
         }
     }

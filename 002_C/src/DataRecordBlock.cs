@@ -1172,7 +1172,7 @@ namespace VeldaTro.Britenix.Portable.Library
         /// <returns>Completed DataRow</returns>
         public DataRow ConvertColumnsToDataRow (StartUpInputDetails suid, DataLog dlLog)
         {
-            DataRecordBlock drb = (DataRecordBlock) suid.Drb;
+            DataRecordBlock drb = suid.Drb;
             Object[] Key = { 0, suid.SerialNumberInUse, 0, null, null };
 
             DataRow drQuestions = drb.MakeDataRow (Key, dlLog);
@@ -1202,8 +1202,8 @@ namespace VeldaTro.Britenix.Portable.Library
                         else if (qe.EntryType == EntryTypes.Question)
                         {
                             QuestionEntry queQuestion = (QuestionEntry)qe;
-                            DataLogItemTypes entity = DataLogItemTypes.None;
-                            LoadCSVQuestion (rsd, suid.ColumnsFromRecord[++whichCol], queQuestion, dataColumn, ref entity, dlLog, drQuestions, false);
+                            DataLogItemTypes dlitThis = DataLogItemTypes.None;
+                            LoadCSVQuestion (rsd, suid.ColumnsFromRecord[++whichCol], queQuestion, dataColumn, ref dlitThis, dlLog, drQuestions, false);
                         }
                         else if (qe.EntryType == EntryTypes.Variable)
                         {
@@ -1232,7 +1232,7 @@ namespace VeldaTro.Britenix.Portable.Library
         /// <returns>Completed DataRow</returns>
         public DataRow ConvertFixedLayoutToDataRow (StartUpInputDetails suid, DataLog dlLog, String strRecord)
         {
-            DataRecordBlock drb = (DataRecordBlock)suid.Drb;
+            DataRecordBlock drb = suid.Drb;
             Object[] Key = { 0, suid.SerialNumberInUse, 0, null, null };
             DataRow drQuestions = drb.MakeDataRow (Key, dlLog);
 
@@ -1280,50 +1280,50 @@ namespace VeldaTro.Britenix.Portable.Library
                 AllowDBNull = true
             };
             DataTable.Columns.Add (dcFile);
-            VariableEntry feFile = new VariableEntry ()
+            VariableEntry veFile = new VariableEntry ()
             {
                 Text = AllTexts.CON_DataView_FileNumber
             };
-            ecInColumn.Add (feFile);
+            ecInColumn.Add (veFile);
 
             DataColumn dcSerial = new DataColumn (AllTexts.CON_Serial_Show, System.Type.GetType ("System.Int64"))
             {
                 AllowDBNull = true
             };
             DataTable.Columns.Add (dcSerial);
-            VariableEntry feSerial = PdpForData.MakeSerialEntry ();
-            ecInColumn.Add (feSerial);
+            VariableEntry veSerial = PdpForData.MakeSerialEntry ();
+            ecInColumn.Add (veSerial);
 
             DataColumn dcDup = new DataColumn (AllTexts.CON_DataView_DuplicateNumber, System.Type.GetType ("System.Int32"))
             {
                 AllowDBNull = true
             };
             DataTable.Columns.Add (dcDup);
-            VariableEntry feDup = new VariableEntry ()
+            VariableEntry veDup = new VariableEntry ()
             {
                 Text = AllTexts.CON_DataView_DuplicateNumber
             };
-            ecInColumn.Add (feDup);
+            ecInColumn.Add (veDup);
 
             DataColumn dcSel = new DataColumn (AllTexts.CON_DataView_SelectedRow, System.Type.GetType ("System.Int32"))
             {
                 AllowDBNull = true
             };
             DataTable.Columns.Add (dcSel);
-            VariableEntry feSel = new VariableEntry ()
+            VariableEntry veSel = new VariableEntry ()
             {
                 Text = AllTexts.CON_DataView_SelectedRow
             };
-            ecInColumn.Add (feSel);
+            ecInColumn.Add (veSel);
 
             DataColumn dcCSV = new DataColumn (AllTexts.CON_DataView_Input, System.Type.GetType ("System.Int32"));
             dcSel.AllowDBNull = true;
             DataTable.Columns.Add (dcCSV);
-            VariableEntry feCSV = new VariableEntry ()
+            VariableEntry veCSV = new VariableEntry ()
             {
                 Text = AllTexts.CON_DataView_Input
             };
-            ecInColumn.Add (feCSV);
+            ecInColumn.Add (veCSV);
 
             if (ecInColumn.Count != 5)
             {
@@ -1582,7 +1582,7 @@ namespace VeldaTro.Britenix.Portable.Library
                                         switch (variableEntry.AnswerType)
                                         {
                                             case AnswerType.Single:
-                                                Int32 answergis = 0;
+                                                Int32 ansSingle = 0;
                                                 if (variableEntry.HasOnePlusResponses)
                                                 {
                                                     Boolean firstDefList = true;
@@ -1590,19 +1590,19 @@ namespace VeldaTro.Britenix.Portable.Library
                                                     {
                                                         if (IsDefinitionTrue (drqc, "", resp.dtc, ref firstDefList, ref dlitThis))
                                                         {
-                                                            answergis = resp.ResponseNumber;
+                                                            ansSingle = resp.ResponseNumber;
                                                             break;
                                                         }
                                                     }
                                                 }
-                                                if (answergis > 0)
+                                                if (ansSingle > 0)
                                                 {
-                                                    drqc.DataRow[dataColumn] = answergis;
+                                                    drqc.DataRow[dataColumn] = ansSingle;
                                                 }
                                                 break;
 
                                             case AnswerType.Multi:
-                                                ResponseNumberValidCollection answermis = new ResponseNumberValidCollection();
+                                                ResponseNumberValidCollection rnvcMulti = new ResponseNumberValidCollection();
                                                 if (variableEntry.HasOnePlusResponses)
                                                 {
                                                     Boolean firstDefList = true;
@@ -1611,19 +1611,19 @@ namespace VeldaTro.Britenix.Portable.Library
                                                         if (IsDefinitionTrue (drqc, "", resp.dtc, ref firstDefList, ref dlitThis))
                                                         {
                                                             ResponseNumberValid rnv = new ResponseNumberValid (ResponseValids.Valid, resp.ResponseNumber);
-                                                            answermis.Add (rnv);
+                                                            rnvcMulti.Add (rnv);
                                                         }
                                                     }
                                                 }
-                                                if (answermis.Count > 0)
+                                                if (rnvcMulti.Count > 0)
                                                 {
-                                                    if (variableEntry.StoreInData && answermis.Count > variableEntry.DataRepeats)
+                                                    if (variableEntry.StoreInData && rnvcMulti.Count > variableEntry.DataRepeats)
                                                     {
                                                         dlitThis = DataLogItemTypes.ErrorResponseTooMany;
-                                                        dlLog.AddItem (dlitThis, drqc.RawSerialDetail, drqc.Entry, answermis.Count.ToString ());
+                                                        dlLog.AddItem (dlitThis, drqc.RawSerialDetail, drqc.Entry, rnvcMulti.Count.ToString ());
                                                     }
                                                     StringBuilder strBuild = new StringBuilder();
-                                                    foreach (ResponseNumberValid rnv in answermis)
+                                                    foreach (ResponseNumberValid rnv in rnvcMulti)
                                                     {
                                                         if (strBuild.Length > 0)
                                                         {
@@ -3414,8 +3414,8 @@ namespace VeldaTro.Britenix.Portable.Library
         {
             try
             {
-                Entry entry = PdpForData.Entries[(Int32)indexBase1 - 1];
-                Int32 dataColumn = ColumnsInData[(Int32)indexBase1 - 1];
+                Entry entry = PdpForData.Entries[indexBase1 - 1];
+                Int32 dataColumn = ColumnsInData[indexBase1 - 1];
                 Object objAnswer = dr[dataColumn];
                 if (objAnswer == DBNull.Value)
                 {

@@ -126,9 +126,9 @@ namespace VeldaTro.Britenix.Portable.Library
             return FormatSetting.DoCompare(this, fsOtherSetting);
         }
 
-        public static int DoCompare(FormatSetting fsThis, FormatSetting tfThat)
+        public static int DoCompare(FormatSetting fsThis, FormatSetting fsThat)
         {
-            return fsThis.StrFormat.CompareTo(tfThat.StrFormat);
+            return fsThis.StrFormat.CompareTo(fsThat.StrFormat);
         }
     }
     #endregion FormatSetting

@@ -120,7 +120,7 @@ namespace VeldaTro.Britenix.Portable.Library
 
         public static Type[] GetExtraTypes()
             {
-            Type[] xx = { typeof(QuestionEntry),
+            Type[] extraTypes = { typeof(QuestionEntry),
                         typeof(VariableEntry),
                         typeof(FilterEntry),
                         typeof(ProgramEntry),
@@ -129,7 +129,7 @@ namespace VeldaTro.Britenix.Portable.Library
                         typeof(ProjectDetailsPortable)
                         };
 
-            return xx;
+            return extraTypes;
             }
 
         public static string StripText(string strToStrip, bool alsoLineEnds, bool upcaseOutside)

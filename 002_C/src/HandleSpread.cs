@@ -799,7 +799,7 @@ namespace VeldaTro.Britenix.Portable.Library
 
                     sfd.StrSeparator = strOne;
 
-                    if (!TryThis(sfd))
+                    if (!IsSeparatorConsistent(sfd))
                     {
                         sfd.StrSeparator = strTwo;
                         if (sfd.CftSpread == CSVFileType.FromString)
@@ -812,7 +812,7 @@ namespace VeldaTro.Britenix.Portable.Library
                             sfd.TrSpread = new StreamReader(sfd.FsSpread, sfd.EncodingSpread, true);
                         }
 
-                        if (!TryThis(sfd))
+                        if (!IsSeparatorConsistent(sfd))
                         {
                             sfd.StrSeparator = lastResort;
                             if (sfd.CftSpread == CSVFileType.FromString)
@@ -825,7 +825,7 @@ namespace VeldaTro.Britenix.Portable.Library
                                 sfd.TrSpread = new StreamReader(sfd.FsSpread, sfd.EncodingSpread, true);
                             }
 
-                            if (!TryThis(sfd))
+                            if (!IsSeparatorConsistent(sfd))
                             {
                                 bool bOK = true;
                                 if (strFirst != null)
@@ -841,7 +841,7 @@ namespace VeldaTro.Britenix.Portable.Library
                                         sfd.TrSpread = new StreamReader(sfd.FsSpread, sfd.EncodingSpread, true);
                                     }
 
-                                    if (!TryThis(sfd))
+                                    if (!IsSeparatorConsistent(sfd))
                                     {
                                         bOK = false;
                                     }
@@ -908,7 +908,7 @@ namespace VeldaTro.Britenix.Portable.Library
             }
         }
 
-        private static bool TryThis(SpreadFileDetails sfd)
+        private static bool IsSeparatorConsistent(SpreadFileDetails sfd)
         {
             HandleSpread.MakeRegexCSVSplit(sfd.StrSeparator, out Regex regex);
             sfd.RegexCSVSplit = regex;
@@ -941,12 +941,12 @@ namespace VeldaTro.Britenix.Portable.Library
                     // ignore any lines which are empty - sometimes just a blank row is added at the start
                     if (fields.Count != 0)
                     {
-                        bool bFoundStuff = true;
+                        bool bAllBlank = true;
                         foreach (string field in fields)
                         {
-                            if (field.Length > 0) { bFoundStuff = false; break; }       // counts the line if not just blanks
+                            if (field.Length > 0) { bAllBlank = false; break; }       // counts the line if not just blanks
                         }
-                        if (!bFoundStuff)
+                        if (!bAllBlank)
                         {
                             counts[cnt++] = fields.Count;
                         }

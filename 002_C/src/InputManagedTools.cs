@@ -889,8 +889,7 @@ namespace VeldaTro.Britenix.Portable.Library
 
         suid.FileStreamData.Position = suid.SizeOfBOM;
         suid.FileStreamIndex.Seek(0, System.IO.SeekOrigin.Begin);
-        Int64 DataLength = suid.FileStreamData.Length;
-        suid.DataFileSizeNow = DataLength;
+        suid.DataFileSizeNow = suid.FileStreamData.Length;
         Boolean LastLineDataFile = false;
         suid.DataHeaderSize = 0;
         if (suid.Iwo.Ifo.Idft == InputDataFileType.CSV)
@@ -1062,8 +1061,7 @@ namespace VeldaTro.Britenix.Portable.Library
         suid.FileStreamDataOut.Position = 0;
         suid.FileStreamDataOut.Position = suid.SizeOfBOMOut;
         suid.FileStreamIndexOut.Seek(0, System.IO.SeekOrigin.Begin);
-        Int64 DataLength = suid.FileStreamDataOut.Length;
-        suid.DataFileSizeNowOut = DataLength;
+        suid.DataFileSizeNowOut = suid.FileStreamDataOut.Length;
         Boolean LastLineDataFile = false;
         suid.DataHeaderSizeOut = 0;
         if (suid.Iwo.Ifo.IdftOut == InputDataFileType.CSV)

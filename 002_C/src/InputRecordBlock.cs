@@ -883,10 +883,10 @@ namespace VeldaTro.Britenix.Portable.Library
                     return false;
                     }
                 int CurrIndex = ColumnsInData[bf.LastBase1 - 1];
-                object bdin = irc.iri.IeiDataValues[CurrIndex].ievCurrent.ObjectValue;
-                if (bdin != null)
+                object objValue = irc.iri.IeiDataValues[CurrIndex].ievCurrent.ObjectValue;
+                if (objValue != null)
                     {
-                    if ((bool)bdin)
+                    if ((bool)objValue)
                         {
                         return true;
                         }
@@ -1935,11 +1935,11 @@ namespace VeldaTro.Britenix.Portable.Library
                 {
                 // various types of answer text
                 // if the answer text contains an entry, then get the holding answer and stick it into the text.  If the basename is before this question then carry its value.
-                foreach (Match mis in RegexStore.regexCarryForwardAll.Matches(strOld))
+                foreach (Match m in RegexStore.regexCarryForwardAll.Matches(strOld))
                     {
-                    if (mis.Result("${carry}") != "")
+                    if (m.Result("${carry}") != "")
                         {
-                        string strCarry = mis.Result("${carry}");
+                        string strCarry = m.Result("${carry}");
                         // now strip the first and last characters.
                         string strEntryValue = strCarry.Substring(1, (strCarry.Length - 2));
                         int iSpace = strEntryValue.IndexOf(' ');
@@ -1959,7 +1959,7 @@ namespace VeldaTro.Britenix.Portable.Library
                         }
                     else
                         {
-                        strResult += mis.Result("${rest}");
+                        strResult += m.Result("${rest}");
                         }
                     }
                 }

@@ -23,33 +23,33 @@ namespace VeldaTro.Britenix.Portable.Library
             {
                 return false;
             }
-            Entry pdlnzPortableToCheck = iwi.Pdp.Entries[iweiRandomListEntryToCheck.IndexEntry];
+            Entry entryToCheck = iwi.Pdp.Entries[iweiRandomListEntryToCheck.IndexEntry];
             int firstEntryShownOnScreen = iwi.IweAll[0].IndexRandomEntry;
-            if (!string.IsNullOrEmpty(pdlnzPortableToCheck.Text) && pdlnzPortableToCheck.Text.Contains("["))
+            if (!string.IsNullOrEmpty(entryToCheck.Text) && entryToCheck.Text.Contains("["))
             {
-                if (CarryForwardCheckText(iwi, indexRandomToCheck, firstEntryShownOnScreen, pdlnzPortableToCheck.Text))
+                if (CarryForwardCheckText(iwi, indexRandomToCheck, firstEntryShownOnScreen, entryToCheck.Text))
                 {
                     return true;
                 }
             }
-            if (pdlnzPortableToCheck.EntryType == EntryTypes.Question)
+            if (entryToCheck.EntryType == EntryTypes.Question)
             {
-                QuestionEntry pdqnToCheck = (QuestionEntry)pdlnzPortableToCheck;
-                if (pdqnToCheck.Instruct != null &&
-                    !string.IsNullOrEmpty(pdqnToCheck.Instruct.Text) && pdqnToCheck.Instruct.Text.Contains("["))
+                QuestionEntry qeToCheck = (QuestionEntry)entryToCheck;
+                if (qeToCheck.Instruct != null &&
+                    !string.IsNullOrEmpty(qeToCheck.Instruct.Text) && qeToCheck.Instruct.Text.Contains("["))
                 {
-                    if (CarryForwardCheckText(iwi, indexRandomToCheck, firstEntryShownOnScreen, pdqnToCheck.Instruct.Text))
+                    if (CarryForwardCheckText(iwi, indexRandomToCheck, firstEntryShownOnScreen, qeToCheck.Instruct.Text))
                     {
                         return true;
                     }
                 }
             }
-            if (pdlnzPortableToCheck.IsQuestionOrVariable)
+            if (entryToCheck.IsQuestionOrVariable)
             {
-                QueVarEntry pdqveToCheck = (QueVarEntry)pdlnzPortableToCheck;
-                if (pdqveToCheck.HasOnePlusResponses)
+                QueVarEntry qveToCheck = (QueVarEntry)entryToCheck;
+                if (qveToCheck.HasOnePlusResponses)
                 {
-                    foreach (Response rToCheck in pdqveToCheck.ResponseList)
+                    foreach (Response rToCheck in qveToCheck.ResponseList)
                     {
                         if (!string.IsNullOrEmpty(rToCheck.Text) && rToCheck.Text.Contains("["))
                         {
@@ -103,14 +103,14 @@ namespace VeldaTro.Britenix.Portable.Library
                 {
                     return false;
                 }
-                Entry pdlnzPortableToCheck = iwi.Pdp.Entries[iweiRandomListEntryToCheck.IndexEntry];
+                Entry entryToCheck = iwi.Pdp.Entries[iweiRandomListEntryToCheck.IndexEntry];
                 int firstEntryShownOnScreen = iwi.IweAll[0].IndexRandomEntry;
-                if (pdlnzPortableToCheck.EntryType == EntryTypes.Question)
+                if (entryToCheck.EntryType == EntryTypes.Question)
                 {
-                    QuestionEntry pdqnToCheck = (QuestionEntry)pdlnzPortableToCheck;
-                    if (pdqnToCheck.HasFiltersApplied)
+                    QuestionEntry qeToCheck = (QuestionEntry)entryToCheck;
+                    if (qeToCheck.HasFiltersApplied)
                     {
-                        foreach (BaseFilter bf in pdqnToCheck.FiltersApplied.BaseList)
+                        foreach (BaseFilter bf in qeToCheck.FiltersApplied.BaseList)
                         {
                             if (InputTools.IsEntryOnScreen(iwi, indexRandomToCheck, firstEntryShownOnScreen, bf.BaseName))
                             {
@@ -118,9 +118,9 @@ namespace VeldaTro.Britenix.Portable.Library
                             }
                         }
                     }
-                    if (pdqnToCheck.HasOnePlusResponses)
+                    if (qeToCheck.HasOnePlusResponses)
                     {
-                        foreach (QuestionResponse qrap in pdqnToCheck.ResponseList)
+                        foreach (QuestionResponse qrap in qeToCheck.ResponseList)
                         {
                             if (qrap.BaseFilter != null && InputTools.IsEntryOnScreen(iwi, indexRandomToCheck, firstEntryShownOnScreen, qrap.BaseFilter.BaseName))
                             {
@@ -147,14 +147,14 @@ namespace VeldaTro.Britenix.Portable.Library
                 {
                     return false;
                 }
-                Entry pdlnzPortableToCheck = iwi.Pdp.Entries[iweiRandomListEntryToCheck.IndexEntry];
+                Entry entryToCheck = iwi.Pdp.Entries[iweiRandomListEntryToCheck.IndexEntry];
                 int firstEntryShownOnScreen = iwi.IweAll[0].IndexRandomEntry;
-                if (pdlnzPortableToCheck.EntryType == EntryTypes.Question)
+                if (entryToCheck.EntryType == EntryTypes.Question)
                 {
-                    QuestionEntry pdqnToCheck = (QuestionEntry)pdlnzPortableToCheck;
-                    if (pdqnToCheck.EntryPreSelect != null && pdqnToCheck.EntryPreSelect.RefersToEntry)
+                    QuestionEntry qeToCheck = (QuestionEntry)entryToCheck;
+                    if (qeToCheck.EntryPreSelect != null && qeToCheck.EntryPreSelect.RefersToEntry)
                     {
-                        if (InputTools.IsEntryOnScreen(iwi, indexRandomToCheck, firstEntryShownOnScreen, pdqnToCheck.EntryPreSelect.SelectFromEntryName))
+                        if (InputTools.IsEntryOnScreen(iwi, indexRandomToCheck, firstEntryShownOnScreen, qeToCheck.EntryPreSelect.SelectFromEntryName))
                         {
                             return true;
                         }
@@ -178,11 +178,11 @@ namespace VeldaTro.Britenix.Portable.Library
                 {
                     return false;
                 }
-                Entry pdlnzPortableToCheck = iwi.Pdp.Entries[iweiRandomListEntryToCheck.IndexEntry];
+                Entry entryToCheck = iwi.Pdp.Entries[iweiRandomListEntryToCheck.IndexEntry];
                 int firstEntryShownOnScreen = iwi.IweAll[0].IndexRandomEntry;
-                if (pdlnzPortableToCheck.EntryType == EntryTypes.Filter)
+                if (entryToCheck.EntryType == EntryTypes.Filter)
                 {
-                    FilterEntry fe = (FilterEntry)pdlnzPortableToCheck;
+                    FilterEntry fe = (FilterEntry)entryToCheck;
                     if (fe.dtc != null)
                     {
                         foreach (DefTest dt in fe.dtc)
@@ -224,11 +224,11 @@ namespace VeldaTro.Britenix.Portable.Library
                 {
                     return false;
                 }
-                Entry pdlnzPortableToCheck = iwi.Pdp.Entries[iweiRandomListEntryToCheck.IndexEntry];
+                Entry entryToCheck = iwi.Pdp.Entries[iweiRandomListEntryToCheck.IndexEntry];
                 int firstEntryShownOnScreen = iwi.IweAll[0].IndexRandomEntry;
-                if (pdlnzPortableToCheck.EntryType == EntryTypes.Variable)
+                if (entryToCheck.EntryType == EntryTypes.Variable)
                 {
-                    VariableEntry ve = (VariableEntry)pdlnzPortableToCheck;
+                    VariableEntry ve = (VariableEntry)entryToCheck;
                     if (ve.HasOnePlusResponses)
                     {
                         foreach (VariableResponse vr in ve.ResponseList.Cast<VariableResponse>())
@@ -299,8 +299,8 @@ namespace VeldaTro.Britenix.Portable.Library
             for (int i = First; i < indexRandomToCheck; i++)
             {
                 InputWindowEntryInfo iweiRandomListEntry = iwi.IweiListRandomDo[i];
-                Entry pdlnzPortable = iwi.Pdp.Entries[iweiRandomListEntry.IndexEntry];
-                if (string.Compare(pdlnzPortable.Name, strName, StringComparison.CurrentCultureIgnoreCase) == 0)
+                Entry entry = iwi.Pdp.Entries[iweiRandomListEntry.IndexEntry];
+                if (string.Compare(entry.Name, strName, StringComparison.CurrentCultureIgnoreCase) == 0)
                 {
                     return true;
                 }
@@ -443,7 +443,7 @@ namespace VeldaTro.Britenix.Portable.Library
             {
                 foreach (int i in suid.EpZZZ.Base1ListZZZUNA)
                 {
-                    int intColInData = ((DataRecordBlock)suid.Drb).ColumnsInData[i - 1];
+                    int intColInData = suid.Drb.ColumnsInData[i - 1];
                     if (intColInData > 0)
                     {
                         string strName = GetCell.GetStringFromDR(suid.DataRowForRecord[intColInData]);
@@ -496,10 +496,10 @@ namespace VeldaTro.Britenix.Portable.Library
                     if (suid.Drb == null)
                     {
                         suid.Drb = new DataRecordBlock(suid.Pdp);
-                        ((DataRecordBlock)suid.Drb).dlLog = new DataLog(AllTexts.INF_File_Created, strFileName, 100L);
-                        ((DataRecordBlock)suid.Drb).MakeDataSet();
+                        suid.Drb.dlLog = new DataLog(AllTexts.INF_File_Created, strFileName, 100L);
+                        suid.Drb.MakeDataSet();
                     }
-                    DataRecordBlock drb = (DataRecordBlock)suid.Drb;
+                    DataRecordBlock drb = suid.Drb;
                     drb.sfd = new SpreadFileDetails(false);
                     drb.sfd.CftSpread = CSVFileType.CSV;
                     drb.sfd.StrFullFileName = strFileName;

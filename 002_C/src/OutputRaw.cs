@@ -337,8 +337,7 @@ namespace VeldaTro.Britenix.Portable.Library
                             }
                             else if (questionValue is long)
                             {
-                                long ilong = (long)questionValue;
-                                ifinal = ilong;
+                                ifinal = (long)questionValue;
                             }
                             if (ifinal != long.MinValue)
                                 RawDataConvert.PutValueToSB(sbRecord, qe.DataLocation - 1, qe.DataWidth, ifinal);
@@ -354,8 +353,7 @@ namespace VeldaTro.Britenix.Portable.Library
                             }
                             else if (questionValue is long)
                             {
-                                long ilong = (long)questionValue;
-                                ifinal = ilong;
+                                ifinal = (long)questionValue;
                             }
                             if (ifinal != long.MinValue)
                                 RawDataConvert.PutValueToSB(sbRecord, qe.DataLocation - 1, qe.DataWidth, ifinal);
@@ -553,8 +551,7 @@ namespace VeldaTro.Britenix.Portable.Library
                             }
                             else if (questionValue is long)
                             {
-                                long ilong = (long)questionValue;
-                                ifinal = ilong;
+                                ifinal = (long)questionValue;
                             }
                             if (ifinal != long.MinValue)
                                 RawDataConvert.PutValueToBinary(BinaryRecord, qe.DataLocation - 1, qe.DataWidth, ifinal);
@@ -570,8 +567,7 @@ namespace VeldaTro.Britenix.Portable.Library
                             }
                             else if (questionValue is long)
                             {
-                                long ilong = (long)questionValue;
-                                ifinal = ilong;
+                                ifinal = (long)questionValue;
                             }
                             if (ifinal != long.MinValue)
                                 RawDataConvert.PutValueToBinary(BinaryRecord, qe.DataLocation - 1, qe.DataWidth, ifinal);

@@ -42,11 +42,11 @@ namespace VeldaTro.Britenix.Portable.Library {
                         if (strQueName.Length >= 6) {
                             if (strQueName.Substring(0, 6) == "ZZZRAN") {
 
-                                int iRecord = irb.ColumnsInData[i1];
+                                int iColumn = irb.ColumnsInData[i1];
 
-                                if (iRecord > 0) {
+                                if (iColumn > 0) {
 
-                                    InputEntryValue iev = iriCurrent.IeiDataValues[iRecord].ievCurrent;
+                                    InputEntryValue iev = iriCurrent.IeiDataValues[iColumn].ievCurrent;
                                     int iTemp = 0;
 
                                     if (iev.ObjectValue != null) {
@@ -211,8 +211,8 @@ namespace VeldaTro.Britenix.Portable.Library {
         /// <param name="strName">Name for randomisation.</param>
         /// <param name="HowMany">Number of items to be randomised.</param>
         static public int[] RandomListGet(int Seed, string strName, int HowMany) {
-            int Derivitative = Math.Abs(BitConverter.ToInt32(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(strName)), 0));
-            return RandomListGet(Math.Abs(Seed) ^ Derivitative, HowMany);
+            int NameHash = Math.Abs(BitConverter.ToInt32(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(strName)), 0));
+            return RandomListGet(Math.Abs(Seed) ^ NameHash, HowMany);
         }
 
         /// <summary>

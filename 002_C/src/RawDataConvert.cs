@@ -739,8 +739,7 @@ namespace VeldaTro.Britenix.Portable.Library
                     bytesOrg[i++] = (byte)BinaryToChar[binValue & 0xfff];
                 byte[] bytesNew = Encoding.Convert(Encoding.Default,
                             Encoding.Unicode, bytesOrg);
-                string strResult = Encoding.Unicode.GetString(bytesNew);
-                return strResult;
+                return Encoding.Unicode.GetString(bytesNew);
             }
             catch
             {

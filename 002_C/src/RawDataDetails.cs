@@ -855,7 +855,7 @@ namespace VeldaTro.Britenix.Portable.Library
                         long posLineStart = rfdt.StreamRawData.Position;
                         long posBlank = -1;
                         long ColumnCount = 0;
-                        long Understand = 0;
+                        long BytesRead = 0;
                         bool WasBlankLine = true;
                         bool DoContinue = NeedReturn;
                         do
@@ -877,7 +877,7 @@ namespace VeldaTro.Britenix.Portable.Library
                                 showNoFile = true;
                                 break;
                             }
-                            Understand += 1;
+                            BytesRead += 1;
                             if (posBlank < 0)
                             {
                                 if (testByte == 127)
@@ -926,7 +926,7 @@ namespace VeldaTro.Britenix.Portable.Library
                         }
                         while (true);
 
-                        if (Understand < 0)
+                        if (BytesRead < 0)
                         {
                             showNoFile = true;
                             break;
@@ -1207,7 +1207,7 @@ namespace VeldaTro.Britenix.Portable.Library
                 {
                     int BytesOfIntro;
                     bool IsBinaryIntro;
-                    MRDATA.InterpretIntro(rfdt.BinaryReader.ReadBytes(12), out BytesOfIntro, out IsBinaryIntro);
+                    MRDATA.InterpretIntro(rfdt.BinaryReader.ReadBytes(MRDATA.BytesForMRDATAIntro), out BytesOfIntro, out IsBinaryIntro);
                     if (IsBinaryIntro)
                     {
                         BinaryRecord = MRDATA.RawDataBinaryIn(rfdt.BinaryReader.ReadBytes(BytesOfIntro));
@@ -1215,9 +1215,9 @@ namespace VeldaTro.Britenix.Portable.Library
                         {
                             if (BinaryRecord.Length < rfdt.FixedColumnWidth)
                             {
-                                short[] widerBinary = (short[])BinaryRecord.Clone();
+                                short[] binaryBefore = (short[])BinaryRecord.Clone();
                                 BinaryRecord = new short[rfdt.FixedColumnWidth];
-                                widerBinary.CopyTo(BinaryRecord, 0);
+                                binaryBefore.CopyTo(BinaryRecord, 0);
                             }
                         }
                         if (dn != DataNeeded.BinaryOnly)
@@ -1277,9 +1277,9 @@ namespace VeldaTro.Britenix.Portable.Library
                     {
                         if (BinaryRecord.Length < rfdt.FixedColumnWidth)
                         {
-                            short[] widerBinary = (short[])BinaryRecord.Clone();
+                            short[] binaryBefore = (short[])BinaryRecord.Clone();
                             BinaryRecord = new short[rfdt.FixedColumnWidth];
-                            widerBinary.CopyTo(BinaryRecord, 0);
+                            binaryBefore.CopyTo(BinaryRecord, 0);
                         }
                     }
 
@@ -1304,9 +1304,9 @@ namespace VeldaTro.Britenix.Portable.Library
                     {
                         if (BinaryRecord.Length < rfdt.FixedColumnWidth)
                         {
-                            short[] widerBinary = (short[])BinaryRecord.Clone();
+                            short[] binaryBefore = (short[])BinaryRecord.Clone();
                             BinaryRecord = new short[rfdt.FixedColumnWidth];
-                            widerBinary.CopyTo(BinaryRecord, 0);
+                            binaryBefore.CopyTo(BinaryRecord, 0);
                         }
                     }
 
@@ -1363,7 +1363,7 @@ namespace VeldaTro.Britenix.Portable.Library
                 if (rfd.IsFixedLineSize)
                 {
                     if (RecordAsStringBuilder.Length < rfd.FixedColumnWidth)
-                        RecordAsStringBuilder.Append(' ', (int)(rfd.FixedColumnWidth - RecordAsStringBuilder.Length));
+                        RecordAsStringBuilder.Append(' ', rfd.FixedColumnWidth - RecordAsStringBuilder.Length);
                 }
                 RecordAsString = RecordAsStringBuilder.ToString();
                 return true;
@@ -1425,8 +1425,7 @@ namespace VeldaTro.Britenix.Portable.Library
             rfdc = new RawFileDetailsCollection();
 
             RawFileDetails rfdt = new RawFileDetails(FileNameFull);
-            short i = (short)rfdc.Count;
-            indexCurrentFile = i;
+            indexCurrentFile = (short)rfdc.Count;
             rfdc.Add(rfdt);
 
             try
@@ -1503,9 +1502,9 @@ namespace VeldaTro.Britenix.Portable.Library
                 else
                 {
                     rfd.BinaryWriter = new BinaryWriter(rfd.StreamRawData, rfd.Encoding);
-                    byte[] Premable = rfd.Encoding.GetPreamble();
-                    if (Premable != null && Premable.Length > 0)
-                        rfd.BinaryWriter.Write(Premable);
+                    byte[] Preamble = rfd.Encoding.GetPreamble();
+                    if (Preamble != null && Preamble.Length > 0)
+                        rfd.BinaryWriter.Write(Preamble);
                 }
             }
             catch (Exception ex)
