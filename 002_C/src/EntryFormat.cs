@@ -325,13 +325,12 @@ namespace VeldaTro.Britenix.Portable.Library
             Ft = FormatType.Logical;
         }
 
-        public FormatInfoBoolean(string StrNameNew, string StrDescriptionNew, FormatUsable UsableNew, bool DefaultNew)
+        public FormatInfoBoolean(string StrNameNew, string StrDescriptionNew, FormatUsable UsableNew, bool DefaultNew) : this()
         {
             StrName        = StrNameNew;
             StrDescription = StrDescriptionNew;
             Usable         = UsableNew;
             ValueBool      = DefaultNew;
-            Ft             = FormatType.Logical;
         }
 
         public FormatInfoBoolean NewValue(bool valueNew)
@@ -361,7 +360,7 @@ namespace VeldaTro.Britenix.Portable.Library
             Ft = FormatType.Long;
         }
 
-        public FormatInfoNumeric(string StrNameNew, string StrDescriptionNew, FormatUsable UsableNew, long DefaultNew, long MinNew, long MaxNew)
+        public FormatInfoNumeric(string StrNameNew, string StrDescriptionNew, FormatUsable UsableNew, long DefaultNew, long MinNew, long MaxNew) : this()
         {
             StrName        = StrNameNew;
             StrDescription = StrDescriptionNew;
@@ -369,7 +368,6 @@ namespace VeldaTro.Britenix.Portable.Library
             ValueLong      = DefaultNew;
             Min            = MinNew;
             Max            = MaxNew;
-            Ft             = FormatType.Long;
         }
 
         public FormatInfoNumeric NewValue(long valueNew)
@@ -394,13 +392,12 @@ namespace VeldaTro.Britenix.Portable.Library
             Ft = FormatType.Character;
         }
 
-        public FormatInfoCharacter(string StrNameNew, string StrDescriptionNew, FormatUsable UsableNew, char DefaultNew)
+        public FormatInfoCharacter(string StrNameNew, string StrDescriptionNew, FormatUsable UsableNew, char DefaultNew) : this()
         {
             StrName        = StrNameNew;
             StrDescription = StrDescriptionNew;
             Usable         = UsableNew;
             ValueChar      = DefaultNew;
-            Ft             = FormatType.Character;
         }
 
         public FormatInfoCharacter NewValue(char valueNew)
