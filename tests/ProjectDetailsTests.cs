@@ -60,5 +60,54 @@ namespace Tests
 
             Assert.Equal(DefStatus.Faulty, ((VariableEntry)Pdp.Entries[2]).dac.DefinitionStatus);
         }
+
+        [Fact]
+        public void CheckBuildDefsAllLogsSecondRejectResponse()
+        {
+            VariableEntry ve = new VariableEntry() { Name = "V1", Text = "V1 text", AnswerType = AnswerType.Single };
+            ve.ResponseListMake();
+            ve.ResponseList.Add(new VariableResponse() { Text = "Else", DefinitionTestSyntaxSpaced = "R" });
+            ve.ResponseList.Add(new VariableResponse() { Text = "Other", DefinitionTestSyntaxSpaced = "R" });
+            ve.AllocateResponseNumbers();
+            EntryLog elLog = new EntryLog("test", "check");
+
+            CheckDefinitionsClass.CheckBuildDefsAll(elLog, TestProject.Project(ve));
+
+            Assert.Equal(AllTexts.ERR_Reject_Surplus, Assert.Single(elLog.EntryLogFaults).Problem);
+        }
+
+        [Fact]
+        public void DataLocationsAllocateFitsFixedMultiResponsesAroundTheSerial()
+        {
+            VariableEntry ve = new VariableEntry() { Name = "V1", Text = "V1 text", AnswerType = AnswerType.Multi, StoreInData = true };
+            ve.EntrySizes = new EntrySizesBlock() { DataWidth = 1, DataRepeats = 1 };
+            ve.ResponseListMake();
+            foreach (string strText in new[] { "A", "B", "C" })
+            {
+                ve.ResponseList.Add(new VariableResponse() { Text = strText });
+            }
+            ve.AllocateResponseNumbers();
+            ProjectDetailsPortable Pdp = TestProject.Project(ve);
+            Pdp.MultiFixedResponses = true;
+            Pdp.LocationSerial = 3;
+            Pdp.WidthSerial = 3;
+
+            Pdp.DataLocationsAllocate(0);
+
+            Assert.Equal(3, ve.DataRepeats);
+            Assert.Equal(6, ve.DataLocation);
+        }
+
+        [Fact]
+        public void GridQuestionXmlRoundTripKeepsItsType()
+        {
+            XmlSerializer xs = new XmlSerializer(typeof(GridQuestionEntry));
+            StringWriter sw = new StringWriter();
+            xs.Serialize(sw, new GridQuestionEntry() { Name = "G1", Text = "G1 text", AnswerType = AnswerType.Single });
+
+            GridQuestionEntry gqeBack = (GridQuestionEntry)xs.Deserialize(new StringReader(sw.ToString()));
+
+            Assert.Equal(EntryTypes.GridIn, gqeBack.EntryType);
+        }
     }
 }

@@ -90,6 +90,9 @@ namespace VeldaTro.Britenix.Portable.Library
                                         rr.dtc.DefinitionStatus = DefStatus.AllOK;
                                     }
                                     CheckFilterClass.CheckBuildFilterTidy(elLog, pdpCheck, strWhatToCheck, indexEntryBase1, rr.dtc);
+                                    if (rr.dtc.Count == 1 && rr.dtc[0].TestType == DefTestTypes.ControlSpecialReject) {
+                                        iCountTrue++;
+                                    }
                                 }
                                 catch (Exception ex)
                                 {

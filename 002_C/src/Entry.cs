@@ -51,6 +51,7 @@ namespace VeldaTro.Britenix.Portable.Library
             set 
             {
                 if (value == EntryTypes.Filter)            { }
+                else if (value == EntryTypes.GridIn)       { }
                 else if (value == EntryTypes.Syntax)       { }
                 else if (value == EntryTypes.Program)      { }
                 else if (value == EntryTypes.Question)     { }

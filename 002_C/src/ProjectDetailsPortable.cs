@@ -2831,16 +2831,16 @@ namespace VeldaTro.Britenix.Portable.Library
 											case AnswerType.Multi:
 												dataLocationNext++;
 												ve.DataLocation = dataLocationNext;
-												NextFreeDataLocation(ve.DataWidth * ve.DataRepeats, ref dataLocationNext);
-												ve.DataLocation = dataLocationNext;
 												if (this.MultiFixedResponses)
 												{
 													if (ve.DataRepeats < ve.ResponseList.CountNotRefused)
 													{
-														ve.DataRepeats = ve.ResponseList.Count;
+														ve.DataRepeats = ve.ResponseList.CountNotRefused;
 													}
 												}
 
+												NextFreeDataLocation(ve.DataWidth * ve.DataRepeats, ref dataLocationNext);
+												ve.DataLocation = dataLocationNext;
 												dataLocationNext += (ve.DataWidth * ve.DataRepeats) - 1;
 												break;
 
